@@ -1,0 +1,50 @@
+namespace AnimationOrTween
+{
+	/// <summary>
+	/// Signs follow play direction. Reverse is -1, Forward is 1, and 0 toggles.
+	/// </summary>
+	public enum Direction
+	{
+		Reverse = -1,
+		Toggle = 0,
+		Forward = 1,
+	}
+
+	/// <summary>
+	/// Uses the same signs as Direction, telling which finished direction turns the object off.
+	/// </summary>
+	public enum DisableCondition
+	{
+		DisableAfterReverse = -1,
+		DoNotDisable = 0,
+		DisableAfterForward = 1,
+	}
+
+	public enum EnableCondition
+	{
+		DoNothing = 0,
+		EnableThenPlay = 1,
+	}
+
+	/// <summary>
+	/// Input events that can start a tween. The True/False variants fire on only one state of the
+	/// event.
+	/// </summary>
+	public enum Trigger
+	{
+		OnClick = 0,
+		OnHover = 1,
+		OnPress = 2,
+		OnHoverTrue = 3,
+		OnHoverFalse = 4,
+		OnPressTrue = 5,
+		OnPressFalse = 6,
+		OnActivate = 7,
+		OnActivateTrue = 8,
+		OnActivateFalse = 9,
+		OnDoubleClick = 10,
+		OnSelect = 11,
+		OnSelectTrue = 12,
+		OnSelectFalse = 13,
+	}
+}

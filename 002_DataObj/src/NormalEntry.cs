@@ -1,0 +1,18 @@
+using UnityEngine;
+using Common;
+
+public class NormalEntry : MonoBehaviour
+{
+    // Use this for initialization
+    void Start()
+    {
+        Common.RemoteClient.Instance.GateWayUrl = "http://carsit.example/carrush/service.php";
+        Application.LoadLevel("Login");
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,222 @@
+using System.Collections;
+using System.Collections.Generic;
+using DataObj;
+using UnityEngine;
+/// <summary>
+/// Shows one of three friend lists as a column of row prefabs spaced offsetY apart, and keeps the
+/// row components in display order.
+/// </summary>
+public class FriendListPanel : UnityEngine.MonoBehaviour
+{
+	public enum ListStatus
+	{
+		Query,
+		Recommond,
+		Requested
+	}
+
+	private global::FriendListPanel.ListStatus currentStatus;
+	public int currentPage;
+	public global::System.Collections.Generic.IList<global::DataObj.PlayerObj> CurrentList;
+	public int pageSize = 9;
+	public global::System.Collections.Generic.IList<global::DataObj.PlayerObj> RecommandList = new global::System.Collections.Generic.List<global::DataObj.PlayerObj>();
+	public global::System.Collections.Generic.IList<global::DataObj.PlayerObj> RequestList = new global::System.Collections.Generic.List<global::DataObj.PlayerObj>();
+	public global::System.Collections.Generic.IList<global::DataObj.PlayerObj> SearchList = new global::System.Collections.Generic.List<global::DataObj.PlayerObj>();
+	public global::System.Collections.Generic.IList<global::NewFriendComponent> CurrentGameObjectCompList = new global::System.Collections.Generic.List<global::NewFriendComponent>();
+	private global::UnityEngine.Vector3 origentPos = new global::UnityEngine.Vector3(0f, 80f, 0f);
+	private float offsetY = 105f;
+
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+	}
+
+	public global::FriendListPanel.ListStatus Status
+	{
+		get
+		{
+			return this.currentStatus;
+		}
+		set
+		{
+			// Rows and scroll position are reset only on a real change, so setting the same status
+			// again keeps the current rows.
+			if (this.currentStatus != value)
+			{
+				this.ClearGameObject();
+				this.ResetPosition();
+			}
+			this.currentStatus = value;
+		}
+	}
+
+	public void ShowWaiting()
+	{
+		global::Waiting.Display(this.gameObject, new global::UnityEngine.Vector3(540f, 550f, 0f));
+	}
+
+	public void RemoveWaiting()
+	{
+		global::Waiting.Remove(this.gameObject);
+	}
+
+	public void AddFriendOk(string playerId)
+	{
+		this.gameObject.transform.parent.SendMessage("RefreshRequestNum");
+		this.RemoveItemAndRefreshList(playerId);
+		this.RemoveWaiting();
+	}
+
+	public void CancelFriendOk(string playerId)
+	{
+		if (this.Status == global::FriendListPanel.ListStatus.Requested)
+		{
+			this.RemoveItemAndRefreshList(playerId);
+		}
+		this.gameObject.transform.parent.SendMessage("RefreshRequestNum");
+		this.RemoveWaiting();
+	}
+
+	private void RemoveItemAndRefreshList(string playerId)
+	{
+		bool flag = false;
+		int num = -1;
+		// Rows below the removed one each move up by offsetY to close the gap. With offsetY 105, a
+		// row at y -130 moves to -25.
+		for (int i = 0; i < this.CurrentGameObjectCompList.Count; i++)
+		{
+			if (playerId.Equals(this.CurrentGameObjectCompList[i].PlayerId))
+			{
+				flag = true;
+				num = i;
+			}
+			else if (flag)
+			{
+				global::NewFriendComponent newFriendComponent = this.CurrentGameObjectCompList[i];
+				global::UnityEngine.Vector3 localPosition = newFriendComponent.gameObject.transform.localPosition;
+				newFriendComponent.gameObject.transform.localPosition = new global::UnityEngine.Vector3(localPosition.x, localPosition.y + this.offsetY, localPosition.z);
+			}
+		}
+		// num stays -1 when no row has this id, and indexing with it throws.
+		global::NGUITools.SetActive(this.CurrentGameObjectCompList[num].gameObject, false);
+		this.CurrentGameObjectCompList.RemoveAt(num);
+	}
+
+	public void ClearGameObject()
+	{
+		// Each row is hidden before it is destroyed, so it disappears in this frame even though
+		// destruction completes later.
+		foreach (global::NewFriendComponent current in this.CurrentGameObjectCompList)
+		{
+			current.gameObject.SetActive(false);
+			global::NGUITools.Destroy(current.gameObject);
+		}
+		this.CurrentGameObjectCompList.Clear();
+	}
+
+	private void OnDragUp()
+	{
+		this.ResetCurrentList();
+		// A list shorter than pageSize means the last page was partial, so no further page is
+		// asked for.
+		if (this.CurrentList == null || this.CurrentList.Count < this.pageSize)
+		{
+			return;
+		}
+		// Count is never negative and offsetY is positive, so this test always passes once the
+		// size check above does.
+		if ((float)this.CurrentList.Count + this.offsetY >= 0f)
+		{
+			this.currentPage++;
+			// The parent panel runs the search for this page and then calls DisplayList with
+			// needAppend set.
+			this.gameObject.transform.parent.SendMessage("SearchNextPageFriend", this.currentPage);
+		}
+	}
+
+	public void DisplayList(global::System.Collections.Generic.IList<global::DataObj.PlayerObj> list, bool needAppend = false)
+	{
+		// An empty or null result leaves the current rows in place, even when needAppend is false.
+		if (list == null || list.Count <= 0)
+		{
+			return;
+		}
+		this.ResetCurrentList();
+		if (!needAppend)
+		{
+			this.CurrentList.Clear();
+			this.ClearGameObject();
+		}
+		// When appending, the first new row lands on the last existing row, since i starts at 0.
+		// From the origin the rows sit at y 80, -25, -130.
+		global::UnityEngine.Vector3 lastPos = this.GetLastPos();
+		for (int i = 0; i < list.Count; i++)
+		{
+			this.CurrentList.Add(list[i]);
+			// The prefab is loaded and instantiated once per row, and the row's parent is set
+			// before its local position.
+			global::UnityEngine.GameObject gameObject = global::UnityEngine.Object.Instantiate(global::UnityEngine.Resources.Load("Friends/FriendComponentNew")) as global::UnityEngine.GameObject;
+			gameObject.transform.parent = this.gameObject.transform;
+			gameObject.transform.localScale = global::UnityEngine.Vector3.one;
+			gameObject.transform.localPosition = new global::UnityEngine.Vector3(this.origentPos.x, lastPos.y - (float)i * this.offsetY, 0f);
+			global::NewFriendComponent component = gameObject.GetComponent<global::NewFriendComponent>();
+			this.CurrentGameObjectCompList.Add(component);
+			if (this.Status == global::FriendListPanel.ListStatus.Recommond)
+			{
+				component.Type = global::NewFriendComponent.TypeStatus.Recommond;
+			}
+			else if (this.Status == global::FriendListPanel.ListStatus.Requested)
+			{
+				component.Type = global::NewFriendComponent.TypeStatus.Requested;
+			}
+			else if (this.currentStatus == global::FriendListPanel.ListStatus.Query)
+			{
+				component.Type = global::NewFriendComponent.TypeStatus.Recommond;
+				gameObject.AddComponent<global::OnMoveUp>();
+			}
+			// PlayerInfo is set after Type because its setter reads Type to choose the button and
+			// the message.
+			component.PlayerInfo = list[i];
+		}
+	}
+
+	private global::UnityEngine.Vector3 GetLastPos()
+	{
+		if (this.CurrentGameObjectCompList.Count > 0)
+		{
+			return this.CurrentGameObjectCompList[this.CurrentGameObjectCompList.Count - 1].gameObject.transform.localPosition;
+		}
+		return this.origentPos;
+	}
+
+	/// <summary>
+	/// The backing list is picked from the field, not the property. No case matches a value outside
+	/// the enum, and CurrentList then stays as it was.
+	/// </summary>
+	private void ResetCurrentList()
+	{
+		switch (this.currentStatus)
+		{
+		case global::FriendListPanel.ListStatus.Query:
+			this.CurrentList = this.SearchList;
+			break;
+		case global::FriendListPanel.ListStatus.Recommond:
+			this.CurrentList = this.RecommandList;
+			break;
+		case global::FriendListPanel.ListStatus.Requested:
+			this.CurrentList = this.RequestList;
+			break;
+		}
+	}
+
+	public void ResetPosition()
+	{
+		global::UIPanel component = this.gameObject.GetComponent<global::UIPanel>();
+		// Resets the panel's clip window and position so a new list starts scrolled to the top.
+		component.clipRange = new global::UnityEngine.Vector4(0f, -21f, 550f, 320f);
+		this.gameObject.transform.localPosition = new global::UnityEngine.Vector3(-200f, -50f, 0f);
+	}
+}

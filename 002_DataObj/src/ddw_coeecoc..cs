@@ -1,0 +1,21 @@
+using UnityEngine;
+/// <summary>
+/// Entry point of the friend maintenance view.
+/// </summary>
+public class FriendMaintainPanel : global::UnityEngine.MonoBehaviour
+{
+	public global::FriendMaintainListPanel FriendListPanel;
+
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+	}
+
+	public void StartInit()
+	{
+		this.FriendListPanel.DisplayFriend();
+	}
+}

@@ -1,0 +1,78 @@
+using DataObj;
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+/// <summary>
+/// Lists current friends for deletion, with rows spaced offsetY apart from origentPos.
+/// </summary>
+public class FriendMaintainListPanel : global::UnityEngine.MonoBehaviour
+{
+	public global::System.Collections.Generic.IList<global::MaintainFriendComponent> CurrentGameObjectCompList = new global::System.Collections.Generic.List<global::MaintainFriendComponent>();
+	private global::UnityEngine.Vector3 origentPos = new global::UnityEngine.Vector3(0f, 155f, 0f);
+	private float offsetY = 105f;
+
+	private void Start()
+	{
+	}
+
+	public void ShowWaiting()
+	{
+		global::Waiting.Display(this.gameObject, new global::UnityEngine.Vector3(540f, 550f, 0f));
+	}
+
+	public void RemoveWaiting()
+	{
+		global::Waiting.Remove(this.gameObject);
+	}
+
+	/// <summary>
+	/// Reached by SendMessage from a row once its delete call has succeeded.
+	/// </summary>
+	private void RemoveFriendOk(string playerId)
+	{
+		this.RemoveItemAndRefreshList(playerId);
+	}
+
+	private void RemoveItemAndRefreshList(string playerId)
+	{
+		bool flag = false;
+		int num = -1;
+		// Rows after the match move up by offsetY to close the gap. A missing id leaves num at -1,
+		// and RemoveAt then throws.
+		for (int i = 0; i < this.CurrentGameObjectCompList.Count; i++)
+		{
+			if (playerId.Equals(this.CurrentGameObjectCompList[i].PlayerId))
+			{
+				flag = true;
+				num = i;
+			}
+			else if (flag)
+			{
+				global::MaintainFriendComponent maintainFriendComponent = this.CurrentGameObjectCompList[i];
+				global::UnityEngine.Vector3 localPosition = maintainFriendComponent.gameObject.transform.localPosition;
+				maintainFriendComponent.gameObject.transform.localPosition = new global::UnityEngine.Vector3(localPosition.x, localPosition.y + this.offsetY, localPosition.z);
+			}
+		}
+
+		global::NGUITools.Destroy(this.CurrentGameObjectCompList[num].gameObject);
+		this.CurrentGameObjectCompList.RemoveAt(num);
+	}
+
+	public void DisplayFriend()
+	{
+		// Rows already in CurrentGameObjectCompList are not cleared first, so a second call adds
+		// the friends again below the existing rows.
+		global::System.Collections.Generic.IList<global::DataObj.PlayerObj> friendList = global::Common.GlobalData.FriendInfo.FriendList;
+		
+		for (int i = 0; i < friendList.Count; i++)
+		{
+			global::UnityEngine.GameObject gameObject = global::UnityEngine.Object.Instantiate(global::UnityEngine.Resources.Load("Friends/FriendComponentMaintain")) as global::UnityEngine.GameObject;
+			gameObject.transform.parent = this.gameObject.transform;
+			gameObject.transform.localScale = global::UnityEngine.Vector3.one;
+			gameObject.transform.localPosition = new global::UnityEngine.Vector3(this.origentPos.x, this.origentPos.y - (float)i * this.offsetY, this.origentPos.z);
+			global::MaintainFriendComponent component = gameObject.GetComponent<global::MaintainFriendComponent>();
+			component.PlayerInfo = friendList[i];
+			this.CurrentGameObjectCompList.Add(component);
+		}
+	}
+}

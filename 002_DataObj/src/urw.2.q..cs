@@ -1,0 +1,88 @@
+using Common;
+using UnityEngine;
+/// <summary>
+/// Row in the friend maintenance list with a delete button.
+/// </summary>
+public class MaintainFriendComponent : global::UnityEngine.MonoBehaviour
+{
+	public global::UIButton DeleteBtn;
+	public global::UILabel NameLabel;
+	public global::UILabel ScoreLabel;
+	public global::UITexture PlayerImgTex;
+	public global::UISprite CarImg;
+	public global::UISprite CarEffect;
+	private global::DataObj.PlayerObj playerInfo;
+
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+	}
+
+	public global::DataObj.PlayerObj PlayerInfo
+	{
+		get
+		{
+			return this.playerInfo;
+		}
+
+		set
+		{
+			this.playerInfo = value;
+			string text = this.playerInfo.name;
+			this.NameLabel.text = text;
+			this.ScoreLabel.text = this.playerInfo.maxScore.ToString();
+			// The car image falls back to lastCarId. When neither id is set, the car image and its
+			// effect are hidden.
+			string text2 = this.playerInfo.maxScoreCarId;
+			if (string.IsNullOrEmpty(text2))
+			{
+				text2 = this.playerInfo.lastCarId;
+			}
+			if (string.IsNullOrEmpty(text2))
+			{
+				global::NGUITools.SetActive(this.CarImg.gameObject, false);
+				global::NGUITools.SetActive(this.CarEffect.gameObject, false);
+			}
+			else
+			{
+				this.CarImg.spriteName = text2;
+			}
+		}
+	}
+
+	public string PlayerId
+	{
+		get
+		{
+			return this.playerInfo._id;
+		}
+	}
+
+	/// <summary>
+	/// NGUI calls this on click. After a confirmed delete succeeds, the parent removes this row by
+	/// player id.
+	/// </summary>
+	private void OnDeleteBtnClick()
+	{
+		new global::ConfirmDialogPopup
+		{
+			Msg = "您确定要删除好友:" + this.playerInfo.name + "吗?",
+			OnOkClick = delegate
+			{
+				this.gameObject.transform.parent.SendMessage("ShowWaiting");
+				global::Common.RemoteClient.Instance.DeleteFriend(this.PlayerId, delegate(global::RemoteService.RemoteServiceResponseResult result)
+				{
+					this.gameObject.transform.parent.SendMessage("RemoveWaiting");
+					if (result.IsSuccess)
+					{
+						global::MessageBox.PopupMessage("好友删除成功");
+						this.gameObject.transform.parent.SendMessage("RemoveFriendOk", this.PlayerId);
+					}
+				});
+			}
+		}.Open();
+	}
+}

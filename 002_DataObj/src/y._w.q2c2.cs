@@ -1,0 +1,185 @@
+using System.Collections.Generic;
+using UnityEngine;
+/// <summary>
+/// Switches the shared FriendListPanel between recommended, pending request and search results, and
+/// animates the request button between two positions.
+/// </summary>
+public class FriendNewPanel : global::UnityEngine.MonoBehaviour
+{
+	public global::UIInput SearchInput;
+	public global::UIButton RecommondBtn;
+	public global::FriendRequestBtn RequestBtn;
+	public global::FriendListPanel FriendListPanel;
+	private global::UnityEngine.Vector3 upPos;
+	private global::UnityEngine.Vector3 downPos;
+	private string searchedName;
+	private global::System.Collections.Generic.IList<global::DataObj.PlayerObj> TmpList = new global::System.Collections.Generic.List<global::DataObj.PlayerObj>();
+
+	private void Awake()
+	{
+		// The editor positions of both buttons are saved once, and every later tween moves between
+		// these two points.
+		this.upPos = this.RecommondBtn.gameObject.transform.localPosition;
+		this.downPos = this.RequestBtn.gameObject.transform.localPosition;
+	}
+
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+	}
+
+	public void StartInit()
+	{
+		this.RefreshRequestNum();
+		this.DisplayRecommondFriend();
+		this.RecommondBtn.gameObject.SetActive(true);
+		this.RecommondBtn.gameObject.transform.localPosition = this.upPos;
+		this.RequestBtn.gameObject.transform.localPosition = this.downPos;
+		this.RequestBtn.Direct = global::FriendRequestBtn.DirectStatus.Down;
+	}
+
+	public void DisplayRecommondFriend()
+	{
+		this.FriendListPanel.ShowWaiting();
+		this.FriendListPanel.Status = global::FriendListPanel.ListStatus.Recommond;
+		this.FriendListPanel.ClearGameObject();
+		// Asks for 9 recommended players to match pageSize. The callback is ignored if this panel
+		// was destroyed or hidden while waiting.
+		global::Common.RemoteClient.Instance.QueryRecommendPlayer(9, delegate(global::System.Collections.Generic.IList<global::DataObj.PlayerObj> list)
+		{
+			if (null == this.gameObject || !this.gameObject.activeInHierarchy)
+			{
+				return;
+			}
+			this.FriendListPanel.RemoveWaiting();
+			this.FriendListPanel.DisplayList(list, false);
+		});
+	}
+
+	public void RefreshRequestNum()
+	{
+		this.RequestBtn.RequestNum = global::Common.GlobalData.FriendInfo.PendingFriendList.Count;
+		global::NavigationPanel.Instance.RefreshFriendRequest();
+	}
+
+	private void BackupList(global::System.Collections.Generic.IList<global::DataObj.PlayerObj> list)
+	{
+		// Keeps a copy of the recommended list so it can be shown again on return without another
+		// query. The copy is needed because DisplayList clears RecommandList when the status is
+		// Recommond.
+		this.TmpList.Clear();
+		foreach (global::DataObj.PlayerObj current in list)
+		{
+			this.TmpList.Add(current);
+		}
+	}
+
+	public void DisplayRequestFriend()
+	{
+		// The button collider is off during the tween so a second tap cannot start another tween.
+		// Each callback turns it back on.
+		this.RequestBtn.Enabled = false;
+		if (this.RequestBtn.Direct == global::FriendRequestBtn.DirectStatus.Down)
+		{
+			// The status is set before the tween so the old rows are removed at once. The request
+			// query starts only after the tween finishes.
+			this.FriendListPanel.Status = global::FriendListPanel.ListStatus.Requested;
+			global::NGUITools.SetActive(this.RecommondBtn.gameObject, false);
+			global::TweenPosition tweenPosition = this.RequestBtn.gameObject.AddComponent<global::TweenPosition>();
+			tweenPosition.from = this.downPos;
+			tweenPosition.to = this.upPos;
+			tweenPosition.method = global::UITweener.Method.BounceIn;
+			tweenPosition.duration = 0.2f;
+			tweenPosition.onFinished = delegate(global::UITweener tween)
+			{
+				this.RequestBtn.Enabled = true;
+				this.BackupList(this.FriendListPanel.RecommandList);
+				this.RequestBtn.gameObject.transform.localPosition = this.upPos;
+				this.RequestBtn.Direct = global::FriendRequestBtn.DirectStatus.Up;
+				this.FriendListPanel.ShowWaiting();
+				global::Common.RemoteClient.Instance.QueryFriendInfo(delegate(global::RemoteService.RemoteServiceResponseResult result)
+				{
+					this.FriendListPanel.RemoveWaiting();
+					this.FriendListPanel.DisplayList(global::Common.GlobalData.FriendInfo.PendingFriendList, false);
+					this.RefreshRequestNum();
+				});
+			};
+			tweenPosition.enabled = true;
+		}
+		else if (this.RequestBtn.Direct == global::FriendRequestBtn.DirectStatus.Up)
+		{
+			this.FriendListPanel.Status = global::FriendListPanel.ListStatus.Recommond;
+			global::NGUITools.SetActive(this.RecommondBtn.gameObject, true);
+			global::TweenPosition tweenPosition2 = this.RequestBtn.gameObject.AddComponent<global::TweenPosition>();
+			tweenPosition2.from = this.upPos;
+			tweenPosition2.to = this.downPos;
+			tweenPosition2.method = global::UITweener.Method.BounceIn;
+			tweenPosition2.duration = 0.2f;
+			tweenPosition2.onFinished = delegate(global::UITweener tween)
+			{
+				this.RequestBtn.Enabled = true;
+				this.RequestBtn.gameObject.transform.localPosition = this.downPos;
+				this.RequestBtn.Direct = global::FriendRequestBtn.DirectStatus.Down;
+				// Redisplays the saved copy, because the backed-up RecommandList was cleared while
+				// the pending list was shown.
+				this.FriendListPanel.DisplayList(this.TmpList, false);
+			};
+			tweenPosition2.enabled = true;
+		}
+	}
+
+	public void SearchFriend()
+	{
+		this.searchedName = this.SearchInput.text;
+		if (string.IsNullOrEmpty(this.searchedName))
+		{
+			global::MessageBox.PopupMessage("请输入好友名称");
+			return;
+		}
+		// When the request button is up it slides back down. The search does not wait for this
+		// tween.
+		if (this.RequestBtn.Direct == global::FriendRequestBtn.DirectStatus.Up)
+		{
+			global::NGUITools.SetActive(this.RecommondBtn.gameObject, true);
+			global::TweenPosition tweenPosition = this.RequestBtn.gameObject.AddComponent<global::TweenPosition>();
+			tweenPosition.from = this.upPos;
+			tweenPosition.to = this.downPos;
+			tweenPosition.method = global::UITweener.Method.BounceIn;
+			tweenPosition.duration = 0.3f;
+			tweenPosition.onFinished = delegate(global::UITweener tween)
+			{
+				this.RequestBtn.gameObject.transform.localPosition = this.downPos;
+				this.RequestBtn.Direct = global::FriendRequestBtn.DirectStatus.Down;
+			};
+			tweenPosition.enabled = true;
+		}
+		this.FriendListPanel.Status = global::FriendListPanel.ListStatus.Query;
+		this.FriendListPanel.SearchList.Clear();
+		this.FriendListPanel.ClearGameObject();
+		// Paging starts at 0, and OnDragUp advances currentPage from there.
+		this.SearchNextPageFriend(0);
+	}
+
+	public void SearchNextPageFriend(int page)
+	{
+		// The search is skipped while this panel is inactive, because the callback would fill a
+		// hidden list.
+		if (null == this.gameObject || !this.gameObject.activeInHierarchy)
+		{
+			return;
+		}
+		this.FriendListPanel.ShowWaiting();
+		global::Common.RemoteClient.Instance.SearchUserByName(this.searchedName, page, this.FriendListPanel.pageSize, delegate(global::System.Collections.Generic.IList<global::DataObj.PlayerObj> result)
+		{
+			this.FriendListPanel.RemoveWaiting();
+			this.FriendListPanel.DisplayList(result, true);
+		});
+	}
+
+	public void OnFriendManagementBtnClick()
+	{
+	}
+}
