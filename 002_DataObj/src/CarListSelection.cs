@@ -744,9 +744,9 @@ public class CarListSelection : MonoBehaviour {
         const int AccMax = 10;
 		// Normalized to fixed maximums: acceleration 10, speed 500, oil 30, weight 500. Example:
 		// MaxSpeed 250 gives a slider of 0.5.
-		SliderAcceleration.sliderValue = car.Acc / ((float)AccMax);
-		SliderBoxMaxSpeed.sliderValue = car.MaxSpeed / 500f;
-		SliderBoxOilVolume.sliderValue = car.Oil / 30f;
+		SliderAcceleration.sliderValue = (float)(car.Acc / ((float)AccMax));
+		SliderBoxMaxSpeed.sliderValue = (float)(car.MaxSpeed / 500f);
+		SliderBoxOilVolume.sliderValue = (float)(car.Oil / 30f);
 		SliderBoxWeight.sliderValue = car.Quality / 500f;
 
         // The badge uses the higher of the current and initial level, so a car that is not owned
@@ -755,9 +755,9 @@ public class CarListSelection : MonoBehaviour {
 
         if (isUpgradePanelOpened)
         {
-            SetPreviewSliderValue(SliderAcceleration, car.NextAcc / ((float)AccMax));
-            SetPreviewSliderValue(SliderBoxMaxSpeed, car.NextMaxSpeed / 500f);
-            SetPreviewSliderValue(SliderBoxOilVolume, car.NextOil / 30f);
+            SetPreviewSliderValue(SliderAcceleration, (float)(car.NextAcc / ((float)AccMax)));
+            SetPreviewSliderValue(SliderBoxMaxSpeed, (float)(car.NextMaxSpeed / 500f));
+            SetPreviewSliderValue(SliderBoxOilVolume, (float)(car.NextOil / 30f));
         }
         else 
         {

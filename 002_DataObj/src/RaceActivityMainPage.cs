@@ -2,14 +2,6 @@ using System;
 using DataObj;
 using UnityEngine;
 
-public enum RaceStatus {
-	NotStart,
-	OnBet,
-	OnRace,
-	WaitingReward,
-	FetchReward,
-	Unknow
-}
 public class RaceActivityMainPage : MonoBehaviour {
 	public delegate void OnCloseCallback();
 	public UILabel RaceTitle;

@@ -345,13 +345,13 @@ namespace CarControl
 
         public void ChkPlayerTail()
         {
-            int lane = this.player.GetLane();
+            int lane = player.GetLane();
             // Only cars in the player's lane or one lane beside it can become the tail car.
             if (this.currentLane != lane && this.currentLane != lane+1 && this.currentLane != lane-1)
             {
                 return;
             }
-            float distance = this.player.ZDistanceFromPlayer(this);
+            float distance = player.ZDistanceFromPlayer(this);
 
             if (distance > 0 && distance < tailThreshold)
             {
@@ -361,7 +361,7 @@ namespace CarControl
                 }
                 else
                 {
-                    float tailDistance = this.player.ZDistanceFromPlayer(this.player.tailNpc);
+                    float tailDistance = player.ZDistanceFromPlayer(player.tailNpc);
                     // Keeps the nearest car within tailThreshold ahead of the player as tailNpc.
                     player.tailNpc = tailDistance > distance ? this : player.tailNpc;
                 }
