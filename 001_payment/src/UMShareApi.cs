@@ -101,6 +101,12 @@ public class UMShareApi : MonoBehaviour
         TencentWeibo = 0x02,
         WechatSession = 0x04,
         WechatTimeline = 0x08,
+        // The names the pages use. QQ's platform is Tencent Weibo and QQ WeiXin is WeChat.
+        SINA_WEIBO = SinaWeibo,
+        QQ = TencentWeibo,
+        WxFriend = WechatSession,
+        UMShareWeiXin = WechatTimeline,
+        QQWEIXIN = WechatTimeline,
     }
 
     public delegate void OnShareComplete(UMShareResult result);

@@ -8,6 +8,9 @@ public class Constants
 
     public const int ENERGY_MAX = 6;
 
+    public const int PLAY_BTN_STATE_PLAY = 0;
+    public const int PLAY_BTN_STATE_PAUSE = 1;
+
     // 每级加速度+0.3;
     public const double CAR_ACC_INC = 0.3;
 

@@ -242,6 +242,7 @@ namespace CarControl
             DataObj.CarObj carObj = Common.GlobalData.getRoundData().carObj;
             Weight = carObj.Quality;
             maxVelocity = (float)(carObj.MaxSpeed / M2S);
+            horizonVelocity = InitHorizonVelocity;
             acceleration0 = (float)carObj.Acc;
             // The run starts at 70/M2S. initVelocity is then raised by 10/M2S so it sits above the
             // starting velocity; velocity itself keeps the lower value.

@@ -37,6 +37,8 @@ namespace Common
         public static List<SystemMsgObj> SystemMsgList = new List<SystemMsgObj>();
         public static bool NeedDisplayNotice = true;
         public static bool PopupOn = false;
+        public static float ZScale { get { return CarControl.PlayerControler.ZScale; } }
+        public static float NpcSpeed = 3f;
 
         public static bool IsMusicOn { get { return LocalConfigUtil.Instance.MusicSetting.Equals("1") ? true : false; } }
 

@@ -21,7 +21,7 @@ namespace DataObj
         public string driverId = string.Empty; // 记录驾驶的飞手
         public string compareDirverName = string.Empty;
         public CarObj carObj = null;
-        public string rateType = RateType_Normal;
+        public string rateType = GlobalData.IsOnPkStatus ? RateType_PK : RateType_Normal;
         public int hightScore = 0;
         public int playerCurrentRank = -1;
         public bool isRecordBroken = false;

@@ -1,0 +1,65 @@
+// Stand-in for the Java class com.eldavio.qihoo.Qihoo360Api behind Qihoo360Api: signs the local user in; pay answers unpaid unless a test set PayNextAsPaid.
+using System;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+namespace com.eldavio.qihoo
+{
+    /// <summary>
+    /// Answers through UnitySendMessage to the receiver the wrapper named. The authCode is the
+    /// local user's name, the same on every sign-in. PayNextAsPaid: only a test sets it; the next
+    /// pay then answers paid (errCode 0) and the switch falls back to false. Every other payment
+    /// answers unpaid.
+    /// </summary>
+    public class Qihoo360Api
+    {
+        public static bool PayNextAsPaid;
+
+        private string _receiver;
+
+        [ModuleInitializer]
+        internal static void Register()
+        {
+            AndroidJavaClass.Register("com.eldavio.qihoo.Qihoo360Api", new Qihoo360Api());
+        }
+
+        public void setReceiveGameobject(string name)
+        {
+            _receiver = name;
+        }
+
+        public void initSdk(bool isLandScape, string appName)
+        {
+            Engine.UnitySendMessage(_receiver, "OnInitFinished", "");
+        }
+
+        // There is no float bar to show and nothing to release.
+        public void showFloatBar()
+        {
+        }
+
+        public void destroySdk()
+        {
+        }
+
+        public void login(bool isBgTransparent)
+        {
+            Engine.UnitySendMessage(_receiver, "OnLoginFinished", "authCode#|#" + Environment.UserName);
+        }
+
+        public void switchAccount(bool isBgTransparent)
+        {
+            Engine.UnitySendMessage(_receiver, "OnSwitchAccountFinished", "authCode#|#" + Environment.UserName);
+        }
+
+        public void pay(string accessToken, string qihooUserId, int amount, int exchangeRate, string productName,
+            string productId, string notifyUrl, string appUserId, string appUserName, string appOrderId,
+            string appExt1, string appExt2)
+        {
+            bool paid = PayNextAsPaid;
+            PayNextAsPaid = false;
+            Engine.UnitySendMessage(_receiver, "OnPaymentFinished",
+                paid ? "errCode#|#0#|#errMsg#|#支付成功" : "errCode#|#-1#|#errMsg#|#用户取消支付");
+        }
+    }
+}
