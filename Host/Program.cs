@@ -105,6 +105,7 @@ namespace Host
         {
             string[] parts = rest.Split(new[] { ' ' }, 2);
             Component c = Find(typeName);
+            UICamera.currentCamera = UICamera.mainCamera;
             MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
                 .First(x => x.Name == parts[0] && x.GetParameters().Length == (parts.Length > 1 ? 1 : 0));
             object[] args = parts.Length > 1

@@ -8,7 +8,7 @@ namespace Host
 {
     /// <summary>
     /// What Unity's scene files would hold: each scene the game loads, as the root scripts it starts
-    /// with, on placeholder objects. One string per root object: the script types on the root,
+    /// with, on placeholder objects, beside the UI camera that every scene has. One string per root object: the script types on the root,
     /// then "Field=Type" for a script that sits on the object a root script's field points at.
     /// </summary>
     public static class SceneTable
@@ -44,6 +44,9 @@ namespace Host
                 }
                 roots = new[] { scene };
             }
+            GameObject camera = Engine.CreatePlaceholder("UI Root/Camera");
+            camera.AddComponent<Camera>();
+            camera.AddComponent<UICamera>();
             foreach (string root in roots)
             {
                 string[] parts = root.Split(' ');

@@ -1,17 +1,20 @@
-// Stand-in for the Java class com.eldavio.payment.unityalipayplugin.Alipay behind payment.alipay.Alipay: a payment answers unpaid unless a test set PayNextAsPaid.
+// Stand-in for the Java class com.eldavio.payment.unityalipayplugin.Alipay behind payment.alipay.Alipay: a payment answers unpaid unless a test set PayNext.
+using System;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 namespace com.eldavio.payment.unityalipayplugin
 {
     /// <summary>
     /// Answers through UnitySendMessage to "_alipay".paymentFinished, as the plug-in does.
-    /// PayNextAsPaid: only a test sets it; the next payment then answers paid and the switch falls
-    /// back to false. Every other payment answers unpaid (6001, cancelled).
+    /// PayNext: only a test sets it; the next payment calls it with the order number (out_trade_no,
+    /// where the test marks the order paid on the server) and answers paid when it returns true,
+    /// and the switch falls back to null. Every other payment answers unpaid (6001, cancelled).
     /// </summary>
     public class Alipay
     {
-        public static bool PayNextAsPaid;
+        public static Func<string, bool> PayNext;
 
         [ModuleInitializer]
         internal static void Register()
@@ -26,8 +29,9 @@ namespace com.eldavio.payment.unityalipayplugin
 
         public void payment(string orderInfo)
         {
-            bool paid = PayNextAsPaid;
-            PayNextAsPaid = false;
+            Func<string, bool> payNext = PayNext;
+            PayNext = null;
+            bool paid = payNext != null && payNext(Regex.Match(orderInfo, "out_trade_no=\"([^\"]*)\"").Groups[1].Value);
             Engine.UnitySendMessage("_alipay", "paymentFinished",
                 paid ? "success#|#true" : "success#|#false#|#errCode#|#6001#|#errMsg#|#用户取消支付");
         }

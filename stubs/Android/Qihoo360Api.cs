@@ -1,4 +1,4 @@
-// Stand-in for the Java class com.eldavio.qihoo.Qihoo360Api behind Qihoo360Api: signs the local user in; pay answers unpaid unless a test set PayNextAsPaid.
+// Stand-in for the Java class com.eldavio.qihoo.Qihoo360Api behind Qihoo360Api: signs the local user in; pay answers unpaid unless a test set PayNext.
 using System;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -7,13 +7,14 @@ namespace com.eldavio.qihoo
 {
     /// <summary>
     /// Answers through UnitySendMessage to the receiver the wrapper named. The authCode is the
-    /// local user's name, the same on every sign-in. PayNextAsPaid: only a test sets it; the next
-    /// pay then answers paid (errCode 0) and the switch falls back to false. Every other payment
-    /// answers unpaid.
+    /// local user's name, the same on every sign-in. PayNext: only a test sets it; the next pay
+    /// calls it with the order number (appOrderId, where the test marks the order paid on the
+    /// server) and answers paid (errCode 0) when it returns true, and the switch falls back to
+    /// null. Every other payment answers unpaid.
     /// </summary>
     public class Qihoo360Api
     {
-        public static bool PayNextAsPaid;
+        public static Func<string, bool> PayNext;
 
         private string _receiver;
 
@@ -56,8 +57,9 @@ namespace com.eldavio.qihoo
             string productId, string notifyUrl, string appUserId, string appUserName, string appOrderId,
             string appExt1, string appExt2)
         {
-            bool paid = PayNextAsPaid;
-            PayNextAsPaid = false;
+            Func<string, bool> payNext = PayNext;
+            PayNext = null;
+            bool paid = payNext != null && payNext(appOrderId);
             Engine.UnitySendMessage(_receiver, "OnPaymentFinished",
                 paid ? "errCode#|#0#|#errMsg#|#支付成功" : "errCode#|#-1#|#errMsg#|#用户取消支付");
         }

@@ -52,12 +52,13 @@ namespace Sns91
     /// <summary>
     /// As the native SDK does, each call answers later through UnitySendMessage to the "_sns91"
     /// object, whose receiver raises the event. The platform screens (centre, feedback, payment)
-    /// are left at once. PayNextAsPaid: only a test sets it; the next PayForItemAsyn then answers
-    /// paid and the switch falls back to false. Every other payment answers unpaid.
+    /// are left at once. PayNext: only a test sets it; the next PayForItemAsyn calls it with the
+    /// order number (where the test marks the order paid on the server) and answers paid when it
+    /// returns true, and the switch falls back to null. Every other payment answers unpaid.
     /// </summary>
     public class Sns91API : MonoBehaviour
     {
-        public static bool PayNextAsPaid;
+        public static Func<string, bool> PayNext;
 
         private const string Receiver = "_sns91";
         private static Sns91API _instance;
@@ -146,8 +147,9 @@ namespace Sns91
 
         public void PayForItemAsyn(string orderNum, string itemId, string name, int money, int originalMoney, int count, string desc)
         {
-            bool paid = PayNextAsPaid;
-            PayNextAsPaid = false;
+            Func<string, bool> payNext = PayNext;
+            PayNext = null;
+            bool paid = payNext != null && payNext(orderNum);
             Send("OnBuyFinished", (paid ? "1|" : "0|") + orderNum);
         }
 

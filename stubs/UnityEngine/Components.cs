@@ -14,7 +14,6 @@ namespace UnityEngine
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public Shader shader;
         public Color color = Color.white;
-        public Texture mainTexture;
         public Material(Shader shader) { this.shader = shader; }
         public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
     }
