@@ -1,7 +1,11 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Reflection;
+using Common;
+using RemoteService;
 using UnityEngine;
+using Xunit;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -38,10 +42,36 @@ namespace Game.Tests
             return Engine.RunUntil(condition, seconds);
         }
 
+        /// <summary>Runs a RemoteClient call to its reply.</summary>
+        protected static RemoteServiceResponseResult Call(Action<ResultHandler> call)
+        {
+            RemoteServiceResponseResult result = null;
+            call(r => result = r);
+            Assert.True(RunUntil(() => result != null));
+            return result;
+        }
+
+        /// <summary>Registers a new account through the game (which logs it in) and returns its login name.</summary>
+        protected static string NewAccount()
+        {
+            string name = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var param = new Dictionary<string, object> { { "loginName", name }, { "password", "secret1" } };
+            Assert.True(Call(h => RemoteClient.Instance.Register(param, h)).IsSuccess);
+            return name;
+        }
+
+        /// <summary>Loads a scene as the game does and lets its first frames run.</summary>
+        protected static void Load(string scene)
+        {
+            Application.LoadLevel(scene);
+            Engine.Run(0.5f);
+        }
+
         /// <summary>The Host's `send`: a click or other UI message.</summary>
         protected static void Send(string component, string method)
         {
             Host.Program.Send(component, method);
+            Engine.Step();
         }
 
         protected static void Set(string path, string text)

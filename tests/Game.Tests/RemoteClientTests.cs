@@ -9,23 +9,6 @@ namespace Game.Tests
     /// <summary>Issue 4: the RemoteService layer, through RemoteClient, on the game server stand-in.</summary>
     public class RemoteClientTests : GameTest
     {
-        static RemoteServiceResponseResult Call(Action<ResultHandler> call)
-        {
-            RemoteServiceResponseResult result = null;
-            call(r => result = r);
-            Assert.True(RunUntil(() => result != null));
-            return result;
-        }
-
-        /// <summary>Registers a new account through the game and returns its login name.</summary>
-        protected static string NewAccount()
-        {
-            string name = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            var param = new Dictionary<string, object> { { "loginName", name }, { "password", "secret1" } };
-            Assert.True(Call(h => RemoteClient.Instance.Register(param, h)).IsSuccess);
-            return name;
-        }
-
         [Fact]
         public void LoginFillsThePlayerAndFriendsAndAWrongPasswordFails()
         {
