@@ -135,7 +135,7 @@ namespace Host
             }
         }
 
-        /// <summary>`screen`: the scene's name and every active label, input and sprite with its path.</summary>
+        /// <summary>`screen`: the scene's name and every active label, input (not empty) and sprite with its path.</summary>
         public static string Screen()
         {
             var sb = new System.Text.StringBuilder("scene " + Application.loadedLevelName + "\n");
@@ -144,8 +144,8 @@ namespace Host
                 foreach (Component c in go.GetComponents<Component>())
                 {
                     string value = c is UILabel ? ((UILabel)c).text : c is UIInput ? ((UIInput)c).text
-                        : c is UISprite ? ((UISprite)c).spriteName : null;
-                    if (!string.IsNullOrEmpty(value))
+                        : c is UISprite ? ((UISprite)c).spriteName + "" : null;
+                    if (!string.IsNullOrEmpty(value) || c is UISprite)
                     {
                         sb.Append(c.GetType().Name).Append(' ').Append(PathOf(go.transform)).Append(": ").Append(value).Append('\n');
                     }

@@ -8,8 +8,11 @@ namespace Host
 {
     /// <summary>
     /// What Unity's scene files would hold: each scene the game loads, as the root scripts it starts
-    /// with, on placeholder objects, beside the UI camera that every scene has. One string per root object: the script types on the root,
-    /// then "Field=Type" for a script that sits on the object a root script's field points at.
+    /// with, on placeholder objects, beside the UI camera that every scene has. One string per root
+    /// object, its parts apart by spaces: "Type" a script on the root (the first part names the root);
+    /// "a/b=Type" a script on the root's child a/b, made before the root's scripts so that their
+    /// fields are wired to it; "field=Type" a script on the object a root script's field holds;
+    /// "field=@Root" the field holds an earlier root; "#Tag" the root has that tag and starts inactive.
     /// </summary>
     public static class SceneTable
     {
@@ -21,8 +24,13 @@ namespace Host
             { "EntryAndroid360", new[] { "QihooEntry GameInit" } },
             { "EntryAppStore", new[] { "AppStoreEntry" } },
             { "EntryPP", new[] { "SnsPPEntry" } },
-            { "Login", new[] { "LoginAndRigsterContontroller LoginGo=Login RegisterGo=RegisterPage" } },
-            { "Navigation", new[] { "NavigationPanel" } },
+            { "Login", new[] { "LoginAndRigsterContontroller LoginGo=Login RegisterGo/Account=ValidationComponent"
+                + " RegisterGo/Password=ValidationComponent RegisterGo/Password2=ValidationComponent RegisterGo=RegisterPage" } },
+            { "Navigation", new[] { "NavigationPanel SelectPageHandler friendBtn/Tips=TipMsgComponent infoBtn/Tips=TipMsgComponent"
+                + " infoBtn/GiftTips=UISprite pkBtn/Tips=TipMsgComponent titlePanel/TyreTime=TimeDown driverBtn=DriverBgHandler" } },
+            { "GamePage", new[] { "RoadChangeControler", "MainCamera #Gaming roadCtrl=@RoadChangeControler",
+                "GamePagePanel #Gaming PlaySwitchBtn/Play=UIButton PlaySwitchBtn/Pause=UIButton ViewSwitchBtn/A=UIButton ViewSwitchBtn/B=UIButton",
+                "LoadMainHandler mainCam=@MainCamera gamePanel=@GamePagePanel" } },
         };
 
         /// <summary>Registers the scene loader with the engine.</summary>
@@ -47,25 +55,61 @@ namespace Host
             GameObject camera = Engine.CreatePlaceholder("UI Root/Camera");
             camera.AddComponent<Camera>();
             camera.AddComponent<UICamera>();
+            var made = new Dictionary<string, GameObject>();
             foreach (string root in roots)
             {
                 string[] parts = root.Split(' ');
                 GameObject go = Engine.CreatePlaceholder(parts[0]);
+                go.SetActive(false);
+                made[parts[0]] = go;
+                foreach (string part in parts.Where(p => p.IndexOf('/') > 0 && p.IndexOf('/') < p.IndexOf('=')))
+                {
+                    Transform t = go.transform;
+                    foreach (string name in part.Substring(0, part.IndexOf('=')).Split('/'))
+                    {
+                        Transform child = t.Find(name);
+                        if (child == null)
+                        {
+                            child = Engine.CreatePlaceholder(name).transform;
+                            child.parent = t;
+                        }
+                        t = child;
+                    }
+                    t.gameObject.AddComponent(FindType(part.Substring(part.IndexOf('=') + 1)));
+                }
+                bool active = true;
                 foreach (string part in parts)
                 {
                     int eq = part.IndexOf('=');
-                    if (eq < 0)
+                    if (part.StartsWith("#"))
+                    {
+                        go.tag = part.Substring(1);
+                        active = false;
+                    }
+                    else if (eq < 0)
                     {
                         go.AddComponent(FindType(part));
-                        continue;
                     }
-                    GameObject target = FieldObject(go, part.Substring(0, eq));
-                    target.AddComponent(FindType(part.Substring(eq + 1)));
+                    else if (part[eq + 1] == '@')
+                    {
+                        SetField(go, part.Substring(0, eq), made[part.Substring(eq + 2)]);
+                    }
+                    else if (part.IndexOf('/') < 0)
+                    {
+                        object value = SetField(go, part.Substring(0, eq), null);
+                        GameObject target = value is Component ? ((Component)value).gameObject : (GameObject)value;
+                        target.AddComponent(FindType(part.Substring(eq + 1)));
+                    }
                 }
+                go.SetActive(active);
             }
         }
 
-        static GameObject FieldObject(GameObject go, string field)
+        /// <summary>
+        /// Returns what a root script's field holds; given another root, points the field at it
+        /// instead (at its component of the field's type) and drops the child made for the field.
+        /// </summary>
+        static object SetField(GameObject go, string field, GameObject other)
         {
             foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
             {
@@ -75,7 +119,17 @@ namespace Host
                     continue;
                 }
                 object value = f.GetValue(mb);
-                return value is Component ? ((Component)value).gameObject : (GameObject)value;
+                if (other == null)
+                {
+                    return value;
+                }
+                Component old = value as Component;
+                if (old != null && old.transform.parent == go.transform)
+                {
+                    UnityEngine.Object.DestroyImmediate(old.gameObject);
+                }
+                f.SetValue(mb, f.FieldType == typeof(GameObject) ? (object)other : other.GetComponent(f.FieldType));
+                return other;
             }
             throw new ArgumentException("No field " + field + " on " + go.name);
         }

@@ -82,7 +82,7 @@ public class PopupWindowBuyCup : PopupWindowConsume
 				// Default pays through Alipay.
 				case GlobalData.PlatformType.Default:
 						Waiting.Display ();
-						PaymentGateway.Payment (PaymentType.Alipay, _itemId.ToString (), PaymentResultHandler);
+						PaymentGateway.Payment (PaymentType.Alipay, _itemId.ToString (), PaymentResultHandler, PlayerId);
 						break;
 				case GlobalData.PlatformType.Platform91:
 						PaymentGateway.Payment (PaymentType.Sns91, _itemId, PaymentResultHandler);
@@ -90,22 +90,22 @@ public class PopupWindowBuyCup : PopupWindowConsume
 				case GlobalData.PlatformType.PlatformAppStore:
 						Debug.Log ("_item id is: " + _itemId);
 						Waiting.Display ();
-						PaymentGateway.Payment (PaymentType.AppStore, _itemId, PaymentResultHandler);
+						PaymentGateway.Payment (PaymentType.AppStore, _itemId, PaymentResultHandler, PlayerId);
 						break;
 				case GlobalData.PlatformType.PlatformChinaMobile:
 						Waiting.Display ();
-						PaymentGateway.Payment (PaymentType.CmGame, _itemId, PaymentResultHandler);
+						PaymentGateway.Payment (PaymentType.CmGame, _itemId, PaymentResultHandler, PlayerId);
 						break;
 						
 				case GlobalData.PlatformType.PlatformTongbu:
 						Waiting.Display ();
-						PaymentGateway.Payment (PaymentType.Tongbu, _itemId, PaymentResultHandler);
+						PaymentGateway.Payment (PaymentType.Tongbu, _itemId, PaymentResultHandler, PlayerId);
 						break;
 				case GlobalData.PlatformType.PlatformQihoo360:
-						PaymentGateway.Payment (PaymentType.Qihoo360, _itemId, PaymentResultHandler);
+						PaymentGateway.Payment (PaymentType.Qihoo360, _itemId, PaymentResultHandler, PlayerId);
 						break;
 				case GlobalData.PlatformType.PlatformMM:
-						PaymentGateway.Payment (PaymentType.MmGame, _itemId, PaymentResultHandler);
+						PaymentGateway.Payment (PaymentType.MmGame, _itemId, PaymentResultHandler, PlayerId);
 						break;
 				}
 		}

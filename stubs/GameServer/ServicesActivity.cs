@@ -304,7 +304,7 @@ namespace GameServer
         {
             string id = c.Str("itemId");
             var item = (id == null ? null : PayItem(id)) ?? throw new Fail("商品不存在");
-            var order = new Order { Num = nextOrder++, PlayerId = c.Me.Id, ItemId = id, Money = (int)Num(item["money"]), Cash = (int)Num(item["num"]) };
+            var order = new Order { Num = nextOrder++, PlayerId = c.Me.Id, ForId = c.Str("playerId"), ItemId = id, Money = (int)Num(item["money"]), Cash = (int)Num(item["num"]) };
             orders[order.Num] = order;
             return new JsonObject
             {
@@ -324,7 +324,7 @@ namespace GameServer
             if (!order.Credited)
             {
                 order.Credited = true;
-                c.Me.Cash += order.Cash;
+                (Find(order.ForId) ?? c.Me).Cash += order.Cash;
                 c.Me.TotalChargeAmt += order.Money;
                 c.Me.TodayTotalCharge += order.Money;
                 c.Me.MaxChargeOnce = Math.Max(c.Me.MaxChargeOnce, order.Money);

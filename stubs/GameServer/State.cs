@@ -98,7 +98,7 @@ namespace GameServer
     internal sealed class Order
     {
         public int Num, Money, Cash;
-        public string PlayerId, ItemId;
+        public string PlayerId, ItemId, ForId; // ForId: who gets the trophies (a friend, or null: the payer)
         public bool Paid, Credited;
     }
 

@@ -139,7 +139,8 @@ namespace UnityEngine
         }
 
         // A component added to a placeholder gets its public fields set as deserializing a prefab would: null strings,
-        // arrays and lists become empty, and Component/GameObject fields point to the child of that name (made if missing).
+        // lists become empty, arrays hold the children carrying their type, and Component/GameObject fields point to the
+        // child of that name (made if missing).
         internal static void Fill(Component c, int depth)
         {
             for (Type t = c.GetType(); t.Assembly != typeof(Object).Assembly; t = t.BaseType)
@@ -148,7 +149,7 @@ namespace UnityEngine
                     Type ft = f.FieldType;
                     if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || f.GetValue(c) != null) continue;
                     if (ft == typeof(string)) f.SetValue(c, "");
-                    else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsArray) f.SetValue(c, ChildArray(c, ft.GetElementType()));
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
                     else if (!f.IsDefined(typeof(HideInInspector)) && (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract))
                     {
@@ -158,6 +159,16 @@ namespace UnityEngine
                         f.SetValue(c, ft == typeof(GameObject) ? child : child.GetComponent(ft));
                     }
                 }
+        }
+
+        // An array of a component type is wired to the direct children that carry that type, in order (none: empty).
+        static Array ChildArray(Component c, Type element)
+        {
+            Component[] items = typeof(Component).IsAssignableFrom(element)
+                ? c.transform.children.Select(ch => ch.gameObject.Own(element)).Where(x => x is not null).ToArray() : new Component[0];
+            Array array = Array.CreateInstance(element, items.Length);
+            if (items.Length > 0) Array.Copy(items, array, items.Length);
+            return array;
         }
 
         // Awake and OnEnable/OnDisable for every script of the tree whose state changed.

@@ -9,6 +9,10 @@
 //   TypeName                       a script on the root (simple or full type name; the game's types first)
 //   Child <path>: TypeA, TypeB     a child that the code finds by name, with its scripts (none: "Child <path>");
 //                                  <path> may hold '/', e.g. "Child offset/BuyBtn: UIButton", making the parents too
+//   Set <path>.<field>: <target>   a script's field on the object at <path> points at the object at <target> (or the
+//                                  target's component of the field's type), as a wired reference outside the children;
+//                                  "." is the root, e.g. "Set tabs.managedPanel: ."; "null" leaves the field unwired;
+//                                  a string or number field takes the text itself, e.g. "Set Item1.ActivityId: ACTIVITY-1"
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -65,10 +69,12 @@ namespace UnityEngine
         {
             GameObject root = Engine.NewPlaceholder(name, null, 0, false);
             var scripts = new List<string>();
+            var links = new List<string>();
             foreach (string raw in File.ReadAllLines(file))
             {
                 string line = raw.Split('#')[0].Trim();
                 if (line.Length == 0) continue;
+                if (line.StartsWith("Set ")) { links.Add(line.Substring(4)); continue; }
                 if (!line.StartsWith("Child ")) { scripts.Add(line); continue; }
                 int colon = line.IndexOf(':');
                 Transform t = root.transform;
@@ -77,7 +83,31 @@ namespace UnityEngine
                 if (colon >= 0) AddScripts(t.gameObject, line.Substring(colon + 1).Split(','), file);
             }
             AddScripts(root, scripts, file);
+            foreach (string link in links) Link(root, link, file);
             return root;
+        }
+
+        static void Link(GameObject root, string line, string file)
+        {
+            string[] parts = line.Split(':');
+            string left = parts[0].Trim();
+            int dot = left.LastIndexOf('.');
+            Transform Path(string p) => p == "." || p == "" ? root.transform : root.transform.Find(p);
+            Transform owner = Path(left.Substring(0, dot)), target = Path(parts[1].Trim());
+            string field = left.Substring(dot + 1);
+            foreach (Component c in owner?.gameObject.components ?? new List<Component>())
+            {
+                var f = c.GetType().GetField(field);
+                if (f != null && (f.FieldType == typeof(string) || f.FieldType.IsPrimitive))
+                {
+                    f.SetValue(c, Convert.ChangeType(parts[1].Trim(), f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                    return;
+                }
+                if (f == null || target is null && parts[1].Trim() != "null") continue;
+                f.SetValue(c, target is null ? null : f.FieldType == typeof(GameObject) ? target.gameObject : target.gameObject.GetComponent(f.FieldType));
+                return;
+            }
+            Debug.LogError(file + ": cannot set " + line);
         }
 
         static void AddScripts(GameObject go, IEnumerable<string> names, string file)

@@ -23,6 +23,7 @@ namespace UnityEngine
             {
                 if (value == null) value = null; // a destroyed parent counts as none
                 if (ReferenceEquals(value, parentT)) return;
+                for (Transform t = value; t is not null; t = t.parentT) if (ReferenceEquals(t, this)) return; // Unity refuses a cycle
                 Vector3 p = position, s = lossyScale;
                 Quaternion r = rotation;
                 parentT?.children.Remove(this);

@@ -21,7 +21,12 @@ namespace CarControl
         /// Sideways speed of a lane change, in units per second.
         /// </summary>
         public float horizonVelocity = 3f;
-        public float Weight = 1;
+        /// <summary>
+        /// Mass in the units of CarObj.Quality, which the player's car takes in Start; a traffic car
+        /// weighs as much as the first car (quality 150), so a crash or a scrape between equals
+        /// behaves as DynamicHitChecker's formulas expect (a scrape takes accForce seconds).
+        /// </summary>
+        public float Weight = 150;
         public float tailThreshold = 5f;
         public bool canExplode = true;
 

@@ -1268,10 +1268,10 @@ namespace Common
             RemoteServiceManager.Instance.InvokeService(request);
         }
 
-        public void RegOrder(string itemId, ResultHandler handler)
+        public void RegOrder(string itemId, ResultHandler handler, string playerId = null)
         {
             var param = new Dictionary<String, object>() {
-                {"itemId", itemId}
+                {"itemId", itemId}, {"playerId", playerId}
             };
 
             var request = new RemoteServiceRequest(RegisterOrderServiceName, param, delegate(RemoteServiceResponseResult result) {

@@ -21,7 +21,8 @@ namespace Payment
         /// </summary>
         private static EventHandler<Sns91BuyFinishedEventArgs> _sns91BuyHandler;
 
-        public static void Payment(PaymentType type, string itemId, PaymentNotify callback)
+        /// <summary>The cups go to playerId (a friend's, from PopupWindowBuyCup) or, without one, to the player; 91 registers its own order for the player.</summary>
+        public static void Payment(PaymentType type, string itemId, PaymentNotify callback, string playerId = null)
         {
             // Sns91Client.Payment registers the order itself and allows one order at a time.
             if (type == PaymentType.Sns91)
@@ -82,7 +83,7 @@ namespace Payment
                         channel.Pay(orderNum, itemId, money, (paid, errorMessage) => onPaid(paid, 0, errorMessage));
                         break;
                 }
-            });
+            }, playerId);
         }
 
         private static void PaySns91(string itemId, PaymentNotify callback)

@@ -1,0 +1,360 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Common;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The Navigation scene's menu jobs (B: pages and title bar, C: cars and drivers, D: store), played
+    /// by a new player on the game server stand-in.
+    /// </summary>
+    public class MenuTests : GameTest
+    {
+        string user;
+
+        /// <summary>A new player enters the menu scene.</summary>
+        void Enter()
+        {
+            ConfigUtil.Instance.Init();
+            user = NewAccount();
+            Load("Navigation");
+            Assert.True(RunUntil(() => NavigationPanel.Instance != null && Find<MainPageHandler>() != null));
+        }
+
+        GameServer.PlayerState Me => Server.FindPlayer(user);
+
+        static T Find<T>() where T : Component
+        {
+            return Resources.FindObjectsOfTypeAll(typeof(T)).Cast<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
+        }
+
+        static T Find<T>(System.Func<T, bool> which) where T : Component
+        {
+            T found = Resources.FindObjectsOfTypeAll(typeof(T)).Cast<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy && which(c));
+            Assert.True(found != null, "no such " + typeof(T).Name + "\n" + Screen());
+            return found;
+        }
+
+        /// <summary>A click or other UI message on that object, then a frame.</summary>
+        static void Click(Component c, string method, object arg = null)
+        {
+            UICamera.currentCamera = UICamera.mainCamera;
+            if (arg == null)
+            {
+                c.SendMessage(method);
+            }
+            else
+            {
+                c.SendMessage(method, arg);
+            }
+            Engine.Step();
+        }
+
+        static void Ok()
+        {
+            Send("ConfirmDialog", "onOkBtnClicked");
+        }
+
+        static bool Shows(string text)
+        {
+            return Screen().Contains(": " + text + "\n");
+        }
+
+        static void WaitFor(string text)
+        {
+            Assert.True(RunUntil(() => Shows(text)), "not shown: " + text + "\n" + Screen());
+        }
+
+        /// <summary>The title bar shows the server's cups and coins.</summary>
+        void AssertTitle()
+        {
+            Assert.True(RunUntil(() => NavigationPanel.Instance.titlePanel.CoinLabel.text == Me.Coin.ToString()
+                && NavigationPanel.Instance.titlePanel.CupLabel.text == Me.Cash.ToString()),
+                "title " + NavigationPanel.Instance.titlePanel.CupLabel.text + "/" + NavigationPanel.Instance.titlePanel.CoinLabel.text);
+        }
+
+        /// <summary>Coins earned in a race, as the race end reports them.</summary>
+        static void Earn(int coins, int distance = 0)
+        {
+            Assert.True(Call(h => RemoteClient.Instance.FinishRaceNormal("CAR-1", coins, 0, distance, new Dictionary<string, object>(), h)).IsSuccess);
+        }
+
+        /// <summary>Cups bought with a payment that the test marks paid.</summary>
+        static void BuyCups()
+        {
+            var order = Call(h => RemoteClient.Instance.RegOrder("CASH-A1", h));
+            string num = ((IDictionary)order.Data).GetValue<string>("orderNum");
+            Assert.True(Server.MarkOrderPaid(num));
+            Assert.True(Call(h => RemoteClient.Instance.CheckOrder(num, h)).IsSuccess);
+        }
+
+        // ---- B: pages, title bar, user info ----
+
+        [Fact]
+        public void B1_MenuButtonsSwitchPagesAndDropPopups()
+        {
+            Enter();
+            Send("MainPageHandler", "OnStartBtnClick");
+            Assert.NotNull(Find<CarListSelection>());
+            Send("NavigationPanel", "DisplayStorePage");
+            Assert.NotNull(Find<ToolsPanel>());
+            Assert.Null(Find<CarListSelection>());
+            Send("TitlePanel", "AddCoinBtnClicked");
+            Assert.NotNull(Find<WindowStoreBuying>());
+            Send("NavigationPanel", "DisplayDriverPage");
+            Assert.NotNull(Find<DriverListPanel>());
+            Assert.Null(Find<WindowStoreBuying>());
+            Assert.Null(Find<ToolsPanel>());
+            Send("TitlePanel", "GoHome");
+            Assert.NotNull(Find<MainPageHandler>());
+            Assert.Null(Find<DriverListPanel>());
+        }
+
+        [Fact]
+        public void B2_TitleBarShowsServerMoneyAndTyres()
+        {
+            Enter();
+            AssertTitle();
+            Send("MainPageHandler", "OnStartBtnClick");
+            Assert.True(RunUntil(() => Shows("X" + Me.Energy)));
+        }
+
+        [Fact]
+        public void B3_UserInfoPageShowsThePlayer()
+        {
+            Enter();
+            Earn(100, 1234);
+            Send("NavigationPanel", "DisplayUserInfoPage");
+            var page = Find<UserInfoPage>();
+            Assert.Equal("游戏Id: " + Me.Id, page.LabelGameId.text);
+            Assert.Equal("玩家昵称: " + Me.Name, page.LabelPlayerName.text);
+            Assert.True(RunUntil(() => page.LabelTotalDistance.text == "累计赛车距离: 1234"));
+        }
+
+        // ---- C: cars and drivers ----
+
+        [Fact]
+        public void C1_BrowseOwnedCarsAndCarsForSale()
+        {
+            Enter();
+            Send("MainPageHandler", "OnStartBtnClick");
+            var page = Find<CarListSelection>();
+            Assert.True(page.StartNormalBtn.activeInHierarchy);
+            Click(page.tabBtnColl.transform.Find("StoreBtnTab"), "OnClick");
+            Assert.Equal("20000", page.unLockCarBtn.GetComponent<UnlockCarBtn>().MoneyNum.text);
+            Assert.True(page.unLockCarBtn.GetComponent<UnlockCarBtn>().CoinIcon.gameObject.activeSelf);
+            Send("CarListSelection", "OnRightClick");
+            Assert.Equal("60", page.unLockCarBtn.GetComponent<UnlockCarBtn>().MoneyNum.text);
+            Assert.True(page.unLockCarBtn.GetComponent<UnlockCarBtn>().CashIcon.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void C2_BuyACarWithCoins()
+        {
+            Enter();
+            Earn(20000);
+            Send("MainPageHandler", "OnStartBtnClick");
+            var page = Find<CarListSelection>();
+            Click(page.tabBtnColl.transform.Find("StoreBtnTab"), "OnClick");
+            Send("CarListSelection", "BuyCar");
+            Assert.True(RunUntil(() => Me.Cars.ContainsKey("CAR-2")));
+            Assert.Equal(5000, Me.Coin);
+            AssertTitle();
+            Assert.True(RunUntil(() => page.StartNormalBtn.activeInHierarchy));
+            Assert.Equal("CAR-2", GlobalData.Player.lastCarId);
+        }
+
+        [Fact]
+        public void C3_UpgradeAcceleration()
+        {
+            Enter();
+            Send("MainPageHandler", "OnStartBtnClick");
+            Send("SelectionButton", "OnSelected");
+            var panel = Find<UpgradePanel>();
+            Assert.Equal("1500", panel.AcceleratePanel._coinNum.text);
+            Send("UpgradePanel", "UpgradeCarAccelerate");
+            Assert.True(RunUntil(() => panel.AcceleratePanel._coinNum.text == "2000"));
+            Assert.Equal(3500, Me.Coin);
+            AssertTitle();
+        }
+
+        [Fact]
+        public void C4_UpgradeTheCarLevelWhenEveryOptionIsMaxed()
+        {
+            Enter();
+            Earn(20000);
+            Send("MainPageHandler", "OnStartBtnClick");
+            var page = Find<CarListSelection>();
+            Send("SelectionButton", "OnSelected");
+            var panel = Find<UpgradePanel>();
+            foreach (string option in new[] { "UpgradeCarAccelerate", "UpgradeCarMaxSpeed", "UpgradeCarOilVolume" })
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    int coin = Me.Coin;
+                    Click(panel, option);
+                    Assert.True(RunUntil(() => Me.Coin < coin && GlobalData.Player.coin == Me.Coin));
+                    Engine.Step();
+                }
+            }
+            Assert.True(page.UpgradeCarLvBtn.activeInHierarchy);
+            Send("CarListSelection", "UpgradeCarLevel");
+            WaitFor("碉堡了,我的赛车又升级啦！\n要和好友分享这开心一刻吗?");
+            Assert.Equal(2, (int)Me.Cars["CAR-1"]["level"]);
+            Assert.Equal(25000 - 18900 - 5000, Me.Coin);
+            AssertTitle();
+        }
+
+        [Fact]
+        public void C5_HireADriver()
+        {
+            Enter();
+            Send("NavigationPanel", "DisplayDriverPage");
+            Assert.True(RunUntil(() => Find<DriverInfoComponent>() != null));
+            Click(Find<DriverInfoComponent>(d => d.driverName.text == "小美"), "OnUnlockBtnClick");
+            WaitFor("雇佣成功");
+            Assert.Contains("DRV-2", Me.DriverIds);
+            Assert.Equal(0, Me.Cash);
+            AssertTitle();
+        }
+
+        [Fact]
+        public void C6_ChangeTheWorkingDriver()
+        {
+            Enter();
+            Assert.True(Call(h => RemoteClient.Instance.BuyDriver("DRV-2", h)).IsSuccess);
+            Send("NavigationPanel", "DisplayDriverPage");
+            Assert.True(RunUntil(() => Find<DriverInfoComponent>() != null));
+            var first = Find<DriverInfoComponent>(d => d.driverName.text == "阿杰");
+            var second = Find<DriverInfoComponent>(d => d.driverName.text == "小美");
+            Click(second, "OnFreeBtnClick");
+            Assert.True(RunUntil(() => second.driverWorkingBtn.gameObject.activeSelf));
+            Assert.Equal("DRV-2", (string)Me.Data["currDriverId"]);
+            Assert.True(first.driverFreeBtn.gameObject.activeSelf);
+            Assert.False(first.driverWorkingBtn.gameObject.activeSelf);
+        }
+
+        // ---- D: store ----
+
+        [Fact]
+        public void D1_BuyAToolOnTheStorePage()
+        {
+            Enter();
+            Send("NavigationPanel", "DisplayStorePage");
+            Send("ToolsPanel", "OnBuyBtnClicked");
+            WaitFor("购买成功!");
+            Assert.Equal(1, Me.Items["ITEM-1"]);
+            Assert.Equal(4500, Me.Coin);
+            AssertTitle();
+            Assert.Equal("1", Find<ToolsInfoBtn>(b => b.ItemId == "ITEM-1").numComp.text);
+        }
+
+        [Fact]
+        public void D2_BuyAToolBeforeARace()
+        {
+            Enter();
+            Send("MainPageHandler", "OnStartBtnClick");
+            Send("CarListSelection", "OnStartBtnClick");
+            Assert.True(RunUntil(() => Find<StoreToolItem>() != null));
+            var item = Find<StoreToolItem>(i => i.ItemInfo != null && i.ItemInfo.GetValue<string>("id") == "ITEM-2");
+            Click(item, "OnBuyBtnClick");
+            WaitFor("购买成功!");
+            Assert.Equal(1, Me.Items["ITEM-2"]);
+            Assert.Equal("1", item.LabelNum.text);
+            Assert.True(item.GoNum.activeSelf);
+            AssertTitle();
+        }
+
+        [Fact]
+        public void D3_StoreBuyingWindowBuysTyres()
+        {
+            Enter();
+            Send("TitlePanel", "AddTyreBtnClick");
+            Assert.True(RunUntil(() => Find<StoreBuyingItem>() != null));
+            Assert.Equal("购买轮胎", Find<StoreContent>().LabelTitle.text);
+            Click(Find<StoreBuyingItem>(), "OnClick");
+            WaitFor("你确定要购买2个轮胎吗？");
+            Ok();
+            WaitFor("购买成功!");
+            Assert.Equal(18, Me.Cash);
+            Assert.Equal(8, Me.Energy);
+            AssertTitle();
+        }
+
+        [Fact]
+        public void D4_BuyTyresFromTheMainPage()
+        {
+            Enter();
+            Send("MainPageHandler", "OnBuyTyreBtnClick");
+            Assert.True(RunUntil(() => Find<StoreItem>() != null));
+            Click(Find<StoreItem>(i => i.ItemID == "TYRE-1"), "OnClick");
+            WaitFor("你确定要购买这组轮胎吗？");
+            Ok();
+            WaitFor("购买成功!");
+            Assert.Equal(18, Me.Cash);
+            Assert.Equal(8, Me.Energy);
+            AssertTitle();
+        }
+
+        [Fact]
+        public void D5_ExchangeCupsForCoins()
+        {
+            Enter();
+            Send("NavigationPanel", "DisplayStorePage");
+            Send("StoreHandler", "DisplayAddCoin");
+            Assert.True(RunUntil(() => Find<StoreItem>() != null));
+            Click(Find<StoreItem>(i => i.ItemID == "COIN-1"), "OnClick");
+            WaitFor("您确定要兑换这组金币吗？");
+            Ok();
+            WaitFor("购买成功!");
+            Assert.Equal(15, Me.Cash);
+            Assert.Equal(10000, Me.Coin);
+            AssertTitle();
+        }
+
+        [Fact]
+        public void D6_BuyAnActivityBundle()
+        {
+            Enter();
+            BuyCups();
+            Send("NavigationPanel", "DisplayActivityWindow");
+            Click(Find<ActivityItem>(a => a.ActivityId == "ACTIVITY-1"), "OnClick");
+            WaitFor("您确定要购买这组礼包吗?");
+            Ok();
+            WaitFor("购买新手礼包成功");
+            Assert.Equal(370, Me.Cash);
+            Assert.True(Me.Cars.ContainsKey("CAR-2"));
+            Assert.Contains("DRV-2", Me.DriverIds);
+            Assert.Equal(1, Me.Items["ITEM-1"]);
+            AssertTitle();
+        }
+
+        [Fact]
+        public void D7_ExchangeSnsPointsForAnItem()
+        {
+            string[] friends = { NewAccount(), NewAccount() };
+            Enter();
+            foreach (string friend in friends)
+            {
+                string id = Server.FindPlayer(friend).Id;
+                Assert.True(Call(h => RemoteClient.Instance.Login(friend, "secret1", h)).IsSuccess);
+                Assert.True(Call(h => RemoteClient.Instance.AddFriend(Me.Id, h)).IsSuccess);
+                Assert.True(Call(h => RemoteClient.Instance.Login(user, "secret1", h)).IsSuccess);
+                Assert.True(Call(h => RemoteClient.Instance.AddFriend(id, h)).IsSuccess);
+                Assert.True(Call(h => RemoteClient.Instance.GiveEnergy(id, h)).IsSuccess);
+            }
+            Assert.Equal(20, Me.SnsPoint);
+            Send("NavigationPanel", "DisplayInteractiveWindow");
+            Click(Find<TabButton>(t => t.name == "ButtonInteract"), "OnClick");
+            WaitFor("当前累计积分为: 20");
+            Click(Find<GiftComp>(g => g.LabelInfo.text == "起步加速x1"), "OnClick");
+            WaitFor("兑换成功");
+            Assert.Equal(0, Me.SnsPoint);
+            Assert.Equal(1, Me.Items["ITEM-2"]);
+            WaitFor("当前累计积分为: 0");
+        }
+    }
+}

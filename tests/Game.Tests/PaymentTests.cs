@@ -1,0 +1,301 @@
+using System;
+using System.Linq;
+using BillingSdk;
+using Common;
+using UnityEngine;
+using Xunit;
+using AlipayPlugin = com.eldavio.payment.unityalipayplugin.Alipay;
+using QihooPlugin = com.eldavio.qihoo.Qihoo360Api;
+
+namespace Game.Tests
+{
+    /// <summary>Issue 7: platform sign-in, payment, share and the platform centre.</summary>
+    public class PaymentTests : GameTest, IDisposable
+    {
+        static readonly string LocalUser = Environment.UserName;
+
+        public PaymentTests()
+        {
+            ConfigUtil.Instance.Init();
+        }
+
+        /// <summary>The platform entries leave their platform, login service and order check behind them.</summary>
+        public void Dispose()
+        {
+            GlobalData.PLATFORM = GlobalData.PlatformType.Default;
+            RemoteClient.LoginServiceName = "User.login_";
+            RemoteClient.CheckOrderServiceName = "Payment.chkOrder";
+            AlipayPlugin.PayNext = null;
+            QihooPlugin.PayNext = null;
+            Sns91.Sns91API.PayNext = null;
+            Channel.AppStore.PayNext = Channel.ChinaMobile.PayNext = Channel.Mm.PayNext = Channel.Tongbu.PayNext = null;
+        }
+
+        static bool Shows(string text)
+        {
+            return Screen().Contains(": " + text + "\n");
+        }
+
+        static bool InScene(string scene)
+        {
+            return Application.loadedLevelName == scene;
+        }
+
+        /// <summary>Signs a new account in on that platform and opens the menu.</summary>
+        static string EnterNavigation(GlobalData.PlatformType platform)
+        {
+            string name = NewAccount();
+            GlobalData.PLATFORM = platform;
+            Load("Navigation");
+            return name;
+        }
+
+        /// <summary>Opens the cup window with the menu's "add cup" button and confirms the first pack (60 cups).</summary>
+        static void BuyFirstCupPack()
+        {
+            Send("SelectPageHandler", "DisplayAddCup");
+            Send("StoreItem", "OnClick");
+            Send("ConfirmDialog", "onOkBtnClicked");
+        }
+
+        static void Enter360()
+        {
+            Load("EntryAndroid360");
+            Assert.True(RunUntil(() => NGUITools.FindActive<QihooEntry>().First().ExpressBtn.isEnabled));
+        }
+
+        // A6
+        [Fact]
+        public void The360PpAnd91EntriesSignInAndReachNavigation()
+        {
+            Enter360();
+            Send("QihooEntry", "OnEnterGameExpressClick");
+            Assert.True(RunUntil(() => InScene("Navigation")));
+            Assert.Equal(Server.FindPlayer("360:" + LocalUser).Id, GlobalData.Player._id);
+
+            Load("EntryPP");
+            Send("SnsPPEntry", "OnClick");
+            Assert.True(RunUntil(() => InScene("Navigation")));
+            Assert.Equal("pp:" + LocalUser, GlobalData.Player._id);
+            Assert.NotNull(Server.FindPlayer("pp:" + LocalUser));
+
+            Load("Sns91Entry");
+            Assert.True(RunUntil(() => InScene("Navigation")));
+            Assert.Equal("91:" + LocalUser, GlobalData.Player._id);
+            Assert.NotNull(Server.FindPlayer("91:" + LocalUser));
+        }
+
+        [Fact]
+        public void PlatformSignInFailuresShowTheirMessagesAndStayOnTheEntry()
+        {
+            Enter360();
+            // The 360 SDK answers without an auth code.
+            Engine.UnitySendMessage("_qihoo360", "OnLoginFinished", "errCode#|#-1");
+            Send("QihooEntry", "OnEnterGameExpressClick");
+            Assert.True(RunUntil(() => Shows("360登录失败"), 3));
+
+            Server.Unreachable = true;
+            Send("QihooEntry", "OnEnterGameExpressClick");
+            Assert.True(RunUntil(() => Screen().Contains(": 登录失败("), 10));
+            Assert.True(InScene("EntryAndroid360"));
+
+            Load("EntryPP");
+            Send("SnsPPEntry", "OnClick");
+            Assert.True(RunUntil(() => Screen().Contains("MessagePopup"), 10));
+            Assert.True(InScene("EntryPP"));
+        }
+
+        // K1
+        [Theory]
+        [InlineData(GlobalData.PlatformType.Default)]
+        [InlineData(GlobalData.PlatformType.PlatformAppStore)]
+        [InlineData(GlobalData.PlatformType.PlatformChinaMobile)]
+        [InlineData(GlobalData.PlatformType.PlatformMM)]
+        [InlineData(GlobalData.PlatformType.PlatformTongbu)]
+        [InlineData(GlobalData.PlatformType.PlatformQihoo360)]
+        public void BuyingCupsIsUnpaidUntilTheChannelPaysThenTheCupsArrive(GlobalData.PlatformType platform)
+        {
+            string name = EnterNavigation(platform);
+            int cash = Server.FindPlayer(name).Cash;
+
+            BuyFirstCupPack();
+            Assert.True(RunUntil(() => Shows("用户取消支付")));
+            Assert.Equal(cash, Server.FindPlayer(name).Cash);
+
+            Func<string, bool> pay = o => Server.MarkOrderPaid(o);
+            switch (platform)
+            {
+                case GlobalData.PlatformType.Default: AlipayPlugin.PayNext = pay; break;
+                case GlobalData.PlatformType.PlatformAppStore: Channel.AppStore.PayNext = pay; break;
+                case GlobalData.PlatformType.PlatformChinaMobile: Channel.ChinaMobile.PayNext = pay; break;
+                case GlobalData.PlatformType.PlatformMM: Channel.Mm.PayNext = pay; break;
+                case GlobalData.PlatformType.PlatformTongbu: Channel.Tongbu.PayNext = pay; break;
+                case GlobalData.PlatformType.PlatformQihoo360: QihooPlugin.PayNext = pay; break;
+            }
+            BuyFirstCupPack();
+            Assert.True(RunUntil(() => Shows("支付成功!")));
+            Assert.Equal(cash + 60, Server.FindPlayer(name).Cash);
+            Assert.Equal(cash + 60, GlobalData.Player.cash);
+        }
+
+        [Fact]
+        public void PpHasNoPaymentAndAnUnpaidOrderIsNeverCredited()
+        {
+            string name = EnterNavigation(GlobalData.PlatformType.PlatformPP);
+            BuyFirstCupPack();
+            Assert.True(Shows("支付功能未开放，敬请期待!"));
+
+            // The channel says paid but the order was never marked paid: the server's check refuses it.
+            GlobalData.PLATFORM = GlobalData.PlatformType.PlatformTongbu;
+            Channel.Tongbu.PayNext = o => true;
+            int cash = Server.FindPlayer(name).Cash;
+            BuyFirstCupPack();
+            Assert.True(RunUntil(() => Shows("订单验证失败")));
+            Assert.Equal(cash, Server.FindPlayer(name).Cash);
+        }
+
+        // K2
+        [Fact]
+        public void TheChinaMobilePackageWindowPaysTheChosenPackage()
+        {
+            string name = EnterNavigation(GlobalData.PlatformType.PlatformChinaMobile);
+            int cash = Server.FindPlayer(name).Cash;
+            NavigationPanel.Instance.DisplayCupPaymentPage();
+            Engine.Step();
+            Engine.Step();
+            Assert.True(Shows("话费支付"));
+            Assert.Equal(4, NGUITools.FindActive<PaymentItem>().Length);
+
+            Send("PaymentItem", "OnClick");
+            Channel.ChinaMobile.PayNext = o => Server.MarkOrderPaid(o);
+            Send("WindowPayment", "OnPaymentBtnClick");
+            Assert.True(RunUntil(() => Shows("支付成功!")));
+            Assert.Equal(cash + 20, Server.FindPlayer(name).Cash);
+        }
+
+        // K3
+        [Fact]
+        public void TheRechargePromoShowsForHighScoresAndPays()
+        {
+            string name = EnterNavigation(GlobalData.PlatformType.Default);
+            int cash = Server.FindPlayer(name).Cash;
+            PaymentActivityPanel.Display();
+            Assert.Empty(NGUITools.FindActive<PaymentActivityPanel>());
+
+            // The day's notice, if it shows, is closed first.
+            if (RunUntil(() => NGUITools.FindActive<PopupWindowSysNotice>().Length > 0, 2))
+            {
+                Send("PopupWindowSysNotice", "OnCloseBtnClick");
+            }
+            GlobalData.Player.maxScore = 60000;
+            for (int i = 0; i < 80 && !GlobalData.PopupOn; i++)
+            {
+                PaymentActivityPanel.Display();
+            }
+            Engine.Step();
+            Assert.Single(NGUITools.FindActive<PaymentActivityPanel>());
+
+            AlipayPlugin.PayNext = o => Server.MarkOrderPaid(o);
+            Send("PaymentActivityPanel", "OnPaymentBtnClick");
+            Assert.True(RunUntil(() => Shows("支付成功!")));
+            Assert.True(Server.FindPlayer(name).Cash > cash);
+            Assert.Equal("true", LocalConfigUtil.Instance.GetConfigValue("alreadypay"));
+
+            Assert.True(RunUntil(() => NGUITools.FindActive<PaymentActivityPanel>().Length == 0, 3));
+        }
+
+        static UseItemBtn Offer()
+        {
+            return NGUITools.FindActive<UseItemBtn>().FirstOrDefault();
+        }
+
+        // K4
+        [Fact]
+        public void TheInRaceTopUpBuysCupsThenSpendsThemOnOil()
+        {
+            string name = NewAccount();
+            Assert.True(Call(h => RemoteClient.Instance.BuyDriver("DRV-2", h)).IsSuccess);
+            Assert.Equal(0, Server.FindPlayer(name).Cash);
+            Load("Navigation");
+            Send("NavigationPanel", "DisplayLoadingGamePage");
+            Assert.True(RunUntil(() => InScene("GamePage") && CarControl.BaseCar.player != null, 10));
+
+            // Out of oil: the coin tank first, then the cup tank.
+            Assert.True(RunUntil(() => Offer() != null, 30));
+            if (Offer().Type == 0)
+            {
+                Send("UseItemBtn", "OnClick");
+                Assert.True(RunUntil(() => Offer() != null && Offer().Type == 1, 30));
+            }
+            Send("UseItemBtn", "OnClick");
+            Assert.True(Shows("奖杯不足, 是否花费6元购买60奖杯"));
+
+            AlipayPlugin.PayNext = o => Server.MarkOrderPaid(o);
+            Send("ConfirmDialog", "onOkBtnClicked");
+            Assert.True(RunUntil(() => Shows("支付成功!")));
+            Assert.True(RunUntil(() => Server.FindPlayer(name).Cash == 60 - GlobalUtils.GetAddOilCashCost(), 5));
+            Assert.False(CarControl.MainCamera.Pause);
+        }
+
+        // K5
+        [Fact]
+        public void The91OrderFlowTakesOneOrderAtATime()
+        {
+            Load("Sns91Entry");
+            Assert.True(RunUntil(() => InScene("Navigation")));
+            string name = "91:" + LocalUser;
+            int cash = Server.FindPlayer(name).Cash;
+
+            // While the first order waits on the 91 pay screen, a second one is refused.
+            Sns91.Sns91API.PayNext = o =>
+            {
+                Sns91.Sns91API.PayNext = p => Server.MarkOrderPaid(p);
+                Sns91Client.Instance.Payment("CASH-1");
+                return Server.MarkOrderPaid(o);
+            };
+            BuyFirstCupPack();
+            Assert.True(RunUntil(() => Shows("支付成功!")));
+            Engine.Run(0.5f);
+            Assert.Equal(cash + 60, Server.FindPlayer(name).Cash);
+            Assert.NotNull(Sns91.Sns91API.PayNext);
+
+            // Once it is settled the next order goes through.
+            BuyFirstCupPack();
+            Assert.True(RunUntil(() => Server.FindPlayer(name).Cash == cash + 120));
+        }
+
+        // H6
+        [Fact]
+        public void SharingFromTheSpreadPanelReportsTheResult()
+        {
+            Load("EntryAndroidNormal");
+            Assert.True(RunUntil(() => NGUITools.FindActive<AndroidNormalEntry>().First().ExpressBtn.isEnabled));
+            Send("AndroidNormalEntry", "OnEnterGameExpressClick");
+            Assert.True(RunUntil(() => InScene("Navigation")));
+
+            Send("NavigationPanel", "DisplayInteractiveWindow");
+            Engine.Step();
+            Send("MySpreadPanel", "OnSinaWeiboShareBtnClick");
+            Assert.True(RunUntil(() => Shows("分享成功"), 3));
+        }
+
+        // M2
+        [Fact]
+        public void ThePlatformCentreAndFeedbackReturnToTheGameSignedIn()
+        {
+            Load("Sns91Entry");
+            Assert.True(RunUntil(() => InScene("Navigation")));
+            string id = GlobalData.Player._id;
+
+            Send("NavigationPanel", "DisplaySettingPage");
+            Send("PopupWindowSetting", "OnPlatformBtnClick");
+            Send("PopupWindowSetting", "OnIssueFeedback");
+            Engine.Run(0.5f);
+
+            Assert.True(Sns91.Sns91API.Instance.IsLogined);
+            Assert.True(InScene("Navigation"));
+            Assert.Equal(id, GlobalData.Player._id);
+            Assert.DoesNotContain(Engine.Errors, e => e.Contains("Sns91"));
+        }
+    }
+}

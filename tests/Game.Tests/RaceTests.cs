@@ -1,0 +1,312 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using CarControl;
+using Common;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Issue 6: the race (E1-E4), the trial race (A5) and the lane, scraping and bumper rules.</summary>
+    public class RaceTests : GameTest
+    {
+        public RaceTests()
+        {
+            Fresh();
+        }
+
+        /// <summary>The static state a new start of the game begins with.</summary>
+        static void Fresh()
+        {
+            GlobalData.IsOnTrail = false;
+            typeof(GlobalData).GetField("roundData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(DailyTask).GetField("isPlaying", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        }
+
+        static T Find<T>() where T : Component
+        {
+            return (T)Host.Program.Find(typeof(T).Name);
+        }
+
+        static bool Active<T>() where T : Component
+        {
+            return Engine.AllGameObjects().Any(go => go.activeInHierarchy && go.GetComponent<T>() != null);
+        }
+
+        static PlayerControler Car
+        {
+            get { return BaseCar.player; }
+        }
+
+        /// <summary>The logged-in player goes from the menu into a race and waits for the countdown to end.</summary>
+        static void Race()
+        {
+            Load("Navigation");
+            Send("NavigationPanel", "DisplayLoadingGamePage");
+            Assert.True(RunUntil(() => Application.loadedLevelName == "GamePage" && Car != null && Car.velocity > 12, 10),
+                Application.loadedLevelName + " " + Time.timeScale + " " + (Car != null) + " " + string.Join("\n", Engine.Errors.Select(e => e.Split('\n')[0] + e.Split('\n').Skip(1).FirstOrDefault())));
+        }
+
+        static string StartRace()
+        {
+            string name = NewAccount();
+            Race();
+            return name;
+        }
+
+        static int Int(string name, string key)
+        {
+            return (int)Server.FindPlayer(name).Data[key];
+        }
+
+        /// <summary>Drives until the oil is gone, the car has stopped and the daily task window is up.</summary>
+        static void DriveToTheEnd(Action eachFrame = null)
+        {
+            Assert.True(RunUntil(() =>
+            {
+                if (eachFrame != null)
+                {
+                    eachFrame();
+                }
+                return Active<DailyTask>();
+            }, 20));
+        }
+
+        static int Lane(float x)
+        {
+            return (int)(x / 2);
+        }
+
+        [Fact]
+        public void E1_ARaceStartsAfterCarStartRaceAndSpendsATyre()
+        {
+            string name = NewAccount();
+            int energy = Server.FindPlayer(name).Energy;
+            Race();
+
+            Assert.Equal(energy - 1, Server.FindPlayer(name).Energy);
+            Assert.Equal(5f, Car.position.x);
+            Assert.Equal("CAR-1", GlobalData.getRoundData().carId);
+            Assert.NotEqual("0", Find<GamePagePanel>().Speed.text);
+        }
+
+        [Fact]
+        public void E1_AFailedStartRaceGoesBackToTheCarPage()
+        {
+            string name = NewAccount();
+            while (Server.FindPlayer(name).Energy > 0)
+            {
+                Assert.True(Call(h => RemoteClient.Instance.StartRace("CAR-1", h)).IsSuccess);
+            }
+            Load("Navigation");
+            Send("NavigationPanel", "DisplayLoadingGamePage");
+
+            Assert.True(RunUntil(() => Application.loadedLevelName == "Navigation", 10));
+            Assert.Equal(NavigationPanel.Pages.CarSelectionPage, NavigationPanel.DefaultPage);
+            Assert.Null(GlobalData.getRoundData());
+        }
+
+        [Fact]
+        public void E2_SteerJumpPauseContinueAndLeaveWithoutAResult()
+        {
+            string name = StartRace();
+            Send("GamePagePanel", "OnLeftBtnPress");
+            Engine.Run(1f);
+            Send("GamePagePanel", "OnLeftBtnRelease");
+            Engine.Run(1f);
+            Assert.Equal(3f, Car.position.x);
+
+            Send("GamePagePanel", "OnJumpBtnClick");
+            Engine.Run(0.3f);
+            Assert.True(Car.position.y > 1);
+            Engine.Run(1.5f);
+
+            Engine.PressKey(KeyCode.Escape);
+            Engine.Run(0.2f);
+            float z = Car.position.z;
+            Engine.Run(0.5f);
+            Assert.True(Active<GamePauseWindow>());
+            Assert.Equal(z, Car.position.z);
+
+            Send("GamePauseWindow", "OnContinueGameBtnClick");
+            Engine.Run(0.5f);
+            Assert.True(Car.position.z > z);
+
+            Engine.PressKey(KeyCode.Escape);
+            Engine.Run(0.2f);
+            Send("GamePauseWindow", "OnBackToMainpageBtnClick");
+            Assert.True(RunUntil(() => Application.loadedLevelName == "Navigation", 5));
+            Assert.Equal(0, Int(name, "todayDist"));
+        }
+
+        [Fact]
+        public void E3_SpeedRecoverAndTheOilTankBoughtWithCoins()
+        {
+            string name = NewAccount();
+            Assert.True(Call(h => RemoteClient.Instance.BuyItem(ItemConfig.ITEM_ID_SPEEDRECOVER, 1, h)).IsSuccess);
+            Race();
+            int coin = Server.FindPlayer(name).Coin;
+            Assert.Equal("X1", Find<SpeedRecoverBtn>().NumLabel.text);
+
+            Send("SpeedRecoverBtn", "OnUseItem");
+            Assert.True(RunUntil(() => Server.FindPlayer(name).Items.GetValueOrDefault(ItemConfig.ITEM_ID_SPEEDRECOVER) == 0, 5));
+
+            Assert.True(RunUntil(() => Active<UseItemBtn>(), 20));
+            Send("UseItemBtn", "OnClick");
+            Assert.Contains("购买1个油桶", Screen());
+            Assert.True(RunUntil(() => Server.FindPlayer(name).Coin == coin - 800, 5));
+            Engine.Run(1f);
+            Assert.True(Car.velocity > 0 && MainCamera.Running);
+        }
+
+        [Fact]
+        public void E4_TheRaceEndsWithoutOilAndTheResultShowsWhatWasCredited()
+        {
+            string name = StartRace();
+            int coin = Server.FindPlayer(name).Coin;
+            DriveToTheEnd();
+            DataObj.RoundData round = GlobalData.getRoundData();
+
+            Assert.True(round.runLength > 0);
+            Assert.True(RunUntil(() => Int(name, "todayDist") == round.runLength, 5));
+            Assert.Equal(round.score, Int(name, "lastScore"));
+            Assert.Equal(coin + round.gold, Int(name, "coin"));
+
+            Send("DailyTask", "OnOkBtnClick");
+            Assert.True(RunUntil(() => Active<RoundResultWindow>(), 5));
+            RoundResultWindow result = Find<RoundResultWindow>();
+            Assert.Equal(round.runLength.ToString(), result.DistanceLabel.text);
+            Assert.Equal(round.score.ToString(), result.RuntimeScoreLabel.text);
+            Assert.Equal((round.TotalCha * 1000 + round.score).ToString(), result.TotalLabel.text);
+        }
+
+        [Fact]
+        public void E4_ARaceWithLaneChangesEndsWithAnotherDistanceAndScore()
+        {
+            StartRace();
+            DriveToTheEnd();
+            int length = GlobalData.getRoundData().runLength, score = GlobalData.getRoundData().score;
+            Send("DailyTask", "OnOkBtnClick");
+
+            Engine.Reset();
+            Host.SceneTable.Install();
+            Fresh();
+            StartRace();
+            int frame = 0;
+            DriveToTheEnd(() =>
+            {
+                if (Car != null && frame++ % 45 == 0)
+                {
+                    Send("GamePagePanel", frame / 45 % 2 == 0 ? "OnLeftBtnPress" : "OnRightBtnPress");
+                }
+            });
+            Send("DailyTask", "OnOkBtnClick");
+
+            Assert.NotEqual(length, GlobalData.getRoundData().runLength);
+            Assert.NotEqual(score, GlobalData.getRoundData().score);
+        }
+
+        [Fact]
+        public void A5_TheTrialRaceEndsInItsOwnWindowAndGoesBackToTheEntry()
+        {
+            Load("EntryAndroidNormal");
+            AndroidNormalEntry entry = Find<AndroidNormalEntry>();
+            Assert.True(RunUntil(() => entry.TrailBtn.isEnabled));
+            Send("AndroidNormalEntry", "OnTrailBtnClick");
+            Assert.True(RunUntil(() => Application.loadedLevelName == "GamePage" && Car != null, 5));
+            Assert.Equal("CAR-6", GlobalData.getRoundData().carId);
+
+            Assert.True(RunUntil(() => Active<TrailResultWindow>(), 30));
+            Engine.Step();
+            TrailResultWindow window = Find<TrailResultWindow>();
+            Assert.Equal(GlobalData.getRoundData().runLength.ToString(), window.DistanceLabel.text);
+            Assert.False(Active<UseItemBtn>());
+
+            Send("TrailResultWindow", "OnUIClick");
+            Assert.True(RunUntil(() => Application.loadedLevelName == "EntryAndroidNormal", 5));
+        }
+
+        [Fact]
+        public void Lanes_SteeringMovesOneLaneAtAUnitASecondTimesThreeAndStopsAtTheEdge()
+        {
+            StartRace();
+            Send("GamePagePanel", "OnLeftBtnPress");
+            Engine.Run(0.2f);
+            Send("GamePagePanel", "OnLeftBtnRelease");
+            Engine.Run(0.5f);
+            Assert.Equal(5f, Car.position.x);
+
+            Send("GamePagePanel", "OnRightBtnPress");
+            Engine.Run(0.5f);
+            Assert.InRange(Car.position.x, 6.3f, 6.7f);
+            Engine.Run(3f);
+            Assert.Equal(9f, Car.position.x);
+            Assert.Equal(4, Car.GetLane());
+            Send("GamePagePanel", "OnRightBtnRelease");
+            Assert.Equal(9f, Car.position.x);
+            Assert.All(Enumerable.Range(0, 50).Select(i => BaseCar.GetRandomXPosition()), x => Assert.Equal(Lane(x) * 2 + 1, x));
+        }
+
+        static object Checker(string name)
+        {
+            return typeof(PlayerControler).Assembly.GetType("CarControl.DynamicHitChecker").GetField(name).GetValue(null);
+        }
+
+        static object CurrentChecker()
+        {
+            return typeof(PlayerControler).GetProperty("DynamicHitChecker", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Car);
+        }
+
+        /// <summary>Puts a traffic car right ahead of the player in its lane and lets the hit test run.</summary>
+        static NpcCarControler CarAhead(float gap)
+        {
+            NpcCarControler npc = Find<MainCamera>().cars.First();
+            Vector3 p = Car.position;
+            p.z += Car.HalfLength + npc.HalfLength + gap;
+            npc.transform.position = p;
+            npc.velocity = 0;
+            return npc;
+        }
+
+        [Fact]
+        public void Bumper_AChargeTurnsOneCrashIntoKnockingTheCarAway()
+        {
+            StartRace();
+            object bumper = Checker("BumperChecker");
+            bumper.GetType().GetMethod("AddBumper").Invoke(bumper, new object[] { 1 });
+            Assert.Same(bumper, CurrentChecker());
+
+            NpcCarControler npc = CarAhead(-0.2f);
+            Engine.Step();
+            Engine.Step();
+            Assert.True(npc == null || npc.IsFly);
+            Assert.False(Car.isOutControl);
+            Assert.Same(Checker("DefaultChecker"), CurrentChecker());
+
+            CarAhead(-0.2f);
+            Engine.Step();
+            Engine.Step();
+            Assert.True(Car.isOutControl);
+        }
+
+        [Fact]
+        public void Scraping_ACarAlongsideGivesSparksTheScrapeSoundAndPushesItAway()
+        {
+            StartRace();
+            NpcCarControler npc = Find<MainCamera>().cars.First();
+            Vector3 p = Car.position;
+            p.x += Car.HalfWidth + npc.HalfWidth - 0.1f;
+            p.z += Car.HalfLength;
+            npc.transform.position = p;
+            npc.velocity = Car.velocity * 0.8f;
+            Engine.Step();
+            Engine.Step();
+
+            Assert.Equal("MoCha", typeof(PlayerControler).GetField("AudioState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Car).ToString());
+            Assert.True(Car.position.x < 5f);
+            Assert.True(RunUntil(() => npc == null || npc.IsFly, 2));
+        }
+    }
+}

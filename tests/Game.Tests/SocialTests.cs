@@ -1,0 +1,469 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Common;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Issue 9: PK, friends, gifts and the world rank, with two or more accounts on the server stand-in.</summary>
+    public class SocialTests : GameTest
+    {
+        public SocialTests()
+        {
+            ConfigUtil.Instance.Init();
+        }
+
+        /// <summary>A finished race through the game's RemoteClient, as test setup (the race itself is issue 6's).</summary>
+        static void Race(int score, int coin, string pkUserId = null, int pkId = 0)
+        {
+            var param = new System.Collections.Generic.Dictionary<string, object>();
+            Assert.True(Call(h =>
+            {
+                if (pkUserId != null) RemoteClient.Instance.FinishRaceAndSendPkMessage("CAR-1", coin, score, 1000, pkUserId, param, h);
+                else if (pkId > 0) RemoteClient.Instance.FinishRaceAndFinishPkMessage("CAR-1", coin, score, 1000, pkId, param, h);
+                else RemoteClient.Instance.FinishRaceNormal("CAR-1", coin, score, 1000, param, h);
+            }).IsSuccess);
+        }
+
+        static System.Collections.Generic.IList<DataObj.PlayerObj> FriendsOf(string name)
+        {
+            Login(name);
+            return GlobalData.FriendInfo.FriendList.Where(p => p.name != name).ToList();
+        }
+
+        /// <summary>The main page's ranking row of that player.</summary>
+        static RaceScoreComponent RowOf(string name)
+        {
+            return WaitFor<RaceScoreComponent>(r => r.NameLabel.text == name);
+        }
+
+        static T Group<T>(GameObject go) where T : Component
+        {
+            return go.GetComponents<T>().First();
+        }
+        static string Id(string name)
+        {
+            return Server.FindPlayer(name).Id;
+        }
+
+        static void Login(string name)
+        {
+            Assert.True(Call(h => RemoteClient.Instance.Login(name, "secret1", h)).IsSuccess);
+        }
+
+        /// <summary>Test setup through the game's RemoteClient: a asks b, b accepts; b stays logged in.</summary>
+        static void MakeFriends(string a, string b)
+        {
+            Login(a);
+            Assert.True(Call(h => RemoteClient.Instance.AddFriend(Id(b), h)).IsSuccess);
+            Login(b);
+            Assert.True(Call(h => RemoteClient.Instance.AddFriend(Id(a), h)).IsSuccess);
+        }
+
+        /// <summary>The first active component of that type that matches.</summary>
+        static T Find<T>(Func<T, bool> match) where T : Component
+        {
+            return Engine.AllGameObjects().Where(go => go.activeInHierarchy)
+                .SelectMany(go => go.GetComponents<T>()).FirstOrDefault(match);
+        }
+
+        static T WaitFor<T>(Func<T, bool> match) where T : Component
+        {
+            Assert.True(RunUntil(() => Find(match) != null), "no " + typeof(T).Name + "\n" + string.Join("\n", Engine.Errors));
+            return Find(match);
+        }
+
+        /// <summary>A UI message to one component (the Host's send picks the first of a type), then a frame.</summary>
+        static void Click(Component c, string method)
+        {
+            c.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, null);
+            Engine.Step();
+        }
+
+        /// <summary>OK on the newest confirm dialog (a closed one lingers while it shrinks away).</summary>
+        static void Ok()
+        {
+            var dialogs = Engine.AllGameObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<ConfirmDialog>());
+            Click(dialogs.Last(), "onOkBtnClicked");
+        }
+
+        static void SeeText(string text)
+        {
+            Assert.True(RunUntil(() => Screen().Contains(text)), "not shown: " + text + "\n" + Screen());
+        }
+
+        static void OpenNavigation(string name)
+        {
+            Login(name);
+            Load("Navigation");
+        }
+
+        // ---- G. friends ----
+
+        [Fact]
+        public void G1_TheFriendsPageRecommendsOtherPlayers()
+        {
+            string other = NewAccount();
+            string me = NewAccount();
+            Load("Navigation");
+
+            Send("NavigationPanel", "DisplayFriendsPage");
+
+            WaitFor<NewFriendComponent>(r => r.PlayerId == Id(other));
+            Assert.DoesNotContain(me + "\n", Screen());
+        }
+
+        [Fact]
+        public void G2_SearchByNameLoadsTheNextPageOnDragAndAsksForAName()
+        {
+            for (int i = 0; i < 10; i++)
+            {
+                NewAccount();
+            }
+            NewAccount();
+            Load("Navigation");
+            Send("NavigationPanel", "DisplayFriendsPage");
+
+            Send("FriendNewPanel", "SearchFriend");
+            SeeText("请输入好友名称");
+
+            Set("FriendNewPanel.SearchInput", "u");
+            Send("FriendNewPanel", "SearchFriend");
+            FriendListPanel list = Find<FriendListPanel>(x => true);
+            Assert.True(RunUntil(() => list.CurrentGameObjectCompList.Count == 9));
+            Click(list.CurrentGameObjectCompList[8].gameObject.GetComponents<OnMoveUp>().First(), "OnPress");
+            list.CurrentGameObjectCompList[8].SendMessage("OnDrag", new Vector2(0, 10));
+            Assert.True(RunUntil(() => list.CurrentGameObjectCompList.Count == 18));
+            Assert.Equal(1, list.currentPage);
+        }
+
+        [Fact]
+        public void G3_AddAFriendThenTheOtherAcceptsTheRequest()
+        {
+            string other = NewAccount();
+            string me = NewAccount();
+            Load("Navigation");
+            Send("NavigationPanel", "DisplayFriendsPage");
+
+            Click(WaitFor<NewFriendComponent>(r => r.PlayerId == Id(other)), "OnAddBtnClick");
+            SeeText("您已经成功向好友发送请求!");
+            Assert.Null(Find<NewFriendComponent>(r => r.PlayerId == Id(other)));
+
+            OpenNavigation(other);
+            Send("NavigationPanel", "DisplayFriendsPage");
+            Send("FriendNewPanel", "DisplayRequestFriend");
+            NewFriendComponent request = WaitFor<NewFriendComponent>(r => r.PlayerId == Id(me));
+            Assert.Contains("想和您成为好友", request.MsgLabel.text);
+            Click(request, "OnAddBtnClick");
+            SeeText("成功添加好友!");
+
+            Assert.Contains(FriendsOf(me), p => p._id == Id(other));
+        }
+
+        [Fact]
+        public void G4_APendingRequestIsCancelled()
+        {
+            string me = NewAccount();
+            string asker = NewAccount();
+            Assert.True(Call(h => RemoteClient.Instance.AddFriend(Id(me), h)).IsSuccess);
+            OpenNavigation(me);
+            Send("NavigationPanel", "DisplayFriendsPage");
+
+            Send("FriendNewPanel", "DisplayRequestFriend");
+            Click(WaitFor<NewFriendComponent>(r => r.PlayerId == Id(asker)), "OnDeleteBtnClick");
+            SeeText("您确定要取消:" + asker);
+            Ok();
+            SeeText("您已经取消了" + asker + "的好友请求!");
+
+            Login(me);
+            Assert.DoesNotContain(GlobalData.FriendInfo.PendingFriendList, p => p._id == Id(asker));
+        }
+
+        [Fact]
+        public void G5_AFriendIsDeleted()
+        {
+            string friend = NewAccount();
+            string me = NewAccount();
+            MakeFriends(friend, me);
+            Load("Navigation");
+            Send("NavigationPanel", "DisplayFriendsPage");
+
+            Send("FriendTotalMain", "DisplayMaintainFriendPanel");
+            Click(WaitFor<MaintainFriendComponent>(r => r.PlayerId == Id(friend)), "OnDeleteBtnClick");
+            SeeText("您确定要删除好友:" + friend + "吗?");
+            Ok();
+            SeeText("好友删除成功");
+
+            Assert.Empty(FriendsOf(me));
+        }
+
+        [Fact]
+        public void G6_TheMainPageRanksFriendsByBestScore()
+        {
+            string friend = NewAccount();
+            Race(5000, 100);
+            string me = NewAccount();
+            Race(3000, 100);
+            MakeFriends(friend, me);
+            Load("Navigation");
+
+            RaceScoreComponent first = RowOf(friend);
+            RaceScoreComponent second = RowOf(me);
+            Assert.Equal("5000", first.ScoreLabel.text);
+            Assert.Equal("CupIcon1", first.RankSprite.spriteName);
+            Assert.Equal("CupIcon2", second.RankSprite.spriteName);
+            Assert.Equal(PKBtnGroup.PKStatus.FriendOn, Group<PKBtnGroup>(first.PkGameObject).Status);
+            Assert.Equal(PKBtnGroup.PKStatus.SelfOn, Group<PKBtnGroup>(second.PkGameObject).Status);
+        }
+
+        // ---- H. gifts ----
+
+        [Fact]
+        public void H1_GiveAFriendATyre()
+        {
+            string friend = NewAccount();
+            string me = NewAccount();
+            MakeFriends(friend, me);
+            Load("Navigation");
+
+            TyreBtnGroup tyre = Group<TyreBtnGroup>(RowOf(friend).TyreGameObject);
+            Assert.Equal(TyreBtnGroup.TyreStatus.FriendOn, tyre.Status);
+            Click(tyre, "OnClick");
+            SeeText("确定要给好友" + friend + "赠送轮胎吗?");
+            Ok();
+            SeeText("赠送成功!");
+
+            Assert.Equal(TyreBtnGroup.TyreStatus.AlreadySent, tyre.Status);
+            Login(friend);
+            Call(h => RemoteClient.Instance.QueryGiftList(h));
+            Assert.Contains(GlobalData.GiftList, g => g.itemId == "ENERGY" && g.friendPlayer._id == Id(me));
+        }
+
+        [Fact]
+        public void H2_F4_TurnReceivingTyresAndPkOffAndOn()
+        {
+            string me = NewAccount();
+            Load("Navigation");
+            RaceScoreComponent row = RowOf(me);
+            TyreBtnGroup tyre = Group<TyreBtnGroup>(row.TyreGameObject);
+            PKBtnGroup pk = Group<PKBtnGroup>(row.PkGameObject);
+
+            Click(tyre, "OnClick");
+            SeeText("您确定要关闭接受轮胎吗?");
+            Ok();
+            Click(pk, "OnClick");
+            SeeText("您确定要关闭接受PK吗?");
+            Ok();
+            Assert.True(RunUntil(() => !(bool)Server.FindPlayer(me).Data["isOpenEnergy"] && !(bool)Server.FindPlayer(me).Data["isOpenPk"]));
+            Assert.Equal(TyreBtnGroup.TyreStatus.SelfOff, tyre.Status);
+
+            Click(tyre, "OnClick");
+            Click(pk, "OnClick");
+            Assert.True(RunUntil(() => (bool)Server.FindPlayer(me).Data["isOpenEnergy"] && (bool)Server.FindPlayer(me).Data["isOpenPk"]));
+            Assert.Equal(PKBtnGroup.PKStatus.SelfOn, pk.Status);
+        }
+
+        [Fact]
+        public void H3_AskAFriendForCups()
+        {
+            string friend = NewAccount();
+            string me = NewAccount();
+            MakeFriends(friend, me);
+            Load("Navigation");
+            RaceScoreComponent row = RowOf(friend);
+
+            Send("GiftPanelOperation", "DisplayPage2");
+            RequestCupBtnGroup request = Group<RequestCupBtnGroup>(row.RequestCupGameObject);
+            Assert.True(row.RequestCupGameObject.activeSelf);
+            Click(request, "OnClick");
+            SeeText("请求机会，确定向 " + friend + "请求奖杯吗?");
+            Ok();
+            SeeText("已经发送请求!");
+
+            Assert.Equal(RequestCupBtnGroup.BtnStatus.Disable, request.Status);
+            Login(friend);
+            Call(h => RemoteClient.Instance.QueryGiftList(h));
+            Assert.Contains(GlobalData.GiftList, g => g.itemId == "CASH" && g.type == DataObj.GiftType.RequestGift);
+        }
+
+        /// <summary>friend gives me a tyre and asks me for cups.</summary>
+        static void GiftsFrom(string friend, string me)
+        {
+            MakeFriends(me, friend);
+            Assert.True(Call(h => RemoteClient.Instance.GiveEnergy(Id(me), h)).IsSuccess);
+            Assert.True(Call(h => RemoteClient.Instance.RequestCash(Id(me), h)).IsSuccess);
+            OpenNavigation(me);
+            Send("NavigationPanel", "DisplayInformationPage");
+        }
+
+        [Fact]
+        public void H4_AcceptATyreAndAnswerACupRequestOneByOne()
+        {
+            string me = NewAccount();
+            string friend = NewAccount();
+            GiftsFrom(friend, me);
+            int energy = Server.FindPlayer(me).Energy, cash = Server.FindPlayer(me).Cash, friendCash = Server.FindPlayer(friend).Cash;
+
+            SysInfoComponent tyre = WaitFor<SysInfoComponent>(r => r.MsgLabel.text.Contains("赠送给您1个轮胎"));
+            Click(Group<SysInfoBtnGroup>(tyre.BtnGroup.gameObject), "OnClick");
+            SeeText("领取成功!");
+            SysInfoComponent cup = WaitFor<SysInfoComponent>(r => r.MsgLabel.text.Contains("向您请求了1个奖杯"));
+            Click(cup.BtnGroup, "OnClick");
+            SeeText("赠送成功!");
+
+            Assert.Equal(energy + 1, Server.FindPlayer(me).Energy);
+            Assert.Equal(cash - 1, Server.FindPlayer(me).Cash);
+            Assert.Equal(friendCash + 1, Server.FindPlayer(friend).Cash);
+            Assert.Empty(GlobalData.GiftList);
+        }
+
+        [Fact]
+        public void H4_OneKeyAcceptsEveryTyreAndAnswersEveryRequest()
+        {
+            string me = NewAccount();
+            string friend = NewAccount();
+            GiftsFrom(friend, me);
+            int energy = Server.FindPlayer(me).Energy, friendCash = Server.FindPlayer(friend).Cash;
+            WaitFor<SysInfoComponent>(r => true);
+
+            Send("SysInformationPanel", "OneKeyHandler");
+
+            Assert.True(RunUntil(() => Server.FindPlayer(friend).Cash == friendCash + 1));
+            Assert.Equal(energy + 1, Server.FindPlayer(me).Energy);
+            Assert.True(RunUntil(() => Find<SysInfoComponent>(r => true) == null));
+        }
+
+        // ---- I. world rank ----
+
+        [Fact]
+        public void I1_WorldRankShowsMyNeighbourhoodTheTopAndTheRules()
+        {
+            string me = NewAccount();
+            Load("Navigation");
+
+            Send("MainPageHandler", "OnWorldRankBtnClick");
+            RankItem mine = WaitFor<RankItem>(r => r.LabelName.text == me);
+            Assert.True(mine.Bg.gameObject.activeSelf);
+            Assert.Null(Find<RankItem>(r => r.LabelName.text != me && r.BtnPkAvalilable.gameObject.activeSelf && !r.CanPk));
+
+            Send("RankContentPanel", "TabSelected 1.Button");
+            Assert.True(RunUntil(() => Find<RankItem>(r => r.LabelRank.text == "1") != null));
+            Assert.Null(Find<RankItem>(r => r.BtnPkAvalilable.gameObject.activeSelf));
+
+            Send("RankContentPanel", "TabSelected 3.Button");
+            SeeText("胜利获得7点声望");
+        }
+
+        [Fact]
+        public void H5_BuyCupsForAFriendCreditsTheFriend()
+        {
+            string friend = NewAccount();
+            string me = NewAccount();
+            MakeFriends(friend, me);
+            GlobalData.PLATFORM = GlobalData.PlatformType.Default;
+            int myCash = Server.FindPlayer(me).Cash, friendCash = Server.FindPlayer(friend).Cash;
+            Load("Navigation");
+            RaceScoreComponent row = RowOf(friend);
+
+            Send("GiftPanelOperation", "DisplayPage2");
+            Click(Group<GiftBtn>(row.GiftGameObject), "OnClick");
+            SeeText("您确定要帮好友: " + friend + " 购买奖杯吗?");
+            Ok();
+            StoreItem item = WaitFor<StoreItem>(i => i.ItemID == "CASH-1");
+            com.eldavio.payment.unityalipayplugin.Alipay.PayNext = o => Server.MarkOrderPaid(o);
+            Click(item, "OnClick");
+            Ok();
+            SeeText("支付成功!");
+
+            Assert.Equal(friendCash + 60, Server.FindPlayer(friend).Cash);
+            Assert.Equal(myCash, Server.FindPlayer(me).Cash);
+        }
+
+        // ---- F. PK ----
+
+        /// <summary>sender challenges receiver (score 100, 50 coins), receiver answers (score, 100 coins); receiver stays logged in.</summary>
+        static int FinishedPk(string sender, string receiver, int receiverScore)
+        {
+            MakeFriends(receiver, sender);
+            Race(100, 50, pkUserId: Id(receiver));
+            Login(receiver);
+            Call(h => RemoteClient.Instance.QueryPkList(h));
+            int pkId = GlobalData.PkInfoList.Single(p => p.Sender.UserId == Id(sender)).Id;
+            Race(receiverScore, 100, pkId: pkId);
+            return pkId;
+        }
+
+        static void ViewPk(int pkId)
+        {
+            Send("NavigationPanel", "DisplayPk1v1Page");
+            PkInfoComponent row = WaitFor<PkInfoComponent>(r => r.PkId == pkId);
+            Assert.Equal(PkInfoComponent.PkStatus.Complete, row.CompPkStatus);
+            Click(row.BtnGroup, "OnClick");
+            Click(WaitFor<PressAnyKey>(k => true), "OnClick");
+        }
+
+        [Fact]
+        public void F3_TheWinnerFetchesTheRewardAndTheLosersReadClosesThePk()
+        {
+            string sender = NewAccount();
+            string receiver = NewAccount();
+            int pkId = FinishedPk(sender, receiver, 200);
+            int coin = Server.FindPlayer(receiver).Coin;
+            Load("Navigation");
+
+            ViewPk(pkId);
+            SeeText("共计20枚金币");
+            Assert.True(RunUntil(() => Server.FindPlayer(receiver).Coin == coin + 20));
+
+            OpenNavigation(sender);
+            ViewPk(pkId);
+            Assert.True(RunUntil(() => Find<PkInformationPanel>(x => true) != null));
+            Login(sender);
+            Call(h => RemoteClient.Instance.QueryPkList(h));
+            Assert.DoesNotContain(GlobalData.PkInfoList, p => p.Id == pkId);
+        }
+
+        [Fact]
+        public void F5_ARankRowWithinReachIsChallengedFromTheCarPage()
+        {
+            NewAccount();
+            string me = NewAccount();
+            Load("Navigation");
+            Send("MainPageHandler", "OnWorldRankBtnClick");
+            RankItem above = WaitFor<RankItem>(r => r.CanPk);
+
+            Click(above, "OnPkBtnClick");
+
+            Assert.Equal(above.LabelName.text, GlobalData.RankPkUserInfo.Name);
+            WaitFor<PkPlayerInfo>(p => p.PlayerName.text == GlobalData.RankPkUserInfo.Name);
+            Assert.True(RunUntil(() => Find<PopupWindowWorldRank>(x => true) == null));
+        }
+
+        [Fact]
+        public void F1_ChallengeAFriendFromTheRankingUpToTheRaceStart()
+        {
+            string friend = NewAccount();
+            string me = NewAccount();
+            MakeFriends(friend, me);
+            Load("Navigation");
+
+            PKBtnGroup pk = Group<PKBtnGroup>(RowOf(friend).PkGameObject);
+            Assert.Equal(PKBtnGroup.PKStatus.FriendOn, pk.Status);
+            Click(pk, "OnClick");
+            CarListSelection cars = WaitFor<CarListSelection>(c => true);
+            WaitFor<PkPlayerInfo>(p => p.PlayerName.text == friend);
+            Assert.True(cars.StartChallengeBtn.activeSelf);
+            int energy = Server.FindPlayer(me).Energy;
+
+            Send("CarListSelection", "OnStartBtnClick");
+            Send("CarListSelection", "OnStartBtnClick");
+
+            Assert.True(RunUntil(() => Application.loadedLevelName == "GamePage" && Server.FindPlayer(me).Energy == energy - 1));
+            Assert.Equal(Id(friend), GlobalData.PkFriendId);
+            PKPageHandler ready = WaitFor<PKPageHandler>(x => true);
+            Assert.Equal(me, ready.LeftPlayer.PlayerNameLabel.text);
+        }
+    }
+}

@@ -1,0 +1,604 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Common;
+using RemoteService;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Tasks, rewards, messages, settings, the race activity and the guide (jobs J, L, M1, M3, N, O),
+    /// each run in the Navigation scene as a player reaches it after login.
+    /// </summary>
+    public class TaskTests : GameTest, IDisposable
+    {
+        public TaskTests()
+        {
+            // A new program run: the entry loads the config, and the game's static state starts over as on a device.
+            ConfigUtil.Instance.Init();
+            GlobalData.NeedDisplayNotice = true;
+            GlobalData.PopupOn = false;
+            GlobalData.GiftList.Clear();
+            GlobalData.PkInfoList.Clear();
+            GlobalData.SystemMsgList.Clear();
+            GlobalData.Achievement = new DataObj.AchievementObj();
+            typeof(DailyTask).GetField("isPlaying", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        }
+
+        public void Dispose()
+        {
+            Server.ClockShift = TimeSpan.Zero;
+        }
+
+        // ---- helpers ----
+
+        /// <summary>A new player in the menu scene; guides done as the game stores them, when asked.</summary>
+        static string Enter(bool guidesDone = false)
+        {
+            string name = NewAccount();
+            if (guidesDone)
+            {
+                foreach (string step in new[] { "guide1", "guide2", "guide3" })
+                {
+                    LocalConfigUtil.Instance.SetNode<int>("guide", step, 1);
+                }
+            }
+            Load("Navigation");
+            return name;
+        }
+
+        /// <summary>The program started again on the same device: the saved local config is read anew.</summary>
+        static void Restart()
+        {
+            typeof(LocalConfigUtil).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            GlobalData.NeedDisplayNotice = true;
+            GlobalData.PopupOn = false;
+            Load("Navigation");
+        }
+
+        /// <summary>A UI message to the object at that path (a button of one row among several).</summary>
+        static void Click(string path, string method)
+        {
+            GameObject go = GameObject.Find(path);
+            Assert.NotNull(go);
+            go.SendMessage(method);
+            Engine.Step();
+        }
+
+        static bool Shows(string text)
+        {
+            return RunUntil(() => Screen().Contains(text), 5);
+        }
+
+        static string Text(string path)
+        {
+            return GameObject.Find(path).GetComponent<UILabel>().text;
+        }
+
+        static bool Active(string path)
+        {
+            return GameObject.Find(path) != null;
+        }
+
+        static GameServer.PlayerState Me(string name)
+        {
+            return Server.FindPlayer(name);
+        }
+
+        static void FinishRace(int distance, int score = 100)
+        {
+            Assert.True(Call(h => RemoteClient.Instance.FinishRaceNormal("CAR-1", 0, score, distance, new Dictionary<string, object>(), h)).IsSuccess);
+        }
+
+        /// <summary>Pays a trophy pack as a platform channel would once the money went through.</summary>
+        static void Charge(string itemId)
+        {
+            RemoteServiceResponseResult order = Call(h => RemoteClient.Instance.RegOrder(itemId, h));
+            string num = ((System.Collections.IDictionary)order.Data)["orderNum"].ToString();
+            Assert.True(Server.MarkOrderPaid(num));
+            Assert.True(Call(h => RemoteClient.Instance.CheckOrder(num, h)).IsSuccess);
+        }
+
+        /// <summary>Moves the server clock to that many seconds into the hour (the race activity runs hourly).</summary>
+        static void ServerClockAt(int secondsIntoHour)
+        {
+            long now = DateTimeOffset.UtcNow.Add(Server.ClockShift).ToUnixTimeSeconds();
+            long delta = secondsIntoHour - now % 3600;
+            Server.ClockShift += TimeSpan.FromSeconds(delta < 0 ? delta + 3600 : delta);
+        }
+
+        static void OpenActivity()
+        {
+            Send("NavigationPanel", "DisplayActivityPage");
+            Assert.True(RunUntil(() => Active("RaceActivity(Clone)/RaceTimeInfo") && Text("RaceActivity(Clone)/RaceTimeInfo").Length > 0, 5));
+        }
+
+        static void CloseActivity()
+        {
+            Send("RaceActivityMainPage", "OnCloseBtnClick");
+            Engine.Run(0.4f);
+        }
+
+        static void Bet(int track)
+        {
+            Click("TrackPanelInfo/Track" + track, "OnBetBtnClick");
+            Send("ConfirmDialog", "onOkBtnClicked");
+            Assert.True(RunUntil(() => Active("TrackPanelInfo/Track" + track + "/RaceInfoScript"), 5));
+        }
+
+        // ---- J1 daily distance task ----
+
+        [Fact]
+        public void DailyTaskResetClaimsTheRewardsAndStartsTheBarAgain()
+        {
+            string name = Enter();
+            FinishRace(170000);
+            Send("MainPageHandler", "OnDailyTaskBtnClick");
+            Assert.Equal("170000", Text("DailyTask(Clone)/LabelCurrDistance"));
+            Assert.True(GameObject.Find("DailyTask(Clone)").GetComponent<DailyTask>().BtnResetTask.isEnabled);
+
+            Send("DailyTask", "OnResetTaskBtnClick");
+            Assert.True(Shows("重置成功!您获得了: "));
+            Assert.Equal("10000", Text("DailyTask(Clone)/LabelCurrDistance"));
+            Assert.Equal("5000", Text("DailyTask(Clone)/LabelResetCost"));
+            Assert.Equal(3000, Me(name).Coin);
+            Assert.Equal(27, Me(name).Cash);
+            Assert.Equal(1, Me(name).Items["ITEM-1"]);
+        }
+
+        [Fact]
+        public void DailyTaskAfterARaceClaimsTheNewRewardsOnOk()
+        {
+            string name = Enter();
+            FinishRace(60000);
+            // What the race result does with the distance before and after the race.
+            DailyTask.Display(0, 60000, null);
+            Send("DailyTask", "OnOkBtnClick");
+            Assert.True(Shows("您获得了: " + ItemConfig.ITEMS_NAME["ITEM-1"] + "1个" + ItemConfig.ITEMS_NAME["ITEM-3"] + "1个"));
+            Assert.Equal(1, Me(name).Items["ITEM-3"]);
+            Assert.Equal(DateTime.Today.ToShortDateString(), LocalConfigUtil.Instance.GetConfigValue("taskdate"));
+        }
+
+        [Fact]
+        public void DailyTaskResetNeedsTheFullBarAndTheCoins()
+        {
+            string name = Enter();
+            FinishRace(100000);
+            Send("MainPageHandler", "OnDailyTaskBtnClick");
+            Assert.False(GameObject.Find("DailyTask(Clone)").GetComponent<DailyTask>().BtnResetTask.isEnabled);
+            Send("DailyTask", "OnResetTaskBtnClick");
+            Assert.True(Shows("重置失败: 今日任务还没有完成"));
+
+            FinishRace(60000);
+            Send("DailyTask", "OnResetTaskBtnClick");
+            Assert.True(Shows("重置成功!"));
+            FinishRace(160000);
+            Send("DailyTask", "OnResetTaskBtnClick");
+            Assert.True(Shows("金币不足!"));
+            Assert.Equal(3000, Me(name).Coin);
+        }
+
+        // ---- J2 daily login reward ----
+
+        [Fact]
+        public void DailyLoginRewardIsOfferedOnceADay()
+        {
+            string name = Enter(guidesDone: true);
+            Assert.True(Active("PageInfoPopup(Clone)"));
+            Send("PopupPageInfo", "OnClick");
+            Assert.True(Shows("领取成功"));
+            Assert.Equal(22, Me(name).Cash);
+            Assert.True(RunUntil(() => Active("NoticePopup(Clone)"), 5));
+            Send("PopupWindowSysNotice", "OnCloseBtnClick");
+
+            Engine.Run(0.5f);
+            Send("NavigationPanel", "DisplayMainPage");
+            Engine.Run(0.5f);
+            Assert.False(Active("PageInfoPopup(Clone)"));
+
+            Server.ClockShift = TimeSpan.FromDays(1);
+            Assert.True(Call(h => RemoteClient.Instance.QueryGiftList(h)).IsSuccess);
+            Send("NavigationPanel", "DisplayMainPage");
+            Assert.True(Active("PageInfoPopup(Clone)"));
+        }
+
+        [Fact]
+        public void DailyLoginRewardWaitsForTheGuide()
+        {
+            Enter();
+            Assert.True(Active("UserGuide(Clone)"));
+            Assert.False(Active("PageInfoPopup(Clone)"));
+
+            LocalConfigUtil.Instance.SetNode<int>("guide", "guide1", 1);
+            Send("NavigationPanel", "DisplayMainPage");
+            Engine.Run(0.5f);
+            Assert.False(Active("PageInfoPopup(Clone)"));
+        }
+
+        // ---- J3 achievements and medals ----
+
+        [Fact]
+        public void AchievementWindowShowsProgressAndMedal()
+        {
+            Enter();
+            FinishRace(12000);
+            Send("NavigationPanel", "DisplayStorePage");
+            Send("StoreHandler", "OnAchievementBtnClick");
+            Assert.True(RunUntil(() => Active("MyAchievement(Clone)/LabelFinishedRate"), 5));
+            Engine.Run(0.2f);
+            Assert.Equal("0/18", Text("MyAchievement(Clone)/LabelFinishedRate"));
+            Assert.Equal("20", Text("MyAchievement(Clone)/LabelCurrAchievePoint"));
+            Assert.Equal("无", Text("MyAchievement(Clone)/LabelCurrMedalName"));
+            Assert.Contains("GoAchievementItem(Clone)/LabelLevel: 1/3", Screen());
+            Assert.Contains("LabelTarget: 累计行驶100公里", Screen());
+        }
+
+        [Fact]
+        public void MedalUpPanelOpensAfterARaceThatEarnsOne()
+        {
+            string name = Enter();
+            // The reply to a race's finish carries the new achievement points.
+            FinishRace(50000);
+            Assert.True(RunUntil(() => Active("MedalUpgradePanel(Clone)"), 5));
+            Assert.Equal("新手", Text("MedalUpgradePanel(Clone)/LabelMedalName"));
+            Send("MedalUpgradePanel", "OnOkBtnClick");
+            Assert.True(RunUntil(() => (int)Me(name).Data["achieveLevel"] == 1, 5));
+            Assert.True(RunUntil(() => GlobalData.Player.AchievementLevel == 1 && !Active("MedalUpgradePanel(Clone)"), 5));
+        }
+
+        // ---- J4 recharge gifts ----
+
+        [Fact]
+        public void RechargeGiftGivesTheCarOnceItsChargeIsMet()
+        {
+            string name = Enter();
+            Charge("CASH-3");
+            Send("MainPageHandler", "OnPaymentGiftBtnClick");
+            Engine.Run(0.3f);
+            Assert.Equal("(已满足条件)", Text("PaymentGiftPanel(Clone)/Item2/LabelRequired"));
+            Assert.Equal("(距领取奖励还差70元)", Text("PaymentGiftPanel(Clone)/Item3/LabelRequired"));
+
+            Click("PaymentGiftPanel(Clone)/Item2", "OnClick");
+            Assert.True(Shows("领取成功"));
+            Assert.Equal("(已领取)", Text("PaymentGiftPanel(Clone)/Item2/LabelRequired"));
+            Assert.True(Me(name).Cars.ContainsKey("CAR-6"));
+        }
+
+        [Fact]
+        public void RechargeGiftsStayLockedUntilTheirCondition()
+        {
+            string name = Enter();
+            Send("MainPageHandler", "OnPaymentGiftBtnClick");
+            Engine.Run(0.3f);
+            Assert.Equal("(充值任意金额即可领取)", Text("PaymentGiftPanel(Clone)/Item1/LabelRequired"));
+            Assert.Equal("(当前最高充值为0元)", Text("PaymentGiftPanel(Clone)/Item2/LabelRequired"));
+            Assert.False(GameObject.Find("PaymentGiftPanel(Clone)/Item1").GetComponent<PaymentGiftItem>().BtnFetch.isEnabled);
+            Click("PaymentGiftPanel(Clone)/Item1", "OnClick");
+            Assert.True(Shows("还没有达到领取条件"));
+            Assert.False(Me(name).Items.ContainsKey("ITEM-1"));
+        }
+
+        // ---- L1, L2 notices ----
+
+        [Fact]
+        public void LatestNoticeShowsOnceOnThisDevice()
+        {
+            Enter(guidesDone: true);
+            Send("PopupPageInfo", "OnClick");
+            Assert.True(RunUntil(() => Active("NoticePopup(Clone)"), 5));
+            Assert.Equal("赛事活动", Text("NoticePopup(Clone)/LabelTitle"));
+            Send("PopupWindowSysNotice", "OnCloseBtnClick");
+            Engine.Run(0.5f);
+
+            Restart();
+            Engine.Run(0.5f);
+            Assert.False(Active("NoticePopup(Clone)"));
+            Assert.Equal("2", LocalConfigUtil.Instance.GetConfigValue("noticeId"));
+        }
+
+        [Fact]
+        public void NoticeListOpensANoticesDetail()
+        {
+            Enter(guidesDone: true);
+            Send("PopupPageInfo", "OnClick");
+            Assert.True(RunUntil(() => Active("NoticePopup(Clone)"), 5));
+            Send("PopupWindowSysNotice", "OnCloseBtnClick");
+            Engine.Run(0.5f);
+
+            Send("NavigationPanel", "DisplayInformationPage");
+            Assert.True(RunUntil(() => Screen().Contains("SystemNoticeComponent(Clone)/LabelTitle: 欢迎"), 5));
+            Assert.Contains("SystemNoticeComponent(Clone)/LabelTitle: 赛事活动", Screen());
+            Send("SystemNoticeComponent", "OnViewDetailBtnClick");
+            Assert.True(Active("NoticePopup(Clone)"));
+            Assert.Contains("NoticePopup(Clone)/LabelContent: 赛事活动每小时举行一期", Screen());
+        }
+
+        // ---- M1 settings, M3 rename ----
+
+        [Fact]
+        public void SettingSwitchesAreKeptAcrossARestart()
+        {
+            string name = Enter();
+            Send("MainPageHandler", "OnSettingClick");
+            Engine.Run(0.3f);
+            Click("SettingPanel(Clone)/GiftSwitch", "OnClick");
+            Click("SettingPanel(Clone)/PKSwitch", "OnClick");
+            Click("SettingPanel(Clone)/MusicSwitch", "OnClick");
+            Assert.True(RunUntil(() => !(bool)Me(name).Data["isOpenEnergy"] && !(bool)Me(name).Data["isOpenPk"], 5));
+            Assert.Equal(0f, AudioListener.volume);
+
+            Restart();
+            Send("MainPageHandler", "OnSettingClick");
+            Engine.Run(0.3f);
+            foreach (string s in new[] { "GiftSwitch", "PKSwitch", "MusicSwitch" })
+            {
+                Assert.Equal(0, GameObject.Find("SettingPanel(Clone)/" + s).GetComponent<SwitchButton>().selectedIdx);
+            }
+            Assert.Contains("IDLabel: ID: " + Me(name).Id, Screen());
+        }
+
+        [Fact]
+        public void FirstRenameIsFree()
+        {
+            string name = Enter();
+            Send("NavigationPanel", "DisplayUserInfoPage");
+            Send("UserInfoPage", "OnChangeNameBtnClick");
+            Set("ChangeNamePanel.InputName", "Racer");
+            Send("ChangeNamePanel", "OnConfirmBtnClick");
+            Assert.True(Shows("修改成功"));
+            Assert.Equal("玩家昵称: Racer", Text("UserInfoPanel(Clone)/LabelPlayerName"));
+            Assert.Equal("Racer", Me(name).Name);
+            Assert.Equal(20, Me(name).Cash);
+        }
+
+        [Fact]
+        public void RenameChecksTheNameAndChargesLaterRenames()
+        {
+            string name = Enter();
+            Send("NavigationPanel", "DisplayUserInfoPage");
+            Send("UserInfoPage", "OnChangeNameBtnClick");
+            foreach (var c in new[] { ("", "请输入昵称"), ("12345678901", "名字过长, 请控制在10字以内"), (GlobalData.Player.name, "新昵称和当前昵称一样, 不需修改") })
+            {
+                Send("UserInfoPage", "OnChangeNameBtnClick");
+                Set("ChangeNamePanel.InputName", c.Item1);
+                Send("ChangeNamePanel", "OnConfirmBtnClick");
+                Assert.True(Shows(c.Item2));
+            }
+            Send("UserInfoPage", "OnChangeNameBtnClick");
+            Set("ChangeNamePanel.InputName", "Racer");
+            Send("ChangeNamePanel", "OnConfirmBtnClick");
+            Assert.True(Shows("修改成功"));
+
+            Send("UserInfoPage", "OnChangeNameBtnClick");
+            Assert.Equal("修改昵称将消耗您30奖杯", Text("ChangePanel/LabelDesc"));
+            Set("ChangeNamePanel.InputName", "Racer2");
+            Send("ChangeNamePanel", "OnConfirmBtnClick");
+            Assert.True(Shows("奖杯不足"));
+            Assert.Equal("Racer", Me(name).Name);
+
+            Charge("CASH-1");
+            Send("UserInfoPage", "OnChangeNameBtnClick");
+            Set("ChangeNamePanel.InputName", "Racer2");
+            Send("ChangeNamePanel", "OnConfirmBtnClick");
+            Assert.True(RunUntil(() => Me(name).Name == "Racer2", 5));
+            Assert.Equal(50, Me(name).Cash);
+        }
+
+        // ---- N race activity ----
+
+        [Fact]
+        public void RaceActivityOpensOnTheBetWindow()
+        {
+            ServerClockAt(300);
+            Enter();
+            OpenActivity();
+            Assert.StartsWith("报名截止时间: ", Text("RaceActivity(Clone)/RaceTimeInfo"));
+            for (int t = 0; t < 6; t++)
+            {
+                Assert.Equal((t + 1).ToString(), GameObject.Find("TrackPanelInfo/Track" + t + "/TracelName").GetComponent<UISprite>().spriteName);
+                Assert.True(Active("TrackPanelInfo/Track" + t + "/BetScript/BtnBet"));
+            }
+        }
+
+        [Fact]
+        public void BetOnATrack()
+        {
+            ServerClockAt(300);
+            string name = Enter();
+            OpenActivity();
+            Click("TrackPanelInfo/Track2/BetScript/ValueComp", "OnRightClick");
+            Click("TrackPanelInfo/Track2", "OnBetBtnClick");
+            Assert.Equal("您确定要在第3赛道上押注2000吗？", Text("ConfirmDialog(Clone)/MsgLabel"));
+            Send("ConfirmDialog", "onOkBtnClicked");
+            Assert.True(RunUntil(() => Active("TrackPanelInfo/Track2/RaceInfoScript/BtnJoinRace"), 5));
+            Assert.False(Active("TrackPanelInfo/Track0/BetScript/BtnBet"));
+            Assert.Equal(3000, Me(name).Coin);
+        }
+
+        [Fact]
+        public void BetNeedsTheCoinsAndTheBetWindow()
+        {
+            ServerClockAt(300);
+            string name = Enter();
+            OpenActivity();
+            for (int i = 0; i < 3; i++)
+            {
+                Click("TrackPanelInfo/Track1/BetScript/ValueComp", "OnRightClick");
+            }
+            Click("TrackPanelInfo/Track1", "OnBetBtnClick");
+            Assert.True(Shows("金币不足"));
+            Assert.False(Active("ConfirmDialog(Clone)"));
+            CloseActivity();
+
+            ServerClockAt(1500);
+            OpenActivity();
+            Assert.False(Active("TrackPanelInfo/Track1/BetScript/BtnBet"));
+            Click("TrackPanelInfo/Track1", "OnClick");
+            Assert.False(Active("TrackPanelInfo/Track1/ItemFlag"));
+            Assert.Equal(5000, Me(name).Coin);
+        }
+
+        [Fact]
+        public void RaceForYourTrackStartsTheCooldown()
+        {
+            ServerClockAt(300);
+            Enter();
+            OpenActivity();
+            Bet(4);
+            CloseActivity();
+
+            ServerClockAt(1500);
+            OpenActivity();
+            Assert.StartsWith("比赛已经开始", Text("RaceActivity(Clone)/RaceTimeInfo"));
+            Send("RaceInfoComp", "OnRaceBtnClick");
+            Assert.True(GlobalData.IsOnRaceActivity);
+            Assert.True(RunUntil(() => Application.loadedLevelName == "GamePage", 5));
+            // The race's end as the game reports it for the race activity.
+            Assert.True(Call(h => RemoteClient.Instance.FinishRaceForRaceActivity("CAR-1", 10, 800, 3000, new Dictionary<string, object>(), h)).IsSuccess);
+            Load("Navigation");
+
+            OpenActivity();
+            Assert.True(Active("TrackPanelInfo/Track4/RaceInfoScript/BtnClearCD"));
+            Assert.False(Active("TrackPanelInfo/Track4/RaceInfoScript/BtnJoinRace"));
+            Assert.Contains("CurrScoreScript/LabelTotalScore: 总分:800", Screen());
+            Engine.Run(1.2f);
+            Assert.StartsWith("14:5", Text("TrackPanelInfo/Track4/RaceInfoScript/LabelTimeDown"));
+        }
+
+        [Fact]
+        public void RaceButtonChecksTheRaceTimeAndTheTyres()
+        {
+            ServerClockAt(300);
+            Enter();
+            OpenActivity();
+            Bet(0);
+            Send("RaceInfoComp", "OnRaceBtnClick");
+            Assert.True(Shows("请耐心等候"));
+            Assert.False(GlobalData.IsOnRaceActivity);
+            Send("ConfirmDialog", "onOkBtnClicked");
+            CloseActivity();
+
+            ServerClockAt(1500);
+            for (int i = 0; i < 6; i++)
+            {
+                Assert.True(Call(h => RemoteClient.Instance.StartRace("CAR-1", h)).IsSuccess);
+            }
+            OpenActivity();
+            Send("RaceInfoComp", "OnRaceBtnClick");
+            Assert.True(Shows("您的轮胎数不足"));
+            Assert.False(GlobalData.IsOnRaceActivity);
+        }
+
+        [Fact]
+        public void CooldownIsSkippedWithCups()
+        {
+            ServerClockAt(300);
+            string name = Enter();
+            OpenActivity();
+            Bet(1);
+            CloseActivity();
+            ServerClockAt(1500);
+            Assert.True(Call(h => RemoteClient.Instance.FinishRaceForRaceActivity("CAR-1", 0, 500, 3000, new Dictionary<string, object>(), h)).IsSuccess);
+
+            OpenActivity();
+            Send("RaceInfoComp", "OnClearCDBtnClick");
+            Assert.Equal("你确定要花费15奖杯立即参加比赛吗？", Text("ConfirmDialog(Clone)/MsgLabel"));
+            Send("ConfirmDialog", "onOkBtnClicked");
+            Assert.True(RunUntil(() => Active("TrackPanelInfo/Track1/RaceInfoScript/BtnJoinRace"), 5));
+            Assert.False(Active("TrackPanelInfo/Track1/RaceInfoScript/BtnClearCD"));
+            Assert.Equal(5, Me(name).Cash);
+        }
+
+        [Fact]
+        public void CooldownSkipShortOfCupsOffersTheCupStore()
+        {
+            ServerClockAt(300);
+            string name = Enter();
+            OpenActivity();
+            Bet(1);
+            CloseActivity();
+            ServerClockAt(1500);
+            Assert.True(Call(h => RemoteClient.Instance.FinishRaceForRaceActivity("CAR-1", 0, 500, 3000, new Dictionary<string, object>(), h)).IsSuccess);
+            Assert.True(Call(h => RemoteClient.Instance.BuyItem("TYRE-3", 1, h)).IsSuccess);
+
+            OpenActivity();
+            Send("RaceInfoComp", "OnClearCDBtnClick");
+            Send("ConfirmDialog", "onOkBtnClicked");
+            Engine.Run(0.4f);
+            Assert.Equal("奖杯不足，是否购买?", Text("ConfirmDialog(Clone)/MsgLabel"));
+            Send("ConfirmDialog", "onOkBtnClicked");
+            Assert.True(Active("BuyCupPanel(Clone)"));
+            Assert.Equal(10, Me(name).Cash);
+        }
+
+        [Fact]
+        public void WinnersFetchTheirShareOfThePool()
+        {
+            ServerClockAt(300);
+            string name = Enter();
+            OpenActivity();
+            Bet(5);
+            CloseActivity();
+            ServerClockAt(1500);
+            Assert.True(Call(h => RemoteClient.Instance.FinishRaceForRaceActivity("CAR-1", 0, 100000000, 3000, new Dictionary<string, object>(), h)).IsSuccess);
+            int coin = Me(name).Coin;
+
+            ServerClockAt(3100);
+            OpenActivity();
+            Assert.Equal("比赛已经结束, 当前是领奖时间", Text("RaceActivity(Clone)/RaceTimeInfo"));
+            Assert.True(Active("TrackPanelInfo/Track5/WinFetchRewardGo"));
+            Click("TrackPanelInfo/Track5", "OnFetchRewardBtnClick");
+            Assert.True(RunUntil(() => Active("MessageDialog(Clone)"), 5));
+            int reward = GlobalData.RaceActivity.RewardCoin;
+            Assert.True(reward >= 500);
+            Assert.Equal("恭喜你领取了" + reward + "金币", Text("MessageDialog(Clone)/MsgLabel"));
+            Assert.Equal(coin + reward, Me(name).Coin);
+        }
+
+        [Fact]
+        public void RuleAndTimePopups()
+        {
+            ServerClockAt(1500);
+            Enter();
+            OpenActivity();
+            Send("RaceActivityMainPage", "OnRuleBtnClick");
+            Assert.True(Shows("RuleContent: 每小时举行一期赛事"));
+            Click("TrackPanelInfo/Track0", "OnWaitingRewardBtnClick");
+            DateTime reward = GlobalData.RaceActivity.RaceDict[GlobalData.RaceActivity.CurrRaceNum].RewardDt;
+            Assert.True(Shows("开奖时间为:" + reward.ToString("yyyy-MM-dd HH:mm")));
+            Click("TrackPanelInfo/Track0/RaceInfoScript", "OnBetExpiredClick");
+            Assert.True(Shows("报名时间已经结束"));
+        }
+
+        // ---- O guide, dialogs ----
+
+        [Fact]
+        public void GuideStepIsSavedWhenDone()
+        {
+            Enter();
+            Assert.Equal("点击这里选择赛车", Text("UserGuide(Clone)/TypeHandComp/Style0/LabelTxt"));
+            Send("MainPageHandler", "OnStartBtnClick");
+            Engine.Run(0.3f);
+            Assert.DoesNotContain("点击这里选择赛车", Screen());
+
+            Restart();
+            Assert.DoesNotContain("点击这里选择赛车", Screen());
+            Assert.Equal("1", LocalConfigUtil.Instance.GetNode("guide", "guide1"));
+        }
+
+        [Fact]
+        public void WaitingCoversTheScreenUntilTheReply()
+        {
+            Enter();
+            Send("NavigationPanel", "DisplayStorePage");
+            Send("StoreHandler", "OnAchievementBtnClick");
+            Assert.True(Active("Stretch/Waiting(Clone)"));
+            Assert.True(RunUntil(() => Active("MyAchievement(Clone)"), 5));
+            Engine.Step();
+            Assert.False(Active("Stretch/Waiting(Clone)"));
+        }
+    }
+}
