@@ -20,6 +20,7 @@ public class AndroidCMEntry : MonoBehaviour
     void Start()
     {
         GlobalData.IsPlaying = false;
+        GlobalData.IsOnTrail = false;
         GlobalData.PLATFORM = GlobalData.PlatformType.PlatformChinaMobile;
         ClientVersion.AppPlatform = ClientVersion.Platform.chinamobile;
 

@@ -20,6 +20,7 @@ public class AndroidMMEntry : MonoBehaviour
     void Start()
     {
         GlobalData.IsPlaying = false;
+        GlobalData.IsOnTrail = false;
         GlobalData.PLATFORM = GlobalData.PlatformType.PlatformMM;
         ClientVersion.AppPlatform = ClientVersion.Platform.mm;
 

@@ -20,6 +20,7 @@ public class AndroidNormalEntry : MonoBehaviour
     void Start()
     {
         GlobalData.IsPlaying = false;
+        GlobalData.IsOnTrail = false;
         GlobalData.PLATFORM = GlobalData.PlatformType.Default;
         ClientVersion.AppPlatform = ClientVersion.Platform.sit;
 

@@ -15,6 +15,7 @@ public class AppStoreEntry : MonoBehaviour
     {
         Common.RemoteClient.Instance.GateWayUrl = GatewayUrl;
         GlobalData.IsPlaying = false;
+        GlobalData.IsOnTrail = false;
         GlobalData.PLATFORM = GlobalData.PlatformType.PlatformAppStore;
         PreResourceLoad.Start(() =>
         {

@@ -16,6 +16,7 @@ public class QihooEntry : MonoBehaviour
     {        
         EnableEnterButton(false);
         GlobalData.IsPlaying = false;
+        GlobalData.IsOnTrail = false;
         GlobalData.PLATFORM = GlobalData.PlatformType.PlatformQihoo360;
         ClientVersion.AppPlatform = ClientVersion.Platform.p360;
         Common.RemoteClient.LoginServiceName = "User.login360_";

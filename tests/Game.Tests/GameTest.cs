@@ -32,9 +32,35 @@ namespace Game.Tests
             Engine.Reset();
             string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("UNITY_DATA_PATH", data);
-            typeof(LocalConfigUtil).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            SetStatic(typeof(LocalConfigUtil), "_instance", null);
             Server.Unreachable = false;
+            Server.ClockShift = TimeSpan.Zero;
             Host.SceneTable.Install();
+            ResetGameStatics();
+        }
+
+        /// <summary>The game's static state as a new run of the program starts with it, the config loaded.</summary>
+        static void ResetGameStatics()
+        {
+            ConfigUtil.Instance.Init();
+            GlobalData.IsOnTrail = false;
+            GlobalData.PLATFORM = GlobalData.PlatformType.Default;
+            GlobalData.NeedDisplayNotice = true;
+            GlobalData.PopupOn = false;
+            GlobalData.GiftList.Clear();
+            GlobalData.PkInfoList.Clear();
+            GlobalData.SystemMsgList.Clear();
+            GlobalData.Achievement = new DataObj.AchievementObj();
+            RemoteClient.LoginServiceName = "User.login_";
+            RemoteClient.CheckOrderServiceName = "Payment.chkOrder";
+            SetStatic(typeof(GlobalData), "roundData", null);
+            SetStatic(typeof(DailyTask), "isPlaying", false);
+            typeof(QuitConfirm).GetField("dialog", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(QuitConfirm.Instance, null);
+        }
+
+        static void SetStatic(Type type, string field, object value)
+        {
+            type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
         }
 
         protected static bool RunUntil(Func<bool> condition, float seconds = 15)

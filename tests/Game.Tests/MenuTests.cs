@@ -53,9 +53,10 @@ namespace Game.Tests
             Engine.Step();
         }
 
+        /// <summary>OK on the newest confirm dialog (an older one may still be closing).</summary>
         static void Ok()
         {
-            Send("ConfirmDialog", "onOkBtnClicked");
+            Click(Resources.FindObjectsOfTypeAll(typeof(ConfirmDialog)).Cast<ConfirmDialog>().Last(d => d.gameObject.activeInHierarchy), "onOkBtnClicked");
         }
 
         static bool Shows(string text)
@@ -113,13 +114,33 @@ namespace Game.Tests
             Assert.Null(Find<DriverListPanel>());
         }
 
-        [Fact]
-        public void B2_TitleBarShowsServerMoneyAndTyres()
+        static void LoginAs(string name)
         {
-            Enter();
+            Assert.True(Call(h => RemoteClient.Instance.Login(name, "secret1", h)).IsSuccess);
+        }
+
+        [Fact]
+        public void B2_TitleBarShowsServerMoneyTyresAndBadges()
+        {
+            ConfigUtil.Instance.Init();
+            user = NewAccount();
+            string asker = NewAccount();
+            Assert.True(Call(h => RemoteClient.Instance.AddFriend(Me.Id, h)).IsSuccess);
+            string giver = NewAccount();
+            Assert.True(Call(h => RemoteClient.Instance.AddFriend(Me.Id, h)).IsSuccess);
+            LoginAs(user);
+            Assert.True(Call(h => RemoteClient.Instance.AddFriend(Server.FindPlayer(giver).Id, h)).IsSuccess);
+            LoginAs(giver);
+            Assert.True(Call(h => RemoteClient.Instance.GiveEnergy(Me.Id, h)).IsSuccess);
+            LoginAs(user);
+            Load("Navigation");
+            var nav = NavigationPanel.Instance;
+            Assert.True(RunUntil(() => nav.infoBtn.transform.Find("Tips").gameObject.activeSelf));
+            Assert.Equal("1", nav.infoBtn.transform.Find("Tips").GetComponent<TipMsgComponent>().MsgLabel.text);
+            Assert.Equal("1", nav.friendBtn.transform.Find("Tips").GetComponent<TipMsgComponent>().MsgLabel.text);
+            Assert.True(nav.friendBtn.transform.Find("Tips").gameObject.activeSelf);
             AssertTitle();
-            Send("MainPageHandler", "OnStartBtnClick");
-            Assert.True(RunUntil(() => Shows("X" + Me.Energy)));
+            Assert.Equal("X6", Find<TimeDown>().GetComponent<UILabel>().text);
         }
 
         [Fact]
@@ -235,6 +256,7 @@ namespace Game.Tests
             Assert.Equal("DRV-2", (string)Me.Data["currDriverId"]);
             Assert.True(first.driverFreeBtn.gameObject.activeSelf);
             Assert.False(first.driverWorkingBtn.gameObject.activeSelf);
+            Assert.Equal("DRV-2", NavigationPanel.Instance.driverBtn.GetComponent<DriverBgHandler>().BgSprite.spriteName);
         }
 
         // ---- D: store ----
@@ -304,7 +326,7 @@ namespace Game.Tests
         {
             Enter();
             Send("NavigationPanel", "DisplayStorePage");
-            Send("StoreHandler", "DisplayAddCoin");
+            Click(Find<ToolsInfoBtn>(b => b.ItemId == ItemConfig.ITEM_ID_COINEXCHANGE), "OnClick");
             Assert.True(RunUntil(() => Find<StoreItem>() != null));
             Click(Find<StoreItem>(i => i.ItemID == "COIN-1"), "OnClick");
             WaitFor("您确定要兑换这组金币吗？");
@@ -320,7 +342,7 @@ namespace Game.Tests
         {
             Enter();
             BuyCups();
-            Send("NavigationPanel", "DisplayActivityWindow");
+            Send("SelectPageHandler", "OnActivityBtnClick");
             Click(Find<ActivityItem>(a => a.ActivityId == "ACTIVITY-1"), "OnClick");
             WaitFor("您确定要购买这组礼包吗?");
             Ok();
@@ -355,6 +377,147 @@ namespace Game.Tests
             Assert.Equal(0, Me.SnsPoint);
             Assert.Equal(1, Me.Items["ITEM-2"]);
             WaitFor("当前累计积分为: 0");
+        }
+
+        // ---- the rules the jobs rest on ----
+
+        [Fact]
+        public void TyreCountdownRunsAtZeroTyresAndAddsOneWhenItEnds()
+        {
+            Enter();
+            for (int i = 0; i < 6; i++)
+            {
+                Assert.True(Call(h => RemoteClient.Instance.StartRace("CAR-1", h)).IsSuccess);
+            }
+            var label = Find<TimeDown>().GetComponent<UILabel>();
+            Assert.True(RunUntil(() => label.text.StartsWith("09:") || label.text == "10:00"), label.text);
+            try
+            {
+                Server.ClockShift = System.TimeSpan.FromSeconds(600);
+                Call(h => RemoteClient.Instance.QueryGiftList(h));
+                Assert.True(RunUntil(() => label.text == "X1", 3), label.text);
+            }
+            finally
+            {
+                Server.ClockShift = System.TimeSpan.Zero;
+            }
+        }
+
+        [Fact]
+        public void CarPurchaseShortOfMoneyIsRefusedOnTheClient()
+        {
+            Enter();
+            Send("MainPageHandler", "OnStartBtnClick");
+            var page = Find<CarListSelection>();
+            Click(page.tabBtnColl.transform.Find("StoreBtnTab"), "OnClick");
+            Send("CarListSelection", "BuyCar");
+            WaitFor("金币不足");
+            Send("CarListSelection", "OnRightClick");
+            Send("CarListSelection", "BuyCar");
+            WaitFor("奖杯不足");
+            Assert.Single(Me.Cars);
+            Assert.Equal(5000, Me.Coin);
+            Assert.Equal(20, Me.Cash);
+        }
+
+        [Fact]
+        public void CarPurchaseRefusedByTheServerLeavesTheOwnedCarSelected()
+        {
+            Enter();
+            Send("MainPageHandler", "OnStartBtnClick");
+            var page = Find<CarListSelection>();
+            Click(page.tabBtnColl.transform.Find("StoreBtnTab"), "OnClick");
+            GlobalData.Player.coin = 30000;
+            Send("CarListSelection", "BuyCar");
+            Assert.True(RunUntil(() => page.StartNormalBtn.activeInHierarchy));
+            Assert.Equal("CAR-1", GlobalData.Player.lastCarId);
+            Assert.False(Me.Cars.ContainsKey("CAR-2"));
+            AssertTitle();
+        }
+
+        [Fact]
+        public void CarLevelUpShortOfCoinsIsRefused()
+        {
+            Enter();
+            Earn(18000);
+            Send("MainPageHandler", "OnStartBtnClick");
+            var page = Find<CarListSelection>();
+            Assert.False(page.UpgradeCarLvBtn.activeInHierarchy);
+            Send("SelectionButton", "OnSelected");
+            var panel = Find<UpgradePanel>();
+            foreach (string option in new[] { "UpgradeCarAccelerate", "UpgradeCarMaxSpeed", "UpgradeCarOilVolume" })
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    int coin = Me.Coin;
+                    Click(panel, option);
+                    Assert.True(RunUntil(() => Me.Coin < coin && GlobalData.Player.coin == Me.Coin));
+                    Engine.Step();
+                }
+            }
+            Assert.True(panel.AcceleratePanel.cannotUpgradePane.activeSelf);
+            Send("CarListSelection", "UpgradeCarLevel");
+            WaitFor("金币不足");
+            Assert.Equal(1, (int)Me.Cars["CAR-1"]["level"]);
+        }
+
+        [Fact]
+        public void ShortOfCupsTheStoreWindowOffersTheCupTab()
+        {
+            Enter();
+            Assert.True(Call(h => RemoteClient.Instance.BuyDriver("DRV-2", h)).IsSuccess);
+            Send("TitlePanel", "AddTyreBtnClick");
+            Assert.True(RunUntil(() => Find<StoreBuyingItem>() != null));
+            Click(Find<StoreBuyingItem>(), "OnClick");
+            Ok();
+            WaitFor("奖杯不足，是否购买?");
+            Ok();
+            var content = Find<StoreContent>();
+            Assert.Equal("购买奖杯", content.LabelTitle.text);
+            Assert.True(content.GoCupPage.activeSelf);
+            Assert.Equal(6, Me.Energy);
+        }
+
+        [Fact]
+        public void ShortOfCupsTheTyrePopupClosesAndOffersCups()
+        {
+            Enter();
+            Send("MainPageHandler", "OnBuyTyreBtnClick");
+            Assert.True(RunUntil(() => Find<StoreItem>() != null));
+            Click(Find<StoreItem>(i => i.ItemID == "TYRE-6"), "OnClick");
+            Ok();
+            WaitFor("奖杯不足，是否购买?");
+            Assert.True(RunUntil(() => Find<PopupWindowTyre>() == null));
+            Ok();
+            Assert.True(RunUntil(() => Find<PopupWindowBuyCup>() != null));
+            Assert.Equal(20, Me.Cash);
+        }
+
+        [Fact]
+        public void ActivityBundleChecksCupsAndNamesWhatIsOwned()
+        {
+            Enter();
+            Send("SelectPageHandler", "OnActivityBtnClick");
+            Click(Find<ActivityItem>(a => a.ActivityId == "ACTIVITY-1"), "OnClick");
+            WaitFor("您的金杯不足");
+            BuyCups();
+            Assert.True(Call(h => RemoteClient.Instance.BuyDriver("DRV-2", h)).IsSuccess);
+            Click(Find<ActivityItem>(a => a.ActivityId == "ACTIVITY-1"), "OnClick");
+            WaitFor("您的司机: 小美已经购买，是否继续购买这组礼包？");
+        }
+
+        [Fact]
+        public void SnsPointsShortOrTheExchangeTabIsNotOpenYet()
+        {
+            Enter();
+            Send("NavigationPanel", "DisplayInteractiveWindow");
+            Click(Find<TabButton>(t => t.name == "ButtonInteract"), "OnClick");
+            Click(Find<GiftComp>(g => g.LabelInfo.text == "起步加速x1"), "OnClick");
+            WaitFor("积分不够!可通过赠送好友轮胎获得!");
+            Click(Find<TabButton>(t => t.name == "ButtonGiftExchange"), "OnClick");
+            WaitFor("功能即将开放");
+            Assert.NotNull(Find<GiftExchangePanel>());
+            Assert.False(Me.Items.ContainsKey("ITEM-2"));
         }
     }
 }

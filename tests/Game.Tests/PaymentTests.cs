@@ -14,17 +14,9 @@ namespace Game.Tests
     {
         static readonly string LocalUser = Environment.UserName;
 
-        public PaymentTests()
-        {
-            ConfigUtil.Instance.Init();
-        }
-
-        /// <summary>The platform entries leave their platform, login service and order check behind them.</summary>
+        /// <summary>A channel's paid answer is for the test that set it only.</summary>
         public void Dispose()
         {
-            GlobalData.PLATFORM = GlobalData.PlatformType.Default;
-            RemoteClient.LoginServiceName = "User.login_";
-            RemoteClient.CheckOrderServiceName = "Payment.chkOrder";
             AlipayPlugin.PayNext = null;
             QihooPlugin.PayNext = null;
             Sns91.Sns91API.PayNext = null;

@@ -10,11 +10,6 @@ namespace Game.Tests
     /// <summary>Issue 9: PK, friends, gifts and the world rank, with two or more accounts on the server stand-in.</summary>
     public class SocialTests : GameTest
     {
-        public SocialTests()
-        {
-            ConfigUtil.Instance.Init();
-        }
-
         /// <summary>A finished race through the game's RemoteClient, as test setup (the race itself is issue 6's).</summary>
         static void Race(int score, int coin, string pkUserId = null, int pkId = 0)
         {
@@ -441,8 +436,20 @@ namespace Game.Tests
             Assert.True(RunUntil(() => Find<PopupWindowWorldRank>(x => true) == null));
         }
 
+        /// <summary>The race's end (issue 6 drives the race itself): finishRace2, the daily task, then OK on the result window.</summary>
+        static void EndRaceAndOk()
+        {
+            var car = WaitFor<CarControl.PlayerControler>(x => true);
+            car.GetType().GetMethod("EndGame", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(car, null);
+            WaitFor<DailyTask>(x => true);
+            Send("DailyTask", "OnOkBtnClick");
+            WaitFor<RoundResultWindow>(x => true);
+            Engine.Step();
+            Send("RoundResultWindow", "OnOkBtnClick");
+        }
+
         [Fact]
-        public void F1_ChallengeAFriendFromTheRankingUpToTheRaceStart()
+        public void F1_ChallengeAFriendRaceAndSeeThePendingPk()
         {
             string friend = NewAccount();
             string me = NewAccount();
@@ -464,6 +471,64 @@ namespace Game.Tests
             Assert.Equal(Id(friend), GlobalData.PkFriendId);
             PKPageHandler ready = WaitFor<PKPageHandler>(x => true);
             Assert.Equal(me, ready.LeftPlayer.PlayerNameLabel.text);
+
+            EndRaceAndOk();
+            WaitFor<PKPageHandler>(x => x.NavigationBtnGroup.activeSelf && x.RightPlayer.PlayerNameLabel.text == friend);
+            Login(friend);
+            Call(h => RemoteClient.Instance.QueryPkList(h));
+            Assert.Contains(GlobalData.PkInfoList, p => p.Sender.UserId == Id(me) && !p.IsComplete);
+        }
+
+        [Fact]
+        public void F2_AcceptAChallengeRaceAndSeeTheResult()
+        {
+            string me = NewAccount();
+            string sender = NewAccount();
+            MakeFriends(me, sender);
+            Race(100, 50, pkUserId: Id(me));
+            OpenNavigation(me);
+            Send("NavigationPanel", "DisplayInformationPage");
+
+            Send("InformationPage", "TabSelected ButtonPkInfo");
+            PkInfoComponent row = WaitFor<PkInfoComponent>(r => r.CompPkStatus == PkInfoComponent.PkStatus.Request);
+            Click(row.BtnGroup, "OnClick");
+            SeeText("您确定要接受" + sender + "的挑战吗?");
+            Ok();
+            WaitFor<PkPlayerInfo>(p => p.PlayerName.text == sender);
+            Send("CarListSelection", "OnStartBtnClick");
+            Send("CarListSelection", "OnStartBtnClick");
+
+            Assert.True(RunUntil(() => Application.loadedLevelName == "GamePage"));
+            PKPageHandler ready = WaitFor<PKPageHandler>(x => true);
+            Assert.Equal(sender, ready.LeftPlayer.PlayerNameLabel.text);
+            Assert.Equal(me, ready.RightPlayer.PlayerNameLabel.text);
+            Assert.True(RunUntil(() => GlobalData.getRoundData() != null && GlobalData.getRoundData().pkId == row.PkId));
+
+            EndRaceAndOk();
+            PKPageHandler result = WaitFor<PKPageHandler>(x => x.LeftPlayer.VictoryIconSprite.gameObject.activeSelf || x.LeftPlayer.FailureIconSprite.gameObject.activeSelf);
+            Assert.Equal(sender, result.LeftPlayer.PlayerNameLabel.text);
+            Login(sender);
+            Call(h => RemoteClient.Instance.QueryPkList(h));
+            Assert.True(GlobalData.PkInfoList.Single(p => p.Id == row.PkId).IsComplete);
+        }
+
+        [Fact]
+        public void AFriendWithPkOffOrAPendingChallengeCannotBeChallenged()
+        {
+            string closed = NewAccount();
+            Assert.True(Call(h => RemoteClient.Instance.SetIsOpenPk(false, h)).IsSuccess);
+            string challenged = NewAccount();
+            string me = NewAccount();
+            MakeFriends(closed, me);
+            MakeFriends(challenged, me);
+            Race(100, 10, pkUserId: Id(challenged));
+            Load("Navigation");
+
+            Assert.Equal(PKBtnGroup.PKStatus.FriendOff, Group<PKBtnGroup>(RowOf(closed).PkGameObject).Status);
+            PKBtnGroup pending = Group<PKBtnGroup>(RowOf(challenged).PkGameObject);
+            Assert.Equal(PKBtnGroup.PKStatus.FriendOff, pending.Status);
+            Click(pending, "OnClick");
+            Assert.Null(Find<CarListSelection>(c => true));
         }
     }
 }

@@ -13,26 +13,8 @@ namespace Game.Tests
     /// Tasks, rewards, messages, settings, the race activity and the guide (jobs J, L, M1, M3, N, O),
     /// each run in the Navigation scene as a player reaches it after login.
     /// </summary>
-    public class TaskTests : GameTest, IDisposable
+    public class TaskTests : GameTest
     {
-        public TaskTests()
-        {
-            // A new program run: the entry loads the config, and the game's static state starts over as on a device.
-            ConfigUtil.Instance.Init();
-            GlobalData.NeedDisplayNotice = true;
-            GlobalData.PopupOn = false;
-            GlobalData.GiftList.Clear();
-            GlobalData.PkInfoList.Clear();
-            GlobalData.SystemMsgList.Clear();
-            GlobalData.Achievement = new DataObj.AchievementObj();
-            typeof(DailyTask).GetField("isPlaying", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-        }
-
-        public void Dispose()
-        {
-            Server.ClockShift = TimeSpan.Zero;
-        }
-
         // ---- helpers ----
 
         /// <summary>A new player in the menu scene; guides done as the game stores them, when asked.</summary>
@@ -316,6 +298,22 @@ namespace Game.Tests
             Assert.Contains("NoticePopup(Clone)/LabelContent: 赛事活动每小时举行一期", Screen());
         }
 
+        // ---- L3 badges ----
+
+        [Fact]
+        public void FriendRequestShowsOnTheFriendsButtonBadge()
+        {
+            string name = NewAccount();
+            string id = Me(name).Id;
+            NewAccount();
+            Assert.True(Call(h => RemoteClient.Instance.AddFriend(id, h)).IsSuccess);
+            Assert.True(Call(h => RemoteClient.Instance.Login(name, "secret1", h)).IsSuccess);
+            Assert.True(RunUntil(() => GlobalData.FriendInfo.PendingFriendList.Count == 1, 5));
+            Load("Navigation");
+            Assert.Equal("1", Text("friendBtn/Tips/MsgLabel"));
+            Assert.True(RunUntil(() => !Active("infoBtn/Tips"), 5));
+        }
+
         // ---- M1 settings, M3 rename ----
 
         [Fact]
@@ -594,7 +592,8 @@ namespace Game.Tests
         {
             Enter();
             Send("NavigationPanel", "DisplayStorePage");
-            Send("StoreHandler", "OnAchievementBtnClick");
+            // The click, before any frame lets the reply in.
+            Host.Program.Send("StoreHandler", "OnAchievementBtnClick");
             Assert.True(Active("Stretch/Waiting(Clone)"));
             Assert.True(RunUntil(() => Active("MyAchievement(Clone)"), 5));
             Engine.Step();
