@@ -39,17 +39,10 @@ namespace Game.Tests
         }
 
         /// <summary>A click or other UI message on that object, then a frame.</summary>
-        static void Click(Component c, string method, object arg = null)
+        static void Click(Component c, string method)
         {
             UICamera.currentCamera = UICamera.mainCamera;
-            if (arg == null)
-            {
-                c.SendMessage(method);
-            }
-            else
-            {
-                c.SendMessage(method, arg);
-            }
+            c.SendMessage(method);
             Engine.Step();
         }
 
@@ -75,6 +68,11 @@ namespace Game.Tests
             Assert.True(RunUntil(() => NavigationPanel.Instance.titlePanel.CoinLabel.text == Me.Coin.ToString()
                 && NavigationPanel.Instance.titlePanel.CupLabel.text == Me.Cash.ToString()),
                 "title " + NavigationPanel.Instance.titlePanel.CupLabel.text + "/" + NavigationPanel.Instance.titlePanel.CoinLabel.text);
+        }
+
+        static void LoginAs(string name)
+        {
+            Assert.True(Call(h => RemoteClient.Instance.Login(name, "secret1", h)).IsSuccess);
         }
 
         /// <summary>Coins earned in a race, as the race end reports them.</summary>
@@ -112,11 +110,6 @@ namespace Game.Tests
             Send("TitlePanel", "GoHome");
             Assert.NotNull(Find<MainPageHandler>());
             Assert.Null(Find<DriverListPanel>());
-        }
-
-        static void LoginAs(string name)
-        {
-            Assert.True(Call(h => RemoteClient.Instance.Login(name, "secret1", h)).IsSuccess);
         }
 
         [Fact]
@@ -362,9 +355,9 @@ namespace Game.Tests
             foreach (string friend in friends)
             {
                 string id = Server.FindPlayer(friend).Id;
-                Assert.True(Call(h => RemoteClient.Instance.Login(friend, "secret1", h)).IsSuccess);
+                LoginAs(friend);
                 Assert.True(Call(h => RemoteClient.Instance.AddFriend(Me.Id, h)).IsSuccess);
-                Assert.True(Call(h => RemoteClient.Instance.Login(user, "secret1", h)).IsSuccess);
+                LoginAs(user);
                 Assert.True(Call(h => RemoteClient.Instance.AddFriend(id, h)).IsSuccess);
                 Assert.True(Call(h => RemoteClient.Instance.GiveEnergy(id, h)).IsSuccess);
             }

@@ -169,16 +169,13 @@ namespace Game.Tests
         [Fact]
         public void TheRechargePromoShowsForHighScoresAndPays()
         {
+            GlobalData.NeedDisplayNotice = false;
             string name = EnterNavigation(GlobalData.PlatformType.Default);
             int cash = Server.FindPlayer(name).Cash;
             PaymentActivityPanel.Display();
             Assert.Empty(NGUITools.FindActive<PaymentActivityPanel>());
 
-            // The day's notice, if it shows, is closed first.
-            if (RunUntil(() => NGUITools.FindActive<PopupWindowSysNotice>().Length > 0, 2))
-            {
-                Send("PopupWindowSysNotice", "OnCloseBtnClick");
-            }
+            Assert.False(GlobalData.PopupOn);
             GlobalData.Player.maxScore = 60000;
             for (int i = 0; i < 80 && !GlobalData.PopupOn; i++)
             {
