@@ -27,7 +27,7 @@ namespace Host
             { "Login", new[] { "LoginAndRigsterContontroller LoginGo=Login RegisterGo/Account=ValidationComponent"
                 + " RegisterGo/Password=ValidationComponent RegisterGo/Password2=ValidationComponent RegisterGo=RegisterPage" } },
             { "Navigation", new[] { "NavigationPanel SelectPageHandler friendBtn/Tips=TipMsgComponent infoBtn/Tips=TipMsgComponent"
-                + " infoBtn/GiftTips=UISprite pkBtn/Tips=TipMsgComponent titlePanel/TyreTime=TimeDown driverBtn=DriverBgHandler" } },
+                + " infoBtn/GiftTips=UISprite pkBtn/Tips=TipMsgComponent driverBtn=DriverBgHandler", "TimeDown" } },
             { "GamePage", new[] { "RoadChangeControler", "MainCamera #Gaming roadCtrl=@RoadChangeControler",
                 "GamePagePanel #Gaming PlaySwitchBtn/Play=UIButton PlaySwitchBtn/Pause=UIButton ViewSwitchBtn/A=UIButton ViewSwitchBtn/B=UIButton",
                 "LoadMainHandler mainCam=@MainCamera gamePanel=@GamePagePanel" } },

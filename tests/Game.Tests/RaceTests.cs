@@ -12,19 +12,6 @@ namespace Game.Tests
     /// <summary>Issue 6: the race (E1-E4), the trial race (A5) and the lane, scraping and bumper rules.</summary>
     public class RaceTests : GameTest
     {
-        public RaceTests()
-        {
-            Fresh();
-        }
-
-        /// <summary>The static state a new start of the game begins with.</summary>
-        static void Fresh()
-        {
-            GlobalData.IsOnTrail = false;
-            typeof(GlobalData).GetField("roundData", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            typeof(DailyTask).GetField("isPlaying", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-        }
-
         static T Find<T>() where T : Component
         {
             return (T)Host.Program.Find(typeof(T).Name);
@@ -32,7 +19,8 @@ namespace Game.Tests
 
         static bool Active<T>() where T : Component
         {
-            return Engine.AllGameObjects().Any(go => go.activeInHierarchy && go.GetComponent<T>() != null);
+            // GetComponents, as GetComponent on a placeholder would add the component it asks for.
+            return Engine.AllGameObjects().Any(go => go.activeInHierarchy && go.GetComponents<T>().Length > 0);
         }
 
         static PlayerControler Car
@@ -68,6 +56,16 @@ namespace Game.Tests
             string name = NewUserInMenu();
             Race();
             return name;
+        }
+
+        /// <summary>A new user tries the game from the entry scene.</summary>
+        static void Trial()
+        {
+            Load("EntryAndroidNormal");
+            AndroidNormalEntry entry = Find<AndroidNormalEntry>();
+            Assert.True(RunUntil(() => entry.TrailBtn.isEnabled));
+            Send("AndroidNormalEntry", "OnTrailBtnClick");
+            Assert.True(RunUntil(() => Application.loadedLevelName == "GamePage" && Car != null, 5));
         }
 
         static int Int(string name, string key)
@@ -123,7 +121,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void E2_SteerJumpAndPause()
+        public void E1_NoTyresGivesItsMessageOnTheCarPage()
+        {
+            string name = NewUserInMenu();
+            Send("MainPageHandler", "OnStartBtnClick");
+            while (Server.FindPlayer(name).Energy > 0)
+            {
+                Assert.True(Call(h => RemoteClient.Instance.StartRace("CAR-1", h)).IsSuccess);
+            }
+            Send("CarListSelection", "OnStartBtnClick");
+            Send("CarListSelection", "OnStartBtnClick");
+
+            Assert.Contains("您的轮胎数不足，请等待几分钟，或者去商店购买轮胎", Screen());
+            Engine.Run(1f);
+            Assert.Equal("Navigation", Application.loadedLevelName);
+        }
+
+        [Fact]
+        public void E2_SteerJumpPauseContinueAndBackToTheMenu()
         {
             string name = StartRace();
             Send("GamePagePanel", "OnLeftBtnPress");
@@ -144,12 +159,29 @@ namespace Game.Tests
             Assert.True(Active<GamePauseWindow>());
             Assert.Equal(z, Car.transform.position.z);
 
+            Send("GamePauseWindow", "OnContinueGameBtnClick");
+            Engine.Run(0.5f);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.True(Car.transform.position.z > z);
 
+            Send("SwitchButton", "OnClick");
+            Send("GamePauseWindow", "OnBackToMainpageBtnClick");
+            Assert.True(RunUntil(() => Application.loadedLevelName == "Navigation", 5));
             Assert.Equal(0, Int(name, "todayDist"));
         }
 
         [Fact]
-        public void E3_SpeedRecoverAndTheOilTankOfferWhenTheOilRunsOut()
+        public void E2_OnATrialThePauseWindowGoesBackToTheEntry()
+        {
+            Trial();
+            Assert.True(RunUntil(() => Car.velocity > 12, 10));
+            Send("SwitchButton", "OnClick");
+            Send("GamePauseWindow", "OnBackToMainpageBtnClick");
+            Assert.True(RunUntil(() => Application.loadedLevelName == "EntryAndroidNormal", 5));
+        }
+
+        [Fact]
+        public void E3_SpeedRecoverAndTheOilTankBoughtWithCoins()
         {
             string name = NewUserInMenu();
             Assert.True(Call(h => RemoteClient.Instance.BuyItem(ItemConfig.ITEM_ID_SPEEDRECOVER, 1, h)).IsSuccess);
@@ -161,7 +193,40 @@ namespace Game.Tests
             Assert.True(RunUntil(() => Server.FindPlayer(name).Items.GetValueOrDefault(ItemConfig.ITEM_ID_SPEEDRECOVER) == 0, 5));
 
             Assert.True(RunUntil(() => Active<UseItemBtn>(), 20));
+            Send("UseItemBtn", "OnClick");
+            Assert.Contains("购买1个油桶", Screen());
+            Assert.True(RunUntil(() => Server.FindPlayer(name).Coin == coin - 800, 5));
+            Assert.True(RunUntil(() => Car.velocity > 12, 5));
+        }
+
+        [Fact]
+        public void E3_AnOwnedOilTankIsTakenFromThePackage()
+        {
+            string name = NewUserInMenu();
+            Assert.True(Call(h => RemoteClient.Instance.BuyItem(ItemConfig.ITEM_ID_OILTANK, 1, h)).IsSuccess);
+            int coin = Server.FindPlayer(name).Coin;
+            Race();
+
+            Assert.True(RunUntil(() => Active<UseItemBtn>(), 20));
+            Send("UseItemBtn", "OnClick");
+            Assert.True(RunUntil(() => Server.FindPlayer(name).Items[ItemConfig.ITEM_ID_OILTANK] == 0, 5));
             Assert.Equal(coin, Server.FindPlayer(name).Coin);
+            Assert.True(RunUntil(() => Car.velocity > 12, 5));
+        }
+
+        [Fact]
+        public void E3_WithoutCoinsForATankTheOfferTakesCups()
+        {
+            string name = NewUserInMenu();
+            Assert.True(Call(h => RemoteClient.Instance.BuyItem(ItemConfig.ITEM_ID_PRECISENAVIGATION, 6, h)).IsSuccess);
+            int cups = Server.FindPlayer(name).Cash;
+            Race();
+
+            Assert.True(RunUntil(() => Active<UseItemBtn>(), 20));
+            Send("UseItemBtn", "OnClick");
+            Assert.Contains("消费10奖杯继续游戏", Screen());
+            Assert.True(RunUntil(() => Server.FindPlayer(name).Cash == cups - 10, 5));
+            Assert.True(RunUntil(() => Car.velocity > 12, 5));
         }
 
         [Fact]
@@ -193,11 +258,10 @@ namespace Game.Tests
             DriveToTheEnd();
             int length = GlobalData.getRoundData().runLength, score = GlobalData.getRoundData().score;
             Send("DailyTask", "OnOkBtnClick");
-
-            Engine.Reset();
-            Host.SceneTable.Install();
-            Fresh();
-            StartRace();
+            Assert.True(RunUntil(() => Active<RoundResultWindow>(), 5));
+            Send("RoundResultWindow", "OnMainPageBtnClick");
+            Assert.True(RunUntil(() => Application.loadedLevelName == "Navigation", 5));
+            Race();
             int frame = 0;
             DriveToTheEnd(() =>
             {
@@ -215,11 +279,7 @@ namespace Game.Tests
         [Fact]
         public void A5_TheTrialRaceEndsInItsOwnWindowAndGoesBackToTheEntry()
         {
-            Load("EntryAndroidNormal");
-            AndroidNormalEntry entry = Find<AndroidNormalEntry>();
-            Assert.True(RunUntil(() => entry.TrailBtn.isEnabled));
-            Send("AndroidNormalEntry", "OnTrailBtnClick");
-            Assert.True(RunUntil(() => Application.loadedLevelName == "GamePage" && Car != null, 5));
+            Trial();
             Assert.Equal("CAR-6", GlobalData.getRoundData().carId);
 
             Assert.True(RunUntil(() => Active<TrailResultWindow>(), 30));
