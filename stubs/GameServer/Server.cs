@@ -42,7 +42,7 @@ namespace GameServer
     {
         sealed class Session
         {
-            public string Sid, Common, Cars;
+            public string Sid, Cars;
             public Player Player;
         }
 
@@ -311,32 +311,23 @@ namespace GameServer
             var session = new Session { Sid = Guid.NewGuid().ToString("N"), Player = p };
             sessions[session.Sid] = session;
             game.Refresh(p);
-            session.Common = game.Common(p).ToJsonString();
             session.Cars = game.CarsJson(p).ToJsonString();
             return session;
         }
 
-        /// <summary>commonData.player: the money/progress fields and the cars, each only when changed since this session last saw them.</summary>
+        /// <summary>commonData.player: the money/progress fields on every reply, and the cars when changed since this session last saw them.</summary>
         JsonObject CommonData(Session session)
         {
             var p = session.Player;
             game.Refresh(p);
-            var player = new JsonObject();
-            var common = game.Common(p);
-            string text = common.ToJsonString(), cars = game.CarsJson(p).ToJsonString();
-            if (text != session.Common)
-            {
-                session.Common = text;
-                player = common;
-            }
+            var player = game.Common(p);
+            string cars = game.CarsJson(p).ToJsonString();
             if (cars != session.Cars)
             {
                 session.Cars = cars;
                 player["cars"] = game.CarsJson(p);
             }
-            var o = new JsonObject();
-            if (player.Count > 0) o["player"] = player;
-            return o;
+            return new JsonObject { ["player"] = player };
         }
     }
 }

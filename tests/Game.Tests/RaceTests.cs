@@ -45,7 +45,7 @@ namespace Game.Tests
         }
 
         /// <summary>From the menu into a race, until the countdown has ended and the car speeds up.</summary>
-        static void Race()
+        internal static void Race()
         {
             Send("NavigationPanel", "DisplayLoadingGamePage");
             Assert.True(RunUntil(() => Application.loadedLevelName == "GamePage" && Car != null && Car.velocity > 12, 10));
@@ -74,7 +74,7 @@ namespace Game.Tests
         }
 
         /// <summary>Drives until the oil is gone, the car has stopped and the daily task window is up.</summary>
-        static void DriveToTheEnd(Action eachFrame = null)
+        internal static void DriveToTheEnd(Action eachFrame = null)
         {
             Assert.True(RunUntil(() =>
             {

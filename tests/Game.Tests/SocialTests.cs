@@ -421,19 +421,29 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void F5_ARankRowWithinReachIsChallengedFromTheCarPage()
+        public void F5_ARankPlayerWithinReachIsChallengedInARaceAndBeaten()
         {
-            NewAccount();
+            string other = NewAccount();
             string me = NewAccount();
             Load("Navigation");
             Send("MainPageHandler", "OnWorldRankBtnClick");
-            RankItem above = WaitFor<RankItem>(r => r.CanPk);
+            RankItem above = WaitFor<RankItem>(r => r.CanPk && r.LabelName.text == other);
+            string sn = above.LabelRank.text;
 
             Click(above, "OnPkBtnClick");
-
-            Assert.Equal(above.LabelName.text, GlobalData.RankPkUserInfo.Name);
-            WaitFor<PkPlayerInfo>(p => p.PlayerName.text == GlobalData.RankPkUserInfo.Name);
+            WaitFor<PkPlayerInfo>(p => p.PlayerName.text == other);
             Assert.True(RunUntil(() => Find<PopupWindowWorldRank>(x => true) == null));
+            Send("CarListSelection", "OnStartBtnClick");
+            Send("CarListSelection", "OnStartBtnClick");
+            Assert.True(RunUntil(() => Application.loadedLevelName == "GamePage" && GlobalData.getRoundData() != null));
+            RaceTests.DriveToTheEnd();
+            Send("DailyTask", "OnOkBtnClick");
+
+            SeeText("恭喜!\n你挑战世界排名第[ffff00]" + sn + "[-]的[00ff00]" + other + "[-]成功\n你获得[ffff00]7[-]点声望");
+            Assert.True(Call(h => RemoteClient.Instance.RankActivityMyRanks(10, h)).IsSuccess);
+            DataObj.RankUserObj mine = GlobalData.RankActivity.MyRanksList.Single(r => r.Name == me);
+            Assert.Equal(sn, mine.Sn.ToString());
+            Assert.Equal(7, mine.Repute);
         }
 
         /// <summary>The race's end (issue 6 drives the race itself): finishRace2, the daily task, then OK on the result window.</summary>

@@ -222,9 +222,15 @@ namespace Game.Tests
         public void MedalUpPanelOpensAfterARaceThatEarnsOne()
         {
             string name = Enter();
-            // The reply to a race's finish carries the new achievement points.
-            FinishRace(50000);
-            Assert.True(RunUntil(() => Active("MedalUpgradePanel(Clone)"), 5));
+            // 40 points before (50000 coins earned: 30, a 9999 race: 10); any distance gives the 10 of 10000 in all.
+            Assert.True(Call(h => RemoteClient.Instance.FinishRaceNormal("CAR-1", 50000, 100, 9999, new Dictionary<string, object>(), h)).IsSuccess);
+            Assert.False(Active("MedalUpgradePanel(Clone)"));
+            RaceTests.Race();
+            RaceTests.DriveToTheEnd();
+            Send("DailyTask", "OnOkBtnClick");
+            Assert.True(RunUntil(() => Active("RoundResultWindow(Clone)"), 5));
+            Send("RoundResultWindow", "OnMainPageBtnClick");
+            Assert.True(RunUntil(() => Active("MedalUpgradePanel(Clone)"), 5), Screen());
             Assert.Equal("新手", Text("MedalUpgradePanel(Clone)/LabelMedalName"));
             Send("MedalUpgradePanel", "OnOkBtnClick");
             Assert.True(RunUntil(() => (int)Me(name).Data["achieveLevel"] == 1, 5));
