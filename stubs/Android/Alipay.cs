@@ -8,9 +8,7 @@ namespace com.eldavio.payment.unityalipayplugin
 {
     /// <summary>
     /// Answers through UnitySendMessage to "_alipay".paymentFinished, as the plug-in does.
-    /// PayNext: only a test sets it; the next payment calls it with the order number (out_trade_no,
-    /// where the test marks the order paid on the server) and answers paid when it returns true,
-    /// and the switch falls back to null. Every other payment answers unpaid (6001, cancelled).
+    /// PayNext (see BillingSdk.PayNextSwitch) gets the out_trade_no; unpaid answers 6001, cancelled.
     /// </summary>
     public class Alipay
     {
@@ -29,9 +27,7 @@ namespace com.eldavio.payment.unityalipayplugin
 
         public void payment(string orderInfo)
         {
-            Func<string, bool> payNext = PayNext;
-            PayNext = null;
-            bool paid = payNext != null && payNext(Regex.Match(orderInfo, "out_trade_no=\"([^\"]*)\"").Groups[1].Value);
+            bool paid = BillingSdk.PayNextSwitch.Take(ref PayNext, Regex.Match(orderInfo, "out_trade_no=\"([^\"]*)\"").Groups[1].Value);
             Engine.UnitySendMessage("_alipay", "paymentFinished",
                 paid ? "success#|#true" : "success#|#false#|#errCode#|#6001#|#errMsg#|#用户取消支付");
         }

@@ -7,10 +7,8 @@ namespace com.eldavio.qihoo
 {
     /// <summary>
     /// Answers through UnitySendMessage to the receiver the wrapper named. The authCode is the
-    /// local user's name, the same on every sign-in. PayNext: only a test sets it; the next pay
-    /// calls it with the order number (appOrderId, where the test marks the order paid on the
-    /// server) and answers paid (errCode 0) when it returns true, and the switch falls back to
-    /// null. Every other payment answers unpaid.
+    /// local user's name, the same on every sign-in. PayNext (see BillingSdk.PayNextSwitch) gets
+    /// the appOrderId; paid answers errCode 0.
     /// </summary>
     public class Qihoo360Api
     {
@@ -57,9 +55,7 @@ namespace com.eldavio.qihoo
             string productId, string notifyUrl, string appUserId, string appUserName, string appOrderId,
             string appExt1, string appExt2)
         {
-            Func<string, bool> payNext = PayNext;
-            PayNext = null;
-            bool paid = payNext != null && payNext(appOrderId);
+            bool paid = BillingSdk.PayNextSwitch.Take(ref PayNext, appOrderId);
             Engine.UnitySendMessage(_receiver, "OnPaymentFinished",
                 paid ? "errCode#|#0#|#errMsg#|#支付成功" : "errCode#|#-1#|#errMsg#|#用户取消支付");
         }

@@ -310,7 +310,6 @@ namespace GameServer
         {
             var session = new Session { Sid = Guid.NewGuid().ToString("N"), Player = p };
             sessions[session.Sid] = session;
-            game.Refresh(p);
             session.Cars = game.CarsJson(p).ToJsonString();
             return session;
         }

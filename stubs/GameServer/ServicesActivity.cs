@@ -78,7 +78,7 @@ namespace GameServer
                     if (p.PGft2 > 0) throw new Fail("已经领取过了");
                     if (p.MaxChargeOnce < cond) throw new Fail("还没有达到领取条件");
                     string carId = Str(gift["car"]);
-                    if (!p.Cars.ContainsKey(carId)) p.Cars[carId] = NewCar(carId);
+                    Grant(p, carId, 1);
                     p.PGft2 = Now();
                     return p.Cars[carId].ToJson();
                 default:
@@ -99,10 +99,7 @@ namespace GameServer
             var list = messages.OrderByDescending(m => m.Id).Take(Math.Max(1, c.Int("msgNum")));
             return new JsonObject
             {
-                ["msgData"] = new JsonArray(list.Select(m => (JsonNode)new JsonObject
-                {
-                    ["msg_id"] = m.Id, ["title_m"] = m.Title, ["content_x"] = m.Content,
-                }).ToArray()),
+                ["msgData"] = ListOf(list, m => new JsonObject { ["msg_id"] = m.Id, ["title_m"] = m.Title, ["content_x"] = m.Content }),
             };
         }
 
@@ -136,14 +133,14 @@ namespace GameServer
 
         JsonNode RankTop(Call c)
         {
-            return new JsonObject { ["top"] = new JsonArray(rank.Take(Math.Max(1, c.Int("num"))).Select(p => (JsonNode)RankRow(p)).ToArray()) };
+            return new JsonObject { ["top"] = ListOf(rank.Take(Math.Max(1, c.Int("num"))), RankRow) };
         }
 
         JsonNode RankMine(Call c)
         {
             int i = rank.IndexOf(c.Me), n = Math.Max(1, c.Int("num"));
             var rows = rank.Skip(Math.Max(0, i - n)).Take(i - Math.Max(0, i - n) + n + 1);
-            return new JsonObject { ["myRank"] = new JsonArray(rows.Select(p => (JsonNode)RankRow(p)).ToArray()) };
+            return new JsonObject { ["myRank"] = ListOf(rows, RankRow) };
         }
 
         void RankChallenge(Player p, int sn, int score)
@@ -193,14 +190,11 @@ namespace GameServer
             var tracks = new JsonArray();
             for (int t = 0; t < Rules.Tracks; t++)
             {
-                var top = r.Top[t].OrderByDescending(x => x.Value.Score).Take(10).Select(x => (JsonNode)new JsonObject
+                var top = ListOf(r.Top[t].OrderByDescending(x => x.Value.Score).Take(10), x => new JsonObject
                 {
                     ["_id"] = x.Key, ["name"] = Find(x.Key)?.Name, ["score"] = x.Value.Score, ["runCount"] = x.Value.Runs,
                 });
-                tracks.Add(new JsonObject
-                {
-                    ["score"] = r.Score[t], ["num"] = r.Players[t], ["coin"] = r.Coin[t], ["cash"] = 0, ["top"] = new JsonArray(top.ToArray()),
-                });
+                tracks.Add(new JsonObject { ["score"] = r.Score[t], ["num"] = r.Players[t], ["coin"] = r.Coin[t], ["cash"] = 0, ["top"] = top });
             }
             return new JsonObject
             {

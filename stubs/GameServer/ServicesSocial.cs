@@ -23,7 +23,7 @@ namespace GameServer
 
         Player Friend(Player me, string fid) => me.Friends.Contains(fid ?? "") ? Find(fid) : throw new Fail("对方不是您的好友");
 
-        JsonArray PlayerList(IEnumerable<Player> list, Player viewer = null) => new JsonArray(list.Select(p => (JsonNode)Public(p, viewer)).ToArray());
+        JsonArray PlayerList(IEnumerable<Player> list, Player viewer = null) => ListOf(list, p => Public(p, viewer));
 
         JsonNode QueryFriends(Call c)
         {
@@ -90,7 +90,7 @@ namespace GameServer
             if (c.Me.QuotaRequestCash <= 0) throw new Fail("今天的请求次数已经用完了");
             c.Me.CashAsked.Add(f.Id);
             c.Me.QuotaRequestCash--;
-            gifts.Add(new Gift { Id = nextGift++, To = f.Id, From = c.Me.Id, ItemId = "CASH", Num = 1, Type = 1, SendDt = Now() });
+            gifts.Add(new Gift { Id = nextGift++, To = f.Id, From = c.Me.Id, ItemId = "CASH", Num = 1, Type = 1, SendDt = Stamp() });
             return true;
         }
 
@@ -104,27 +104,31 @@ namespace GameServer
             c.Me.QuotaGiveEnergy--;
             c.Me.SnsPoint += Rules.GiveEnergySnsPoint;
             Count(c.Me, "totalGiftSend", 1);
-            gifts.Add(new Gift { Id = nextGift++, To = f.Id, From = c.Me.Id, ItemId = "ENERGY", Num = 1, Type = 2, SendDt = Now() });
+            gifts.Add(new Gift { Id = nextGift++, To = f.Id, From = c.Me.Id, ItemId = "ENERGY", Num = 1, Type = 2, SendDt = Stamp() });
             return true;
         }
 
         JsonNode QueryGiftList(Call c)
         {
-            return new JsonArray(gifts.Where(g => g.To == c.Me.Id && Find(g.From) != null).Select(g => (JsonNode)new JsonObject
+            return ListOf(gifts.Where(g => g.To == c.Me.Id && Find(g.From) != null), g => new JsonObject
             {
                 ["id"] = g.Id, ["player"] = Public(Find(g.From)), ["itemId"] = g.ItemId, ["itemNum"] = g.Num, ["type"] = g.Type,
-                ["sendDt"] = Date(g.SendDt).ToString("yyyy-MM-dd HH:mm:ss"),
-            }).ToArray());
+                ["sendDt"] = g.SendDt,
+            });
         }
 
         Gift MyGift(Player me, int id, int type) => gifts.FirstOrDefault(g => g.Id == id && g.To == me.Id && g.Type == type);
 
         /// <summary>Takes the tyres a friend gave.</summary>
+        void TakeTyres(Player me, Gift g)
+        {
+            me.Energy += g.Num;
+            gifts.Remove(g);
+        }
+
         JsonNode ConfirmGiveGift(Call c)
         {
-            var g = MyGift(c.Me, c.Int("giftId"), 2) ?? throw new Fail("礼物不存在");
-            c.Me.Energy += g.Num;
-            gifts.Remove(g);
+            TakeTyres(c.Me, MyGift(c.Me, c.Int("giftId"), 2) ?? throw new Fail("礼物不存在"));
             return true;
         }
 
@@ -133,9 +137,7 @@ namespace GameServer
             foreach (var id in c.P["giftIds"] as JsonArray ?? new JsonArray())
             {
                 var g = MyGift(c.Me, (int)Num(id), 2);
-                if (g == null) continue;
-                c.Me.Energy += g.Num;
-                gifts.Remove(g);
+                if (g != null) TakeTyres(c.Me, g);
             }
             return true;
         }
@@ -164,6 +166,9 @@ namespace GameServer
             };
         }
 
+        PkSide Raced(Player p, int coin, int score, string carId) =>
+            new PkSide { UserId = p.Id, Coin = coin, Score = score, RaceDate = Stamp(), CarId = carId, DriverId = p.CurrDriverId };
+
         /// <summary>The player raced to challenge fid: a PK waiting for fid's race.</summary>
         void SendPk(Player p, string fid, int coin, int score, string carId)
         {
@@ -172,20 +177,19 @@ namespace GameServer
             pks.Add(new Pk
             {
                 Id = nextPk++,
-                Sender = new PkSide { UserId = p.Id, Coin = coin, Score = score, RaceDate = Stamp(), CarId = carId, DriverId = p.CurrDriverId },
+                Sender = Raced(p, coin, score, carId),
                 Receiver = new PkSide { UserId = f.Id, CarId = f.LastCarId, DriverId = f.CurrDriverId },
             });
         }
 
-        /// <summary>The player answered PK id: the sender wins only with a higher score; the winner may fetch 20% of his race coins.</summary>
+        /// <summary>The player answered PK id: the winner may fetch 20% of his race coins.</summary>
         void FinishPk(Player p, int id, int coin, int score, string carId)
         {
             var pk = pks.FirstOrDefault(x => x.Id == id && x.Receiver.UserId == p.Id && x.Receiver.RaceDate == null);
             if (pk == null) return;
-            pk.Receiver = new PkSide { UserId = p.Id, Coin = coin, Score = score, RaceDate = Stamp(), CarId = carId, DriverId = p.CurrDriverId };
-            bool senderWins = pk.Sender.Score > pk.Receiver.Score;
-            var winner = senderWins ? pk.Sender : pk.Receiver;
-            pk.RewardCoin = (int)Math.Floor(0.2 * winner.Coin);
+            pk.Receiver = Raced(p, coin, score, carId);
+            bool senderWins = pk.Winner == pk.Sender;
+            pk.RewardCoin = (int)Math.Floor(0.2 * pk.Winner.Coin);
             var sender = Find(pk.Sender.UserId);
             if (sender != null) Count(sender, senderWins ? "totalPkWin" : "totalPkLose", 1);
             Count(p, senderWins ? "totalPkLose" : "totalPkWin", 1);
@@ -193,23 +197,20 @@ namespace GameServer
 
         JsonNode QueryPkList(Call c)
         {
-            var mine = pks.Where(x => (x.Sender.UserId == c.Me.Id || x.Receiver.UserId == c.Me.Id) && !x.ClosedBy.Contains(c.Me.Id));
-            return new JsonArray(mine.Select(x => (JsonNode)new JsonObject
+            return ListOf(pks.Where(x => x.Has(c.Me.Id) && !x.ClosedBy.Contains(c.Me.Id)), x => new JsonObject
             {
                 ["id"] = x.Id, ["sender"] = PkUser(x.Sender), ["receiver"] = PkUser(x.Receiver), ["rewardCoin"] = x.RewardCoin,
                 ["rewardDate"] = x.RewardDate,
-            }).ToArray());
+            });
         }
 
-        Pk MyPk(Player me, int id) =>
-            pks.FirstOrDefault(x => x.Id == id && (x.Sender.UserId == me.Id || x.Receiver.UserId == me.Id)) ?? throw new Fail("PK记录不存在");
+        Pk MyPk(Player me, int id) => pks.FirstOrDefault(x => x.Id == id && x.Has(me.Id)) ?? throw new Fail("PK记录不存在");
 
         JsonNode FetchPkReward(Call c)
         {
             var pk = MyPk(c.Me, c.Int("pkId"));
             if (pk.Receiver.RaceDate == null) throw new Fail("PK尚未结束");
-            bool senderWins = pk.Sender.Score > pk.Receiver.Score;
-            if ((senderWins ? pk.Sender : pk.Receiver).UserId != c.Me.Id) throw new Fail("您没有赢得这场PK");
+            if (pk.Winner.UserId != c.Me.Id) throw new Fail("您没有赢得这场PK");
             if (pk.RewardDate != null) throw new Fail("奖励已经领取过了");
             c.Me.Coin += pk.RewardCoin;
             pk.RewardDate = Stamp();

@@ -62,10 +62,6 @@ namespace GameServer
         }
 
         /// <summary>91 and PP sign-in: the account id is "91:uid" / "pp:uid"; the 91 friends that play already become friends.</summary>
-        JsonNode LoginSns91(Call c) => LoginPlatform(c, "91:");
-
-        JsonNode LoginPp(Call c) => LoginPlatform(c, "pp:");
-
         JsonNode LoginPlatform(Call c, string prefix)
         {
             string uid = c.Str("userId");
@@ -135,24 +131,22 @@ namespace GameServer
             {
                 if (c.Me.DriverIds.Contains(id)) throw new Fail("您已经拥有这个司机");
                 Pay(c.Me, 0, Num(e["cash"]));
-                c.Me.DriverIds.Add(id);
             }
             else if (type == "item")
             {
                 long coin = Num(e["coin"]) * n;
                 if (coin <= 0) throw new Fail("该物品不能购买");
                 Pay(c.Me, coin, 0);
-                Grant(c.Me, id, n);
             }
             else if (type == "coin" || type == "tyre")
             {
                 Pay(c.Me, 0, Num(e["cash"]) * n);
-                Grant(c.Me, id, n);
             }
             else
             {
                 throw new Fail("该物品不能购买");
             }
+            Grant(c.Me, id, n);
             return true;
         }
 
@@ -183,10 +177,16 @@ namespace GameServer
             {
                 Grant(c.Me, Str(item["id"]), Math.Max(1, (int)Num(item["num"])), newDrivers);
             }
+            return Granted(c.Me, newDrivers);
+        }
+
+        /// <summary>The player partial after a grant: money, cars, package and only the newly granted drivers.</summary>
+        JsonObject Granted(Player p, JsonArray newDrivers)
+        {
             return new JsonObject
             {
-                ["cars"] = CarsJson(c.Me), ["package"] = PackageJson(c.Me), ["coin"] = c.Me.Coin, ["cash"] = c.Me.Cash,
-                ["energy"] = c.Me.Energy, ["driverIds"] = newDrivers,
+                ["cars"] = CarsJson(p), ["package"] = PackageJson(p), ["coin"] = p.Coin, ["cash"] = p.Cash, ["energy"] = p.Energy,
+                ["snsPoint"] = p.SnsPoint, ["driverIds"] = newDrivers,
             };
         }
 
@@ -202,11 +202,7 @@ namespace GameServer
             c.Me.SnsPoint -= (int)cost;
             var newDrivers = new JsonArray();
             Grant(c.Me, id, Math.Max(1, (int)Num(bonus["num"])), newDrivers);
-            return new JsonObject
-            {
-                ["snsPoint"] = c.Me.SnsPoint, ["coin"] = c.Me.Coin, ["energy"] = c.Me.Energy, ["cars"] = CarsJson(c.Me),
-                ["package"] = PackageJson(c.Me), ["driverIds"] = newDrivers,
-            };
+            return Granted(c.Me, newDrivers);
         }
 
         /// <summary>An in-race item bought and used at once: trophies when it has a cash price (ITEM-5.1), else coins.</summary>
@@ -220,20 +216,6 @@ namespace GameServer
             Pay(c.Me, cash > 0 ? 0 : coin, cash);
             Count(c.Me, "total_" + id, 1);
             return true;
-        }
-
-        JsonNode QueryItemPrice(Call c)
-        {
-            string type = c.Str("type");
-            var o = new JsonObject();
-            foreach (var kv in Config)
-            {
-                if (kv.Value is JsonObject e && e["type"] != null && Str(e["type"]) == (string.IsNullOrEmpty(type) ? "item" : type))
-                {
-                    o[kv.Key] = new JsonObject { ["itemId"] = kv.Key, ["coin"] = Num(e["coin"]), ["cash"] = Num(e["cash"]) };
-                }
-            }
-            return o;
         }
 
         // ---- cars and races ----
@@ -291,15 +273,21 @@ namespace GameServer
             };
         }
 
-        /// <summary>Next car level: every option must be at step 3; the cost is config "LVUP{ref}-{level}" (absent = top level).</summary>
+        /// <summary>Pays config "{prefix}{upgradeRef}-{level}{suffix}".coin; an absent entry is the top.</summary>
+        void PayUpgrade(Player p, Car car, string prefix, string suffix, string top)
+        {
+            var cost = Entry(prefix + Num(CarConfig(car.Id)["upgradeRef"]) + "-" + car.Level + suffix) ?? throw new Fail(top);
+            Pay(p, Num(cost["coin"]), 0);
+        }
+
+        /// <summary>Next car level: every option must be at step 3; the cost is config "LVUP{ref}-{level}".</summary>
         JsonNode UpgradeCar(Call c)
         {
             var car = OwnCar(c.Me, c.Str("carId"));
-            if (car.Acc < 3 || car.MaxSpeed < 3 || car.Oil < 3) throw new Fail("请先完成本级的全部改装");
-            var cost = Entry("LVUP" + Num(CarConfig(car.Id)["upgradeRef"]) + "-" + car.Level) ?? throw new Fail("已经是最高等级");
-            Pay(c.Me, Num(cost["coin"]), 0);
+            if (car.Steps.Values.Any(s => s < 3)) throw new Fail("请先完成本级的全部改装");
+            PayUpgrade(c.Me, car, "LVUP", "", "已经是最高等级");
             car.Level++;
-            car.Acc = car.MaxSpeed = car.Oil = 0;
+            foreach (var option in car.Steps.Keys.ToList()) car.Steps[option] = 0;
             return car.ToJson();
         }
 
@@ -308,14 +296,10 @@ namespace GameServer
         {
             var car = OwnCar(c.Me, c.Str("carId"));
             string option = c.Str("option");
-            int step = option == "ACC" ? car.Acc : option == "MXSPD" ? car.MaxSpeed : option == "OIL" ? car.Oil : throw new Fail("改装项目不存在");
+            if (option == null || !car.Steps.TryGetValue(option, out int step)) throw new Fail("改装项目不存在");
             if (step >= 3) throw new Fail("已经改装到最高");
-            var cost = Entry(option + Num(CarConfig(car.Id)["upgradeRef"]) + "-" + car.Level + "_" + (step + 1))
-                ?? throw new Fail("已经改装到最高");
-            Pay(c.Me, Num(cost["coin"]), 0);
-            if (option == "ACC") car.Acc++;
-            else if (option == "MXSPD") car.MaxSpeed++;
-            else car.Oil++;
+            PayUpgrade(c.Me, car, option, "_" + (step + 1), "已经改装到最高");
+            car.Steps[option]++;
             return car.ToJson();
         }
     }

@@ -28,11 +28,16 @@ namespace GameServer
     internal sealed class Car
     {
         public string Id;
-        public int Level, Acc, MaxSpeed, Oil;
+        public int Level;
+        // Option -> upgrade step (0..3) at this level.
+        public readonly Dictionary<string, int> Steps = new Dictionary<string, int> { ["ACC"] = 0, ["MXSPD"] = 0, ["OIL"] = 0 };
 
         public JsonObject ToJson()
         {
-            return new JsonObject { ["carId"] = Id, ["level"] = Level, ["accLevel"] = Acc, ["maxSpeedLevel"] = MaxSpeed, ["oilLevel"] = Oil };
+            return new JsonObject
+            {
+                ["carId"] = Id, ["level"] = Level, ["accLevel"] = Steps["ACC"], ["maxSpeedLevel"] = Steps["MXSPD"], ["oilLevel"] = Steps["OIL"],
+            };
         }
     }
 
@@ -66,8 +71,7 @@ namespace GameServer
     internal sealed class Gift
     {
         public int Id, Num, Type;
-        public string To, From, ItemId;
-        public long SendDt;
+        public string To, From, ItemId, SendDt;
     }
 
     internal sealed class PkSide
@@ -82,6 +86,11 @@ namespace GameServer
         public PkSide Sender, Receiver;
         public string RewardDate;
         public readonly HashSet<string> ClosedBy = new HashSet<string>();
+
+        /// <summary>The sender wins only with a higher score.</summary>
+        public PkSide Winner => Sender.Score > Receiver.Score ? Sender : Receiver;
+
+        public bool Has(string playerId) => Sender.UserId == playerId || Receiver.UserId == playerId;
     }
 
     internal sealed class Race
@@ -123,7 +132,7 @@ namespace GameServer
 
     internal sealed partial class Game
     {
-        public readonly JsonObject Config;
+        readonly JsonObject Config;
         public readonly Func<long> Now;
         readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
         readonly Dictionary<string, Player> logins = new Dictionary<string, Player>();
@@ -155,12 +164,11 @@ namespace GameServer
             services = new Dictionary<string, Func<Call, JsonNode>>
             {
                 ["User.login_"] = Login, ["User.register_"] = Register, ["User.autoRegister_"] = AutoRegister,
-                ["User.login360_"] = Login360, ["Sns91.login_"] = LoginSns91, ["PP.login_"] = LoginPp,
+                ["User.login360_"] = Login360, ["Sns91.login_"] = c => LoginPlatform(c, "91:"), ["PP.login_"] = c => LoginPlatform(c, "pp:"),
                 ["User.changeName"] = ChangeName, ["User.setOpenEnergy"] = SetOpenEnergy, ["User.setOpenPk"] = SetOpenPk,
                 ["User.changeCurrDriver"] = ChangeCurrDriver, ["User.useItem"] = UseItem,
                 ["Store.buyItem"] = BuyItem, ["Store.buyCar"] = BuyCar, ["Store.buyGoods"] = BuyGoods,
                 ["Store.changeBySnsPoint"] = ChangeBySnsPoint, ["Store.buyAndUseItem"] = BuyAndUseItem,
-                ["Store.queryItemPrice"] = QueryItemPrice,
                 ["Car.StartRace"] = StartRace, ["Car.finishRace2"] = FinishRace, ["Car.upgradeCar"] = UpgradeCar,
                 ["Car.upgradeOption"] = UpgradeOption,
                 ["Task.fetchDailyTaskReward"] = FetchDailyTaskReward, ["Task.resetDailyTask"] = ResetDailyTask,
@@ -211,7 +219,9 @@ namespace GameServer
 
         public static string Str(JsonNode n) => n is JsonValue v && v.TryGetValue(out string s) ? s : n?.ToJsonString();
 
-        public static DateTime Date(long ts) => DateTimeOffset.FromUnixTimeSeconds(ts).LocalDateTime;
+        static JsonArray ListOf<T>(IEnumerable<T> items, Func<T, JsonNode> view) => new JsonArray(items.Select(view).ToArray());
+
+        static DateTime Date(long ts) => DateTimeOffset.FromUnixTimeSeconds(ts).LocalDateTime;
 
         string Today => Date(Now()).ToString("yyyy-MM-dd");
 
@@ -390,7 +400,7 @@ namespace GameServer
             o["platformId"] = p.PlatformId;
             o["lastUpdated"] = p.LastUpdated;
             o["lastScoreTime"] = p.LastScoreTime;
-            o["driverIds"] = new JsonArray(p.DriverIds.Select(d => (JsonNode)d).ToArray());
+            o["driverIds"] = ListOf(p.DriverIds, d => d);
             o["cars"] = CarsJson(p);
             o["package"] = PackageJson(p);
             o["QuotaRequestCash"] = p.QuotaRequestCash;

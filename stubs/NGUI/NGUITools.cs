@@ -48,11 +48,10 @@ public static class NGUITools
     // No sound is played here.
     public static void PlaySound(AudioClip clip) { }
 
+    // Nothing is drawn here, so pixel-perfect means whole-pixel positions, down the tree.
     public static void MakePixelPerfect(Transform t)
     {
-        UIWidget w = Own<UIWidget>(t.gameObject);
-        if (w != null) w.MakePixelPerfect();
-        else t.localPosition = Round(t.localPosition);
+        t.localPosition = Round(t.localPosition);
         for (int i = 0; i < t.childCount; i++) MakePixelPerfect(t.GetChild(i));
     }
 

@@ -13,7 +13,7 @@ public abstract class UIWidget : MonoBehaviour
     public float alpha { get { return color.a; } set { color.a = value; } }
 
     // Nothing is drawn here, so pixel-perfect means whole-pixel positions.
-    public virtual void MakePixelPerfect() { transform.localPosition = NGUITools.Round(transform.localPosition); }
+    public void MakePixelPerfect() { transform.localPosition = NGUITools.Round(transform.localPosition); }
 }
 
 public class UILabel : UIWidget

@@ -4,9 +4,22 @@ using System;
 namespace BillingSdk
 {
     /// <summary>
-    /// One instance per channel. PayNext: only a test sets it; that channel's next Pay calls it with
-    /// the order number (where the test marks the order paid on the server) and answers paid when
-    /// it returns true, and the switch falls back to null. Every other payment answers unpaid.
+    /// The PayNext switch of every billing stand-in: only a test sets it; the next payment calls it with
+    /// the order number (where the test marks the order paid on the server) and answers paid when it
+    /// returns true, and the switch falls back to null. Every other payment answers unpaid.
+    /// </summary>
+    internal static class PayNextSwitch
+    {
+        internal static bool Take(ref Func<string, bool> payNext, string orderNum)
+        {
+            Func<string, bool> take = payNext;
+            payNext = null;
+            return take != null && take(orderNum);
+        }
+    }
+
+    /// <summary>
+    /// One instance per channel, each with its own PayNext (see PayNextSwitch).
     /// </summary>
     public class Channel
     {
@@ -22,9 +35,7 @@ namespace BillingSdk
         /// </summary>
         public void Pay(string orderNum, string productId, int money, Action<bool, string> onFinished)
         {
-            Func<string, bool> payNext = PayNext;
-            PayNext = null;
-            bool paid = payNext != null && payNext(orderNum);
+            bool paid = PayNextSwitch.Take(ref PayNext, orderNum);
             onFinished(paid, paid ? null : "用户取消支付");
         }
     }

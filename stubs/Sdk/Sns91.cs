@@ -52,9 +52,7 @@ namespace Sns91
     /// <summary>
     /// As the native SDK does, each call answers later through UnitySendMessage to the "_sns91"
     /// object, whose receiver raises the event. The platform screens (centre, feedback, payment)
-    /// are left at once. PayNext: only a test sets it; the next PayForItemAsyn calls it with the
-    /// order number (where the test marks the order paid on the server) and answers paid when it
-    /// returns true, and the switch falls back to null. Every other payment answers unpaid.
+    /// are left at once. PayNext: see BillingSdk.PayNextSwitch.
     /// </summary>
     public class Sns91API : MonoBehaviour
     {
@@ -147,9 +145,7 @@ namespace Sns91
 
         public void PayForItemAsyn(string orderNum, string itemId, string name, int money, int originalMoney, int count, string desc)
         {
-            Func<string, bool> payNext = PayNext;
-            PayNext = null;
-            bool paid = payNext != null && payNext(orderNum);
+            bool paid = BillingSdk.PayNextSwitch.Take(ref PayNext, orderNum);
             Send("OnBuyFinished", (paid ? "1|" : "0|") + orderNum);
         }
 

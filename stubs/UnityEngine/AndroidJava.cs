@@ -8,11 +8,23 @@ using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaClass : IDisposable
     {
         const BindingFlags Members = BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
-        internal string javaClass;
-        internal object standIn;
+        static readonly Dictionary<string, object> registry = new Dictionary<string, object>();
+        readonly string javaClass;
+        readonly object standIn;
+
+        public static void Register(string javaClassName, object standIn)
+        {
+            lock (registry) registry[javaClassName] = standIn;
+        }
+
+        public AndroidJavaClass(string className)
+        {
+            javaClass = className;
+            lock (registry) registry.TryGetValue(className, out standIn);
+        }
 
         public void Dispose() { }
 
@@ -31,7 +43,7 @@ namespace UnityEngine
             FieldInfo f = type.GetField(fieldName, Members);
             if (f != null) f.SetValue(standIn, val);
             else if (type.GetProperty(fieldName, Members) is PropertyInfo p) p.SetValue(standIn, val);
-            else Debug.LogError("AndroidJavaObject: no field " + javaClass + "." + fieldName);
+            else Debug.LogError("AndroidJavaClass: no field " + javaClass + "." + fieldName);
         }
 
         // A null argument array counts as no arguments.
@@ -40,7 +52,7 @@ namespace UnityEngine
             if (Missing(methodName)) return null;
             args ??= new object[0];
             MethodInfo m = standIn.GetType().GetMethods(Members).FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == args.Length);
-            if (m == null) { Debug.LogError("AndroidJavaObject: no method " + javaClass + "." + methodName + " with " + args.Length + " arguments"); return null; }
+            if (m == null) { Debug.LogError("AndroidJavaClass: no method " + javaClass + "." + methodName + " with " + args.Length + " arguments"); return null; }
             try { return m.Invoke(m.IsStatic ? null : standIn, args); }
             catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
         }
@@ -48,24 +60,8 @@ namespace UnityEngine
         bool Missing(string member)
         {
             if (standIn != null) return false;
-            Debug.LogError("AndroidJavaObject: no stand-in registered for " + javaClass + " (" + member + ")");
+            Debug.LogError("AndroidJavaClass: no stand-in registered for " + javaClass + " (" + member + ")");
             return true;
-        }
-    }
-
-    public class AndroidJavaClass : AndroidJavaObject
-    {
-        static readonly Dictionary<string, object> registry = new Dictionary<string, object>();
-
-        public static void Register(string javaClassName, object standIn)
-        {
-            lock (registry) registry[javaClassName] = standIn;
-        }
-
-        public AndroidJavaClass(string className)
-        {
-            javaClass = className;
-            lock (registry) registry.TryGetValue(className, out standIn);
         }
     }
 }

@@ -11,11 +11,11 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public Shader shader;
         public Color color = Color.white;
         public Material(Shader shader) { this.shader = shader; }
-        public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
+        // No shader runs here, so a shader property has nothing to change.
+        public void SetFloat(string propertyName, float value) { }
     }
 
     public class Texture : Object { }

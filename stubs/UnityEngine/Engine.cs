@@ -147,7 +147,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
                 {
                     Type ft = f.FieldType;
-                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || f.GetValue(c) != null) continue;
+                    if (f.IsInitOnly || f.GetValue(c) != null) continue;
                     if (ft == typeof(string)) f.SetValue(c, "");
                     else if (ft.IsArray) f.SetValue(c, ChildArray(c, ft.GetElementType()));
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
@@ -344,16 +344,13 @@ namespace UnityEngine
         public static void Log(object message) => Console.WriteLine(message);
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
 
-        public static void LogError(object message)
-        {
-            Console.Error.WriteLine("Error: " + message);
-            lock (Engine.Errors) Engine.Errors.Add(Convert.ToString(message));
-        }
+        public static void LogError(object message) => Error("Error: ", Convert.ToString(message));
+        public static void LogException(Exception exception) => Error("Exception: ", exception.ToString());
 
-        public static void LogException(Exception exception)
+        static void Error(string label, string text)
         {
-            Console.Error.WriteLine("Exception: " + exception);
-            lock (Engine.Errors) Engine.Errors.Add(exception.ToString());
+            Console.Error.WriteLine(label + text);
+            lock (Engine.Errors) Engine.Errors.Add(text);
         }
     }
 }

@@ -99,9 +99,9 @@ namespace UnityEngine
             return Engine.NewPlaceholder(type.Name, transform, placeholderDepth + 1, registered).AddComponent(type);
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component => InChildren(typeof(T), includeInactive).Cast<T>().ToArray();
+        public T[] GetComponentsInChildren<T>() where T : Component => InChildren(typeof(T), false).Cast<T>().ToArray();
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => InChildren(type, includeInactive).ToArray();
+        public Component[] GetComponentsInChildren(Type type) => InChildren(type, false).ToArray();
 
         internal Component Own(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
 
@@ -155,7 +155,6 @@ namespace UnityEngine
         public Camera camera => GetComponent<Camera>();
         public Light light => GetComponent<Light>();
         public ParticleEmitter particleEmitter => GetComponent<ParticleEmitter>();
-        public Rigidbody rigidbody => GetComponent<Rigidbody>();
     }
 
     public class Behaviour : Component

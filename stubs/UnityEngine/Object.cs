@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+    public enum HideFlags { DontSave = 4, HideAndDontSave = 13 }
 
     public class Object
     {
@@ -77,7 +77,6 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) => Clone(original, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, position, rotation);
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null);
 
         // Clones the whole tree of a GameObject (or of a component's GameObject, returning the clone's matching
         // component); fields are copied the way Unity serializes them, references inside the tree point to the clones.
@@ -146,7 +145,7 @@ namespace UnityEngine
                 bool stub = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || !stub && !f.IsPublic) continue;
+                    if (f.IsInitOnly || !stub && !f.IsPublic) continue;
                     if (CopyValue(f.GetValue(from), f.FieldType, map, out object v)) f.SetValue(to, v);
                 }
             }

@@ -141,7 +141,6 @@ namespace UnityEngine
         readonly byte[] data;
         internal TextAsset(byte[] data) { this.data = data; }
         public string text => Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
-        public byte[] bytes => data;
     }
 
     // No bundle format is read here: what a bundle holds is missing art, so every asset in it is a blank texture.

@@ -1,10 +1,9 @@
 // Stands in for Unity 4's Transform: the hierarchy and a plain translation, rotation and scale composition.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
@@ -66,7 +65,6 @@ namespace UnityEngine
 
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         // A child by name, or by a path of names such as "offset/BuyBtn"; inactive children count.
         public Transform Find(string name)

@@ -203,9 +203,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+        Escape = 27, Space = 32, A = 97, D = 100, RightArrow = 275, LeftArrow = 276,
     }
 
     public struct Touch
@@ -214,7 +212,7 @@ namespace UnityEngine
         public Vector2 position;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved }
 
     public enum PrimitiveType { Cube = 3 }
 

@@ -6,15 +6,7 @@ namespace fastJSON
 {
     public sealed class JSON
     {
-        private static readonly JSON _instance = new JSON();
-
-        public static JSON Instance
-        {
-            get
-            {
-                return _instance;
-            }
-        }
+        public static JSON Instance { get; } = new JSON();
 
         /// <summary>
         /// Objects come back as Dictionary&lt;string,object&gt; in document order, arrays as List&lt;object&gt;,

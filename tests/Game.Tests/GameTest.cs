@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Common;
 using RemoteService;
@@ -58,7 +59,7 @@ namespace Game.Tests
             typeof(QuitConfirm).GetField("dialog", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(QuitConfirm.Instance, null);
         }
 
-        static void SetStatic(Type type, string field, object value)
+        protected static void SetStatic(Type type, string field, object value)
         {
             type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
         }
@@ -84,6 +85,63 @@ namespace Game.Tests
             var param = new Dictionary<string, object> { { "loginName", name }, { "password", "secret1" } };
             Assert.True(Call(h => RemoteClient.Instance.Register(param, h)).IsSuccess);
             return name;
+        }
+
+        /// <summary>Logs an account made by NewAccount in through the game's RemoteClient.</summary>
+        protected static void Login(string name)
+        {
+            Assert.True(Call(h => RemoteClient.Instance.Login(name, "secret1", h)).IsSuccess);
+        }
+
+        /// <summary>A finished normal race as the race end reports it.</summary>
+        protected static void FinishRace(int coin, int score, int distance)
+        {
+            Assert.True(Call(h => RemoteClient.Instance.FinishRaceNormal("CAR-1", coin, score, distance, new Dictionary<string, object>(), h)).IsSuccess);
+        }
+
+        /// <summary>Pays a cup pack as a platform channel would once the money went through.</summary>
+        protected static void Charge(string itemId)
+        {
+            RemoteServiceResponseResult order = Call(h => RemoteClient.Instance.RegOrder(itemId, h));
+            string num = ((System.Collections.IDictionary)order.Data).GetValue<string>("orderNum");
+            Assert.True(Server.MarkOrderPaid(num));
+            Assert.True(Call(h => RemoteClient.Instance.CheckOrder(num, h)).IsSuccess);
+        }
+
+        /// <summary>A new player in the menu scene; returns the login name.</summary>
+        protected static string EnterMenu()
+        {
+            string name = NewAccount();
+            Load("Navigation");
+            return name;
+        }
+
+        /// <summary>The Android entry with its game center check done and its buttons on.</summary>
+        protected static AndroidNormalEntry ReadyEntry()
+        {
+            Load("EntryAndroidNormal");
+            AndroidNormalEntry entry = Find<AndroidNormalEntry>();
+            Assert.True(RunUntil(() => entry.ExpressBtn.isEnabled));
+            return entry;
+        }
+
+        /// <summary>The first active component of that type (that matches), or null.</summary>
+        protected static T Find<T>(Func<T, bool> match = null) where T : Component
+        {
+            return Engine.AllGameObjects().Where(go => go.activeInHierarchy)
+                .SelectMany(go => go.GetComponents<T>()).FirstOrDefault(match ?? (c => true));
+        }
+
+        /// <summary>A label on the screen reads exactly that text.</summary>
+        protected static bool Shows(string text)
+        {
+            return Screen().Contains(": " + text + "\n");
+        }
+
+        /// <summary>Waits until that text is somewhere on the screen.</summary>
+        protected static void SeeText(string text)
+        {
+            Assert.True(RunUntil(() => Screen().Contains(text)), "not shown: " + text + "\n" + Screen());
         }
 
         /// <summary>Loads a scene as the game does and lets its first frames run.</summary>

@@ -1,5 +1,3 @@
-using System.Collections;
-using System.Collections.Generic;
 using System.Linq;
 using Common;
 using UnityEngine;
@@ -18,22 +16,15 @@ namespace Game.Tests
         /// <summary>A new player enters the menu scene.</summary>
         void Enter()
         {
-            ConfigUtil.Instance.Init();
-            user = NewAccount();
-            Load("Navigation");
+            user = EnterMenu();
             Assert.True(RunUntil(() => NavigationPanel.Instance != null && Find<MainPageHandler>() != null));
         }
 
         GameServer.PlayerState Me => Server.FindPlayer(user);
 
-        static T Find<T>() where T : Component
+        static T Get<T>(System.Func<T, bool> which) where T : Component
         {
-            return Resources.FindObjectsOfTypeAll(typeof(T)).Cast<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
-        }
-
-        static T Find<T>(System.Func<T, bool> which) where T : Component
-        {
-            T found = Resources.FindObjectsOfTypeAll(typeof(T)).Cast<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy && which(c));
+            T found = Find(which);
             Assert.True(found != null, "no such " + typeof(T).Name + "\n" + Screen());
             return found;
         }
@@ -52,11 +43,6 @@ namespace Game.Tests
             Click(Resources.FindObjectsOfTypeAll(typeof(ConfirmDialog)).Cast<ConfirmDialog>().Last(d => d.gameObject.activeInHierarchy), "onOkBtnClicked");
         }
 
-        static bool Shows(string text)
-        {
-            return Screen().Contains(": " + text + "\n");
-        }
-
         static void WaitFor(string text)
         {
             Assert.True(RunUntil(() => Shows(text)), "not shown: " + text + "\n" + Screen());
@@ -70,24 +56,19 @@ namespace Game.Tests
                 "title " + NavigationPanel.Instance.titlePanel.CupLabel.text + "/" + NavigationPanel.Instance.titlePanel.CoinLabel.text);
         }
 
-        static void LoginAs(string name)
+        /// <summary>Upgrades acceleration, max speed and oil three times each.</summary>
+        void MaxEveryOption(UpgradePanel panel)
         {
-            Assert.True(Call(h => RemoteClient.Instance.Login(name, "secret1", h)).IsSuccess);
-        }
-
-        /// <summary>Coins earned in a race, as the race end reports them.</summary>
-        static void Earn(int coins, int distance = 0)
-        {
-            Assert.True(Call(h => RemoteClient.Instance.FinishRaceNormal("CAR-1", coins, 0, distance, new Dictionary<string, object>(), h)).IsSuccess);
-        }
-
-        /// <summary>Cups bought with a payment that the test marks paid.</summary>
-        static void BuyCups()
-        {
-            var order = Call(h => RemoteClient.Instance.RegOrder("CASH-A1", h));
-            string num = ((IDictionary)order.Data).GetValue<string>("orderNum");
-            Assert.True(Server.MarkOrderPaid(num));
-            Assert.True(Call(h => RemoteClient.Instance.CheckOrder(num, h)).IsSuccess);
+            foreach (string option in new[] { "UpgradeCarAccelerate", "UpgradeCarMaxSpeed", "UpgradeCarOilVolume" })
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    int coin = Me.Coin;
+                    Click(panel, option);
+                    Assert.True(RunUntil(() => Me.Coin < coin && GlobalData.Player.coin == Me.Coin));
+                    Engine.Step();
+                }
+            }
         }
 
         // ---- B: pages, title bar, user info ----
@@ -115,17 +96,16 @@ namespace Game.Tests
         [Fact]
         public void B2_TitleBarShowsServerMoneyTyresAndBadges()
         {
-            ConfigUtil.Instance.Init();
             user = NewAccount();
             string asker = NewAccount();
             Assert.True(Call(h => RemoteClient.Instance.AddFriend(Me.Id, h)).IsSuccess);
             string giver = NewAccount();
             Assert.True(Call(h => RemoteClient.Instance.AddFriend(Me.Id, h)).IsSuccess);
-            LoginAs(user);
+            Login(user);
             Assert.True(Call(h => RemoteClient.Instance.AddFriend(Server.FindPlayer(giver).Id, h)).IsSuccess);
-            LoginAs(giver);
+            Login(giver);
             Assert.True(Call(h => RemoteClient.Instance.GiveEnergy(Me.Id, h)).IsSuccess);
-            LoginAs(user);
+            Login(user);
             Load("Navigation");
             var nav = NavigationPanel.Instance;
             Assert.True(RunUntil(() => nav.infoBtn.transform.Find("Tips").gameObject.activeSelf));
@@ -140,7 +120,7 @@ namespace Game.Tests
         public void B3_UserInfoPageShowsThePlayer()
         {
             Enter();
-            Earn(100, 1234);
+            FinishRace(100, 0, 1234);
             Send("NavigationPanel", "DisplayUserInfoPage");
             var page = Find<UserInfoPage>();
             Assert.Equal("游戏Id: " + Me.Id, page.LabelGameId.text);
@@ -169,7 +149,7 @@ namespace Game.Tests
         public void C2_BuyACarWithCoins()
         {
             Enter();
-            Earn(20000);
+            FinishRace(20000, 0, 0);
             Send("MainPageHandler", "OnStartBtnClick");
             var page = Find<CarListSelection>();
             Click(page.tabBtnColl.transform.Find("StoreBtnTab"), "OnClick");
@@ -199,21 +179,12 @@ namespace Game.Tests
         public void C4_UpgradeTheCarLevelWhenEveryOptionIsMaxed()
         {
             Enter();
-            Earn(20000);
+            FinishRace(20000, 0, 0);
             Send("MainPageHandler", "OnStartBtnClick");
             var page = Find<CarListSelection>();
             Send("SelectionButton", "OnSelected");
             var panel = Find<UpgradePanel>();
-            foreach (string option in new[] { "UpgradeCarAccelerate", "UpgradeCarMaxSpeed", "UpgradeCarOilVolume" })
-            {
-                for (int i = 0; i < 3; i++)
-                {
-                    int coin = Me.Coin;
-                    Click(panel, option);
-                    Assert.True(RunUntil(() => Me.Coin < coin && GlobalData.Player.coin == Me.Coin));
-                    Engine.Step();
-                }
-            }
+            MaxEveryOption(panel);
             Assert.True(page.UpgradeCarLvBtn.activeInHierarchy);
             Send("CarListSelection", "UpgradeCarLevel");
             WaitFor("碉堡了,我的赛车又升级啦！\n要和好友分享这开心一刻吗?");
@@ -228,7 +199,7 @@ namespace Game.Tests
             Enter();
             Send("NavigationPanel", "DisplayDriverPage");
             Assert.True(RunUntil(() => Find<DriverInfoComponent>() != null));
-            Click(Find<DriverInfoComponent>(d => d.driverName.text == "小美"), "OnUnlockBtnClick");
+            Click(Get<DriverInfoComponent>(d => d.driverName.text == "小美"), "OnUnlockBtnClick");
             WaitFor("雇佣成功");
             Assert.Contains("DRV-2", Me.DriverIds);
             Assert.Equal(0, Me.Cash);
@@ -242,8 +213,8 @@ namespace Game.Tests
             Assert.True(Call(h => RemoteClient.Instance.BuyDriver("DRV-2", h)).IsSuccess);
             Send("NavigationPanel", "DisplayDriverPage");
             Assert.True(RunUntil(() => Find<DriverInfoComponent>() != null));
-            var first = Find<DriverInfoComponent>(d => d.driverName.text == "阿杰");
-            var second = Find<DriverInfoComponent>(d => d.driverName.text == "小美");
+            var first = Get<DriverInfoComponent>(d => d.driverName.text == "阿杰");
+            var second = Get<DriverInfoComponent>(d => d.driverName.text == "小美");
             Click(second, "OnFreeBtnClick");
             Assert.True(RunUntil(() => second.driverWorkingBtn.gameObject.activeSelf));
             Assert.Equal("DRV-2", (string)Me.Data["currDriverId"]);
@@ -264,7 +235,7 @@ namespace Game.Tests
             Assert.Equal(1, Me.Items["ITEM-1"]);
             Assert.Equal(4500, Me.Coin);
             AssertTitle();
-            Assert.Equal("1", Find<ToolsInfoBtn>(b => b.ItemId == "ITEM-1").numComp.text);
+            Assert.Equal("1", Get<ToolsInfoBtn>(b => b.ItemId == "ITEM-1").numComp.text);
         }
 
         [Fact]
@@ -274,7 +245,7 @@ namespace Game.Tests
             Send("MainPageHandler", "OnStartBtnClick");
             Send("CarListSelection", "OnStartBtnClick");
             Assert.True(RunUntil(() => Find<StoreToolItem>() != null));
-            var item = Find<StoreToolItem>(i => i.ItemInfo != null && i.ItemInfo.GetValue<string>("id") == "ITEM-2");
+            var item = Get<StoreToolItem>(i => i.ItemInfo != null && i.ItemInfo.GetValue<string>("id") == "ITEM-2");
             Click(item, "OnBuyBtnClick");
             WaitFor("购买成功!");
             Assert.Equal(1, Me.Items["ITEM-2"]);
@@ -305,7 +276,7 @@ namespace Game.Tests
             Enter();
             Send("MainPageHandler", "OnBuyTyreBtnClick");
             Assert.True(RunUntil(() => Find<StoreItem>() != null));
-            Click(Find<StoreItem>(i => i.ItemID == "TYRE-1"), "OnClick");
+            Click(Get<StoreItem>(i => i.ItemID == "TYRE-1"), "OnClick");
             WaitFor("你确定要购买这组轮胎吗？");
             Ok();
             WaitFor("购买成功!");
@@ -319,9 +290,9 @@ namespace Game.Tests
         {
             Enter();
             Send("NavigationPanel", "DisplayStorePage");
-            Click(Find<ToolsInfoBtn>(b => b.ItemId == ItemConfig.ITEM_ID_COINEXCHANGE), "OnClick");
+            Click(Get<ToolsInfoBtn>(b => b.ItemId == ItemConfig.ITEM_ID_COINEXCHANGE), "OnClick");
             Assert.True(RunUntil(() => Find<StoreItem>() != null));
-            Click(Find<StoreItem>(i => i.ItemID == "COIN-1"), "OnClick");
+            Click(Get<StoreItem>(i => i.ItemID == "COIN-1"), "OnClick");
             WaitFor("您确定要兑换这组金币吗？");
             Ok();
             WaitFor("购买成功!");
@@ -334,9 +305,9 @@ namespace Game.Tests
         public void D6_BuyAnActivityBundle()
         {
             Enter();
-            BuyCups();
+            Charge("CASH-A1");
             Send("SelectPageHandler", "OnActivityBtnClick");
-            Click(Find<ActivityItem>(a => a.ActivityId == "ACTIVITY-1"), "OnClick");
+            Click(Get<ActivityItem>(a => a.ActivityId == "ACTIVITY-1"), "OnClick");
             WaitFor("您确定要购买这组礼包吗?");
             Ok();
             WaitFor("购买新手礼包成功");
@@ -355,17 +326,17 @@ namespace Game.Tests
             foreach (string friend in friends)
             {
                 string id = Server.FindPlayer(friend).Id;
-                LoginAs(friend);
+                Login(friend);
                 Assert.True(Call(h => RemoteClient.Instance.AddFriend(Me.Id, h)).IsSuccess);
-                LoginAs(user);
+                Login(user);
                 Assert.True(Call(h => RemoteClient.Instance.AddFriend(id, h)).IsSuccess);
                 Assert.True(Call(h => RemoteClient.Instance.GiveEnergy(id, h)).IsSuccess);
             }
             Assert.Equal(20, Me.SnsPoint);
             Send("NavigationPanel", "DisplayInteractiveWindow");
-            Click(Find<TabButton>(t => t.name == "ButtonInteract"), "OnClick");
+            Click(Get<TabButton>(t => t.name == "ButtonInteract"), "OnClick");
             WaitFor("当前累计积分为: 20");
-            Click(Find<GiftComp>(g => g.LabelInfo.text == "起步加速x1"), "OnClick");
+            Click(Get<GiftComp>(g => g.LabelInfo.text == "起步加速x1"), "OnClick");
             WaitFor("兑换成功");
             Assert.Equal(0, Me.SnsPoint);
             Assert.Equal(1, Me.Items["ITEM-2"]);
@@ -432,22 +403,13 @@ namespace Game.Tests
         public void CarLevelUpShortOfCoinsIsRefused()
         {
             Enter();
-            Earn(18000);
+            FinishRace(18000, 0, 0);
             Send("MainPageHandler", "OnStartBtnClick");
             var page = Find<CarListSelection>();
             Assert.False(page.UpgradeCarLvBtn.activeInHierarchy);
             Send("SelectionButton", "OnSelected");
             var panel = Find<UpgradePanel>();
-            foreach (string option in new[] { "UpgradeCarAccelerate", "UpgradeCarMaxSpeed", "UpgradeCarOilVolume" })
-            {
-                for (int i = 0; i < 3; i++)
-                {
-                    int coin = Me.Coin;
-                    Click(panel, option);
-                    Assert.True(RunUntil(() => Me.Coin < coin && GlobalData.Player.coin == Me.Coin));
-                    Engine.Step();
-                }
-            }
+            MaxEveryOption(panel);
             Assert.True(panel.AcceleratePanel.cannotUpgradePane.activeSelf);
             Send("CarListSelection", "UpgradeCarLevel");
             WaitFor("金币不足");
@@ -477,7 +439,7 @@ namespace Game.Tests
             Enter();
             Send("MainPageHandler", "OnBuyTyreBtnClick");
             Assert.True(RunUntil(() => Find<StoreItem>() != null));
-            Click(Find<StoreItem>(i => i.ItemID == "TYRE-6"), "OnClick");
+            Click(Get<StoreItem>(i => i.ItemID == "TYRE-6"), "OnClick");
             Ok();
             WaitFor("奖杯不足，是否购买?");
             Assert.True(RunUntil(() => Find<PopupWindowTyre>() == null));
@@ -491,11 +453,11 @@ namespace Game.Tests
         {
             Enter();
             Send("SelectPageHandler", "OnActivityBtnClick");
-            Click(Find<ActivityItem>(a => a.ActivityId == "ACTIVITY-1"), "OnClick");
+            Click(Get<ActivityItem>(a => a.ActivityId == "ACTIVITY-1"), "OnClick");
             WaitFor("您的金杯不足");
-            BuyCups();
+            Charge("CASH-A1");
             Assert.True(Call(h => RemoteClient.Instance.BuyDriver("DRV-2", h)).IsSuccess);
-            Click(Find<ActivityItem>(a => a.ActivityId == "ACTIVITY-1"), "OnClick");
+            Click(Get<ActivityItem>(a => a.ActivityId == "ACTIVITY-1"), "OnClick");
             WaitFor("您的司机: 小美已经购买，是否继续购买这组礼包？");
         }
 
@@ -504,10 +466,10 @@ namespace Game.Tests
         {
             Enter();
             Send("NavigationPanel", "DisplayInteractiveWindow");
-            Click(Find<TabButton>(t => t.name == "ButtonInteract"), "OnClick");
-            Click(Find<GiftComp>(g => g.LabelInfo.text == "起步加速x1"), "OnClick");
+            Click(Get<TabButton>(t => t.name == "ButtonInteract"), "OnClick");
+            Click(Get<GiftComp>(g => g.LabelInfo.text == "起步加速x1"), "OnClick");
             WaitFor("积分不够!可通过赠送好友轮胎获得!");
-            Click(Find<TabButton>(t => t.name == "ButtonGiftExchange"), "OnClick");
+            Click(Get<TabButton>(t => t.name == "ButtonGiftExchange"), "OnClick");
             WaitFor("功能即将开放");
             Assert.NotNull(Find<GiftExchangePanel>());
             Assert.False(Me.Items.ContainsKey("ITEM-2"));

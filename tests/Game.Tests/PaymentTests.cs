@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using BillingSdk;
 using Common;
 using UnityEngine;
@@ -23,11 +22,6 @@ namespace Game.Tests
             Channel.AppStore.PayNext = Channel.ChinaMobile.PayNext = Channel.Mm.PayNext = Channel.Tongbu.PayNext = null;
         }
 
-        static bool Shows(string text)
-        {
-            return Screen().Contains(": " + text + "\n");
-        }
-
         static bool InScene(string scene)
         {
             return Application.loadedLevelName == scene;
@@ -36,10 +30,8 @@ namespace Game.Tests
         /// <summary>Signs a new account in on that platform and opens the menu.</summary>
         static string EnterNavigation(GlobalData.PlatformType platform)
         {
-            string name = NewAccount();
             GlobalData.PLATFORM = platform;
-            Load("Navigation");
-            return name;
+            return EnterMenu();
         }
 
         /// <summary>Opens the cup window with the menu's "add cup" button and confirms the first pack (60 cups).</summary>
@@ -53,12 +45,11 @@ namespace Game.Tests
         static void Enter360()
         {
             Load("EntryAndroid360");
-            Assert.True(RunUntil(() => NGUITools.FindActive<QihooEntry>().First().ExpressBtn.isEnabled));
+            Assert.True(RunUntil(() => Find<QihooEntry>().ExpressBtn.isEnabled));
         }
 
-        // A6
         [Fact]
-        public void The360PpAnd91EntriesSignInAndReachNavigation()
+        public void A6_The360PpAnd91EntriesSignInAndReachNavigation()
         {
             Enter360();
             Send("QihooEntry", "OnEnterGameExpressClick");
@@ -97,7 +88,6 @@ namespace Game.Tests
             Assert.True(InScene("EntryPP"));
         }
 
-        // K1
         [Theory]
         [InlineData(GlobalData.PlatformType.Default)]
         [InlineData(GlobalData.PlatformType.PlatformAppStore)]
@@ -105,7 +95,7 @@ namespace Game.Tests
         [InlineData(GlobalData.PlatformType.PlatformMM)]
         [InlineData(GlobalData.PlatformType.PlatformTongbu)]
         [InlineData(GlobalData.PlatformType.PlatformQihoo360)]
-        public void BuyingCupsIsUnpaidUntilTheChannelPaysThenTheCupsArrive(GlobalData.PlatformType platform)
+        public void K1_BuyingCupsIsUnpaidUntilTheChannelPaysThenTheCupsArrive(GlobalData.PlatformType platform)
         {
             string name = EnterNavigation(platform);
             int cash = Server.FindPlayer(name).Cash;
@@ -146,9 +136,8 @@ namespace Game.Tests
             Assert.Equal(cash, Server.FindPlayer(name).Cash);
         }
 
-        // K2
         [Fact]
-        public void TheChinaMobilePackageWindowPaysTheChosenPackage()
+        public void K2_TheChinaMobilePackageWindowPaysTheChosenPackage()
         {
             string name = EnterNavigation(GlobalData.PlatformType.PlatformChinaMobile);
             int cash = Server.FindPlayer(name).Cash;
@@ -165,9 +154,8 @@ namespace Game.Tests
             Assert.Equal(cash + 20, Server.FindPlayer(name).Cash);
         }
 
-        // K3
         [Fact]
-        public void TheRechargePromoShowsForHighScoresAndPays()
+        public void K3_TheRechargePromoShowsForHighScoresAndPays()
         {
             GlobalData.NeedDisplayNotice = false;
             string name = EnterNavigation(GlobalData.PlatformType.Default);
@@ -193,14 +181,8 @@ namespace Game.Tests
             Assert.True(RunUntil(() => NGUITools.FindActive<PaymentActivityPanel>().Length == 0, 3));
         }
 
-        static UseItemBtn Offer()
-        {
-            return NGUITools.FindActive<UseItemBtn>().FirstOrDefault();
-        }
-
-        // K4
         [Fact]
-        public void TheInRaceTopUpBuysCupsThenSpendsThemOnOil()
+        public void K4_TheInRaceTopUpBuysCupsThenSpendsThemOnOil()
         {
             string name = NewAccount();
             Assert.True(Call(h => RemoteClient.Instance.BuyDriver("DRV-2", h)).IsSuccess);
@@ -210,11 +192,11 @@ namespace Game.Tests
             Assert.True(RunUntil(() => InScene("GamePage") && CarControl.BaseCar.player != null, 10));
 
             // Out of oil: the coin tank first, then the cup tank.
-            Assert.True(RunUntil(() => Offer() != null, 30));
-            if (Offer().Type == 0)
+            Assert.True(RunUntil(() => Find<UseItemBtn>() != null, 30));
+            if (Find<UseItemBtn>().Type == 0)
             {
                 Send("UseItemBtn", "OnClick");
-                Assert.True(RunUntil(() => Offer() != null && Offer().Type == 1, 30));
+                Assert.True(RunUntil(() => Find<UseItemBtn>(b => b.Type == 1) != null, 30));
             }
             Send("UseItemBtn", "OnClick");
             Assert.True(Shows("奖杯不足, 是否花费6元购买60奖杯"));
@@ -226,9 +208,8 @@ namespace Game.Tests
             Assert.False(CarControl.MainCamera.Pause);
         }
 
-        // K5
         [Fact]
-        public void The91OrderFlowTakesOneOrderAtATime()
+        public void K5_The91OrderFlowTakesOneOrderAtATime()
         {
             Load("Sns91Entry");
             Assert.True(RunUntil(() => InScene("Navigation")));
@@ -253,12 +234,10 @@ namespace Game.Tests
             Assert.True(RunUntil(() => Server.FindPlayer(name).Cash == cash + 120));
         }
 
-        // H6
         [Fact]
-        public void SharingFromTheSpreadPanelReportsTheResult()
+        public void H6_SharingFromTheSpreadPanelReportsTheResult()
         {
-            Load("EntryAndroidNormal");
-            Assert.True(RunUntil(() => NGUITools.FindActive<AndroidNormalEntry>().First().ExpressBtn.isEnabled));
+            ReadyEntry();
             Send("AndroidNormalEntry", "OnEnterGameExpressClick");
             Assert.True(RunUntil(() => InScene("Navigation")));
 
@@ -268,9 +247,8 @@ namespace Game.Tests
             Assert.True(RunUntil(() => Shows("分享成功"), 3));
         }
 
-        // M2
         [Fact]
-        public void ThePlatformCentreAndFeedbackReturnToTheGameSignedIn()
+        public void M2_ThePlatformCentreAndFeedbackReturnToTheGameSignedIn()
         {
             Load("Sns91Entry");
             Assert.True(RunUntil(() => InScene("Navigation")));

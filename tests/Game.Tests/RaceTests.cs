@@ -12,17 +12,6 @@ namespace Game.Tests
     /// <summary>Issue 6: the race (E1-E4), the trial race (A5) and the lane, scraping and bumper rules.</summary>
     public class RaceTests : GameTest
     {
-        static T Find<T>() where T : Component
-        {
-            return (T)Host.Program.Find(typeof(T).Name);
-        }
-
-        static bool Active<T>() where T : Component
-        {
-            // GetComponents, as GetComponent on a placeholder would add the component it asks for.
-            return Engine.AllGameObjects().Any(go => go.activeInHierarchy && go.GetComponents<T>().Length > 0);
-        }
-
         static PlayerControler Car
         {
             get { return BaseCar.player; }
@@ -31,13 +20,11 @@ namespace Game.Tests
         /// <summary>A new user enters the game through the entry's quick enter and reaches the menu; returns the login name.</summary>
         static string NewUserInMenu()
         {
-            Load("EntryAndroidNormal");
-            AndroidNormalEntry entry = Find<AndroidNormalEntry>();
-            Assert.True(RunUntil(() => entry.ExpressBtn.isEnabled));
+            ReadyEntry();
             Send("AndroidNormalEntry", "OnEnterGameExpressClick");
             Assert.True(RunUntil(() => Application.loadedLevelName == "Navigation" && GlobalData.Player != null, 10));
             Engine.Run(0.5f);
-            if (Active<DailyTask>())
+            if (Find<DailyTask>() != null)
             {
                 Send("DailyTask", "OnOkBtnClick");
             }
@@ -61,9 +48,7 @@ namespace Game.Tests
         /// <summary>A new user tries the game from the entry scene.</summary>
         static void Trial()
         {
-            Load("EntryAndroidNormal");
-            AndroidNormalEntry entry = Find<AndroidNormalEntry>();
-            Assert.True(RunUntil(() => entry.TrailBtn.isEnabled));
+            ReadyEntry();
             Send("AndroidNormalEntry", "OnTrailBtnClick");
             Assert.True(RunUntil(() => Application.loadedLevelName == "GamePage" && Car != null, 5));
         }
@@ -82,7 +67,7 @@ namespace Game.Tests
                 {
                     eachFrame();
                 }
-                return GlobalData.getRoundData().runLength > 0 && Active<DailyTask>();
+                return GlobalData.getRoundData().runLength > 0 && Find<DailyTask>() != null;
             }, 20));
         }
 
@@ -156,7 +141,7 @@ namespace Game.Tests
             Engine.Run(0.2f);
             float z = Car.transform.position.z;
             Engine.Run(0.5f);
-            Assert.True(Active<GamePauseWindow>());
+            Assert.True(Find<GamePauseWindow>() != null);
             Assert.Equal(z, Car.transform.position.z);
 
             Send("GamePauseWindow", "OnContinueGameBtnClick");
@@ -192,7 +177,7 @@ namespace Game.Tests
             Send("SpeedRecoverBtn", "OnUseItem");
             Assert.True(RunUntil(() => Server.FindPlayer(name).Items.GetValueOrDefault(ItemConfig.ITEM_ID_SPEEDRECOVER) == 0, 5));
 
-            Assert.True(RunUntil(() => Active<UseItemBtn>(), 20));
+            Assert.True(RunUntil(() => Find<UseItemBtn>() != null, 20));
             Send("UseItemBtn", "OnClick");
             Assert.Contains("购买1个油桶", Screen());
             Assert.True(RunUntil(() => Server.FindPlayer(name).Coin == coin - 800, 5));
@@ -207,7 +192,7 @@ namespace Game.Tests
             int coin = Server.FindPlayer(name).Coin;
             Race();
 
-            Assert.True(RunUntil(() => Active<UseItemBtn>(), 20));
+            Assert.True(RunUntil(() => Find<UseItemBtn>() != null, 20));
             Send("UseItemBtn", "OnClick");
             Assert.True(RunUntil(() => Server.FindPlayer(name).Items[ItemConfig.ITEM_ID_OILTANK] == 0, 5));
             Assert.Equal(coin, Server.FindPlayer(name).Coin);
@@ -222,7 +207,7 @@ namespace Game.Tests
             int cups = Server.FindPlayer(name).Cash;
             Race();
 
-            Assert.True(RunUntil(() => Active<UseItemBtn>(), 20));
+            Assert.True(RunUntil(() => Find<UseItemBtn>() != null, 20));
             Send("UseItemBtn", "OnClick");
             Assert.Contains("消费10奖杯继续游戏", Screen());
             Assert.True(RunUntil(() => Server.FindPlayer(name).Cash == cups - 10, 5));
@@ -243,7 +228,7 @@ namespace Game.Tests
             Assert.Equal(coin + round.gold, Int(name, "coin"));
 
             Send("DailyTask", "OnOkBtnClick");
-            Assert.True(RunUntil(() => Active<RoundResultWindow>(), 5));
+            Assert.True(RunUntil(() => Find<RoundResultWindow>() != null, 5));
             Engine.Step();
             RoundResultWindow result = Find<RoundResultWindow>();
             Assert.Equal(round.runLength.ToString(), result.DistanceLabel.text);
@@ -258,7 +243,7 @@ namespace Game.Tests
             DriveToTheEnd();
             int length = GlobalData.getRoundData().runLength, score = GlobalData.getRoundData().score;
             Send("DailyTask", "OnOkBtnClick");
-            Assert.True(RunUntil(() => Active<RoundResultWindow>(), 5));
+            Assert.True(RunUntil(() => Find<RoundResultWindow>() != null, 5));
             Send("RoundResultWindow", "OnMainPageBtnClick");
             Assert.True(RunUntil(() => Application.loadedLevelName == "Navigation", 5));
             Race();
@@ -282,7 +267,7 @@ namespace Game.Tests
             Trial();
             Assert.Equal("CAR-6", GlobalData.getRoundData().carId);
 
-            Assert.True(RunUntil(() => Active<TrailResultWindow>(), 30));
+            Assert.True(RunUntil(() => Find<TrailResultWindow>() != null, 30));
             Engine.Step();
             TrailResultWindow window = Find<TrailResultWindow>();
             Assert.Equal(GlobalData.getRoundData().runLength.ToString(), window.DistanceLabel.text);

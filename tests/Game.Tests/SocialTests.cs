@@ -10,15 +10,14 @@ namespace Game.Tests
     /// <summary>Issue 9: PK, friends, gifts and the world rank, with two or more accounts on the server stand-in.</summary>
     public class SocialTests : GameTest
     {
-        /// <summary>A finished race through the game's RemoteClient, as test setup (the race itself is issue 6's).</summary>
+        /// <summary>A finished PK race through the game's RemoteClient, as test setup (the race itself is issue 6's).</summary>
         static void Race(int score, int coin, string pkUserId = null, int pkId = 0)
         {
             var param = new System.Collections.Generic.Dictionary<string, object>();
             Assert.True(Call(h =>
             {
                 if (pkUserId != null) RemoteClient.Instance.FinishRaceAndSendPkMessage("CAR-1", coin, score, 1000, pkUserId, param, h);
-                else if (pkId > 0) RemoteClient.Instance.FinishRaceAndFinishPkMessage("CAR-1", coin, score, 1000, pkId, param, h);
-                else RemoteClient.Instance.FinishRaceNormal("CAR-1", coin, score, 1000, param, h);
+                else RemoteClient.Instance.FinishRaceAndFinishPkMessage("CAR-1", coin, score, 1000, pkId, param, h);
             }).IsSuccess);
         }
 
@@ -38,14 +37,10 @@ namespace Game.Tests
         {
             return go.GetComponents<T>().First();
         }
+
         static string Id(string name)
         {
             return Server.FindPlayer(name).Id;
-        }
-
-        static void Login(string name)
-        {
-            Assert.True(Call(h => RemoteClient.Instance.Login(name, "secret1", h)).IsSuccess);
         }
 
         /// <summary>Test setup through the game's RemoteClient: a asks b, b accepts; b stays logged in.</summary>
@@ -55,13 +50,6 @@ namespace Game.Tests
             Assert.True(Call(h => RemoteClient.Instance.AddFriend(Id(b), h)).IsSuccess);
             Login(b);
             Assert.True(Call(h => RemoteClient.Instance.AddFriend(Id(a), h)).IsSuccess);
-        }
-
-        /// <summary>The first active component of that type that matches.</summary>
-        static T Find<T>(Func<T, bool> match) where T : Component
-        {
-            return Engine.AllGameObjects().Where(go => go.activeInHierarchy)
-                .SelectMany(go => go.GetComponents<T>()).FirstOrDefault(match);
         }
 
         static T WaitFor<T>(Func<T, bool> match) where T : Component
@@ -84,11 +72,6 @@ namespace Game.Tests
             Click(dialogs.Last(), "onOkBtnClicked");
         }
 
-        static void SeeText(string text)
-        {
-            Assert.True(RunUntil(() => Screen().Contains(text)), "not shown: " + text + "\n" + Screen());
-        }
-
         static void OpenNavigation(string name)
         {
             Login(name);
@@ -101,8 +84,7 @@ namespace Game.Tests
         public void G1_TheFriendsPageRecommendsOtherPlayers()
         {
             string other = NewAccount();
-            string me = NewAccount();
-            Load("Navigation");
+            string me = EnterMenu();
 
             Send("NavigationPanel", "DisplayFriendsPage");
 
@@ -117,8 +99,7 @@ namespace Game.Tests
             {
                 NewAccount();
             }
-            NewAccount();
-            Load("Navigation");
+            EnterMenu();
             Send("NavigationPanel", "DisplayFriendsPage");
 
             Send("FriendNewPanel", "SearchFriend");
@@ -126,7 +107,7 @@ namespace Game.Tests
 
             Set("FriendNewPanel.SearchInput", "u");
             Send("FriendNewPanel", "SearchFriend");
-            FriendListPanel list = Find<FriendListPanel>(x => true);
+            FriendListPanel list = Find<FriendListPanel>();
             Assert.True(RunUntil(() => list.CurrentGameObjectCompList.Count == 9));
             Click(list.CurrentGameObjectCompList[8].gameObject.GetComponents<OnMoveUp>().First(), "OnPress");
             list.CurrentGameObjectCompList[8].SendMessage("OnDrag", new Vector2(0, 10));
@@ -138,8 +119,7 @@ namespace Game.Tests
         public void G3_AddAFriendThenTheOtherAcceptsTheRequest()
         {
             string other = NewAccount();
-            string me = NewAccount();
-            Load("Navigation");
+            string me = EnterMenu();
             Send("NavigationPanel", "DisplayFriendsPage");
 
             Click(WaitFor<NewFriendComponent>(r => r.PlayerId == Id(other)), "OnAddBtnClick");
@@ -198,9 +178,9 @@ namespace Game.Tests
         public void G6_TheMainPageRanksFriendsByBestScore()
         {
             string friend = NewAccount();
-            Race(5000, 100);
+            FinishRace(100, 5000, 1000);
             string me = NewAccount();
-            Race(3000, 100);
+            FinishRace(100, 3000, 1000);
             MakeFriends(friend, me);
             Load("Navigation");
 
@@ -239,8 +219,7 @@ namespace Game.Tests
         [Fact]
         public void H2_F4_TurnReceivingTyresAndPkOffAndOn()
         {
-            string me = NewAccount();
-            Load("Navigation");
+            string me = EnterMenu();
             RaceScoreComponent row = RowOf(me);
             TyreBtnGroup tyre = Group<TyreBtnGroup>(row.TyreGameObject);
             PKBtnGroup pk = Group<PKBtnGroup>(row.PkGameObject);
@@ -327,7 +306,7 @@ namespace Game.Tests
 
             Assert.True(RunUntil(() => Server.FindPlayer(friend).Cash == friendCash + 1));
             Assert.Equal(energy + 1, Server.FindPlayer(me).Energy);
-            Assert.True(RunUntil(() => Find<SysInfoComponent>(r => true) == null));
+            Assert.True(RunUntil(() => Find<SysInfoComponent>() == null));
         }
 
         // ---- I. world rank ----
@@ -335,8 +314,7 @@ namespace Game.Tests
         [Fact]
         public void I1_WorldRankShowsMyNeighbourhoodTheTopAndTheRules()
         {
-            string me = NewAccount();
-            Load("Navigation");
+            string me = EnterMenu();
 
             Send("MainPageHandler", "OnWorldRankBtnClick");
             RankItem mine = WaitFor<RankItem>(r => r.LabelName.text == me);
@@ -414,7 +392,7 @@ namespace Game.Tests
 
             OpenNavigation(sender);
             ViewPk(pkId);
-            Assert.True(RunUntil(() => Find<PkInformationPanel>(x => true) != null));
+            Assert.True(RunUntil(() => Find<PkInformationPanel>() != null));
             Login(sender);
             Call(h => RemoteClient.Instance.QueryPkList(h));
             Assert.DoesNotContain(GlobalData.PkInfoList, p => p.Id == pkId);
@@ -424,15 +402,14 @@ namespace Game.Tests
         public void F5_ARankPlayerWithinReachIsChallengedInARaceAndBeaten()
         {
             string other = NewAccount();
-            string me = NewAccount();
-            Load("Navigation");
+            string me = EnterMenu();
             Send("MainPageHandler", "OnWorldRankBtnClick");
             RankItem above = WaitFor<RankItem>(r => r.CanPk && r.LabelName.text == other);
             string sn = above.LabelRank.text;
 
             Click(above, "OnPkBtnClick");
             WaitFor<PkPlayerInfo>(p => p.PlayerName.text == other);
-            Assert.True(RunUntil(() => Find<PopupWindowWorldRank>(x => true) == null));
+            Assert.True(RunUntil(() => Find<PopupWindowWorldRank>() == null));
             Send("CarListSelection", "OnStartBtnClick");
             Send("CarListSelection", "OnStartBtnClick");
             Assert.True(RunUntil(() => Application.loadedLevelName == "GamePage" && GlobalData.getRoundData() != null));
@@ -538,7 +515,7 @@ namespace Game.Tests
             PKBtnGroup pending = Group<PKBtnGroup>(RowOf(challenged).PkGameObject);
             Assert.Equal(PKBtnGroup.PKStatus.FriendOff, pending.Status);
             Click(pending, "OnClick");
-            Assert.Null(Find<CarListSelection>(c => true));
+            Assert.Null(Find<CarListSelection>());
         }
     }
 }

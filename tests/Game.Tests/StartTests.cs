@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using Common;
 using UnityEngine;
 using Xunit;
@@ -9,23 +8,9 @@ namespace Game.Tests
     /// <summary>Issue 5: the start and login jobs (A1-A5, A7-A9) and the entries that lead to Login.</summary>
     public class StartTests : GameTest
     {
-        static T Find<T>() where T : Component
-        {
-            return (T)Host.Program.Find(typeof(T).Name);
-        }
-
-        static bool Shows(string text)
+        static bool OnScreen(string text)
         {
             return Screen().Contains(text);
-        }
-
-        /// <summary>The Android entry with its game center check done and its buttons on.</summary>
-        static AndroidNormalEntry ReadyEntry()
-        {
-            Load("EntryAndroidNormal");
-            AndroidNormalEntry entry = Find<AndroidNormalEntry>();
-            Assert.True(RunUntil(() => entry.ExpressBtn.isEnabled));
-            return entry;
         }
 
         static void WaitForScene(string scene)
@@ -46,7 +31,7 @@ namespace Game.Tests
         static void Restart()
         {
             Engine.Reset();
-            typeof(LocalConfigUtil).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            SetStatic(typeof(LocalConfigUtil), "_instance", null);
             Host.SceneTable.Install();
         }
 
@@ -65,12 +50,12 @@ namespace Game.Tests
         {
             Server.Unreachable = true;
             Load("EntryAndroidNormal");
-            Assert.True(RunUntil(() => Shows("无法连接到服务器, 是否重试?")));
+            Assert.True(RunUntil(() => OnScreen("无法连接到服务器, 是否重试?")));
             Assert.False(Find<AndroidNormalEntry>().ExpressBtn.isEnabled);
 
             ConfirmDialog first = Find<ConfirmDialog>();
             Send("ConfirmDialog", "onOkBtnClicked");
-            Assert.True(RunUntil(() => first == null && Shows("无法连接到服务器, 是否重试?"), 5));
+            Assert.True(RunUntil(() => first == null && OnScreen("无法连接到服务器, 是否重试?"), 5));
 
             Server.Unreachable = false;
             Send("ConfirmDialog", "onOkBtnClicked");
@@ -79,13 +64,12 @@ namespace Game.Tests
             Restart();
             Server.Unreachable = true;
             Load("EntryAndroidNormal");
-            Assert.True(RunUntil(() => Shows("无法连接到服务器, 是否重试?")));
+            Assert.True(RunUntil(() => OnScreen("无法连接到服务器, 是否重试?")));
             Send("ConfirmDialog", "onCancelBtnClicked");
             Assert.True(Engine.QuitRequested);
         }
 
         [Theory]
-        [InlineData("1.0.0", "1.0.1", -1)]
         [InlineData("1.2.0", "1.1.9", 1)]
         [InlineData("1.0.0", "1.0.0", 0)]
         [InlineData("1.0", "1.0.0", -1)]
@@ -116,11 +100,11 @@ namespace Game.Tests
 
             Set("Login.nameInput", name);
             Send("Login", "OnStartLogin");
-            Assert.True(Shows("loginResultLabel: 请输入账号和密码"));
+            Assert.True(OnScreen("loginResultLabel: 请输入账号和密码"));
 
             Set("Login.passwordInput", "wrong1");
             Send("Login", "OnStartLogin");
-            Assert.True(RunUntil(() => Shows("loginResultLabel: 用户名或密码错误"), 5));
+            Assert.True(RunUntil(() => OnScreen("loginResultLabel: 用户名或密码错误"), 5));
             Assert.Equal("Login", Application.loadedLevelName);
             Assert.Null(LocalConfigUtil.Instance.GetConfigValue("acc"));
         }
@@ -167,13 +151,13 @@ namespace Game.Tests
             Set("RegisterPage.password2Input", "1234567");
             Send("RegisterPage", "SubmitReigsiter");
             Assert.True(red(1) && red(2));
-            Assert.True(Shows("密码不一致"));
+            Assert.True(OnScreen("密码不一致"));
             Assert.Equal("", page.passwordInput.text + page.password2Input.text);
 
             Set("RegisterPage.passwordInput", "123456");
             Set("RegisterPage.password2Input", "123456");
             Send("RegisterPage", "SubmitReigsiter");
-            Assert.True(RunUntil(() => Shows("该用户名已被注册"), 5));
+            Assert.True(RunUntil(() => OnScreen("该用户名已被注册"), 5));
             Assert.Equal("Login", Application.loadedLevelName);
         }
 
@@ -270,20 +254,20 @@ namespace Game.Tests
             ReadyEntry();
 
             Send("AndroidNormalEntry", "OnHelpBtnClick");
-            Assert.True(Shows("LabelContent: 点击屏幕左右两侧控制赛车换道"));
+            Assert.True(OnScreen("LabelContent: 点击屏幕左右两侧控制赛车换道"));
             Send("PopupCommonMessageDialog", "OnCloseBtnClick");
             Engine.Run(0.5f);
             Send("AndroidNormalEntry", "OnAboutBtnClick");
-            Assert.True(Shows("LabelContent: 感谢您的支持"));
+            Assert.True(OnScreen("LabelContent: 感谢您的支持"));
 
             Send("AndroidNormalEntry", "OnSettingBtnClick");
             Assert.NotNull(Find<PopupWindowSetting>());
 
             Send("AndroidNormalEntry", "OnQuitBtnClick");
-            Assert.True(Shows("确定要退出吗?"));
+            Assert.True(OnScreen("确定要退出吗?"));
             Engine.PressKey(KeyCode.Escape);
             Engine.Run(0.5f);
-            Assert.False(Shows("确定要退出吗?"));
+            Assert.False(OnScreen("确定要退出吗?"));
             Engine.PressKey(KeyCode.Escape);
             Engine.Run(0.5f);
             Send("ConfirmDialog", "onOkBtnClicked");

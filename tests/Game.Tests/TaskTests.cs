@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Reflection;
 using Common;
-using RemoteService;
 using UnityEngine;
 using Xunit;
 
@@ -20,7 +17,6 @@ namespace Game.Tests
         /// <summary>A new player in the menu scene; guides done as the game stores them, when asked.</summary>
         static string Enter(bool guidesDone = false)
         {
-            string name = NewAccount();
             if (guidesDone)
             {
                 foreach (string step in new[] { "guide1", "guide2", "guide3" })
@@ -28,14 +24,13 @@ namespace Game.Tests
                     LocalConfigUtil.Instance.SetNode<int>("guide", step, 1);
                 }
             }
-            Load("Navigation");
-            return name;
+            return EnterMenu();
         }
 
         /// <summary>The program started again on the same device: the saved local config is read anew.</summary>
         static void Restart()
         {
-            typeof(LocalConfigUtil).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            SetStatic(typeof(LocalConfigUtil), "_instance", null);
             GlobalData.NeedDisplayNotice = true;
             GlobalData.PopupOn = false;
             Load("Navigation");
@@ -48,11 +43,6 @@ namespace Game.Tests
             Assert.NotNull(go);
             go.SendMessage(method);
             Engine.Step();
-        }
-
-        static bool Shows(string text)
-        {
-            return RunUntil(() => Screen().Contains(text), 5);
         }
 
         static string Text(string path)
@@ -70,18 +60,23 @@ namespace Game.Tests
             return Server.FindPlayer(name);
         }
 
-        static void FinishRace(int distance, int score = 100)
+        /// <summary>A race for the bet track as the race end reports it (3000 m).</summary>
+        static void FinishActivityRace(int coin, int score)
         {
-            Assert.True(Call(h => RemoteClient.Instance.FinishRaceNormal("CAR-1", 0, score, distance, new Dictionary<string, object>(), h)).IsSuccess);
+            Assert.True(Call(h => RemoteClient.Instance.FinishRaceForRaceActivity("CAR-1", coin, score, 3000, new Dictionary<string, object>(), h)).IsSuccess);
         }
 
-        /// <summary>Pays a trophy pack as a platform channel would once the money went through.</summary>
-        static void Charge(string itemId)
+        /// <summary>A new player bets on that track, then races for it once the race time has begun.</summary>
+        static string RacedOn(int track, int score)
         {
-            RemoteServiceResponseResult order = Call(h => RemoteClient.Instance.RegOrder(itemId, h));
-            string num = ((System.Collections.IDictionary)order.Data)["orderNum"].ToString();
-            Assert.True(Server.MarkOrderPaid(num));
-            Assert.True(Call(h => RemoteClient.Instance.CheckOrder(num, h)).IsSuccess);
+            ServerClockAt(300);
+            string name = Enter();
+            OpenActivity();
+            Bet(track);
+            CloseActivity();
+            ServerClockAt(1500);
+            FinishActivityRace(0, score);
+            return name;
         }
 
         /// <summary>Moves the server clock to that many seconds into the hour (the race activity runs hourly).</summary>
@@ -114,16 +109,16 @@ namespace Game.Tests
         // ---- J1 daily distance task ----
 
         [Fact]
-        public void DailyTaskResetClaimsTheRewardsAndStartsTheBarAgain()
+        public void J1_DailyTaskResetClaimsTheRewardsAndStartsTheBarAgain()
         {
             string name = Enter();
-            FinishRace(170000);
+            FinishRace(0, 100, 170000);
             Send("MainPageHandler", "OnDailyTaskBtnClick");
             Assert.Equal("170000", Text("DailyTask(Clone)/LabelCurrDistance"));
             Assert.True(GameObject.Find("DailyTask(Clone)").GetComponent<DailyTask>().BtnResetTask.isEnabled);
 
             Send("DailyTask", "OnResetTaskBtnClick");
-            Assert.True(Shows("重置成功!您获得了: "));
+            SeeText("重置成功!您获得了: ");
             Assert.Equal("10000", Text("DailyTask(Clone)/LabelCurrDistance"));
             Assert.Equal("5000", Text("DailyTask(Clone)/LabelResetCost"));
             Assert.Equal(3000, Me(name).Coin);
@@ -132,14 +127,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DailyTaskAfterARaceClaimsTheNewRewardsOnOk()
+        public void J1_DailyTaskAfterARaceClaimsTheNewRewardsOnOk()
         {
             string name = Enter();
-            FinishRace(60000);
+            FinishRace(0, 100, 60000);
             // What the race result does with the distance before and after the race.
             DailyTask.Display(0, 60000, null);
             Send("DailyTask", "OnOkBtnClick");
-            Assert.True(Shows("您获得了: " + ItemConfig.ITEMS_NAME["ITEM-1"] + "1个" + ItemConfig.ITEMS_NAME["ITEM-3"] + "1个"));
+            SeeText("您获得了: " + ItemConfig.ITEMS_NAME["ITEM-1"] + "1个" + ItemConfig.ITEMS_NAME["ITEM-3"] + "1个");
             Assert.Equal(1, Me(name).Items["ITEM-3"]);
             Assert.Equal(DateTime.Today.ToShortDateString(), LocalConfigUtil.Instance.GetConfigValue("taskdate"));
         }
@@ -148,30 +143,30 @@ namespace Game.Tests
         public void DailyTaskResetNeedsTheFullBarAndTheCoins()
         {
             string name = Enter();
-            FinishRace(100000);
+            FinishRace(0, 100, 100000);
             Send("MainPageHandler", "OnDailyTaskBtnClick");
             Assert.False(GameObject.Find("DailyTask(Clone)").GetComponent<DailyTask>().BtnResetTask.isEnabled);
             Send("DailyTask", "OnResetTaskBtnClick");
-            Assert.True(Shows("重置失败: 今日任务还没有完成"));
+            SeeText("重置失败: 今日任务还没有完成");
 
-            FinishRace(60000);
+            FinishRace(0, 100, 60000);
             Send("DailyTask", "OnResetTaskBtnClick");
-            Assert.True(Shows("重置成功!"));
-            FinishRace(160000);
+            SeeText("重置成功!");
+            FinishRace(0, 100, 160000);
             Send("DailyTask", "OnResetTaskBtnClick");
-            Assert.True(Shows("金币不足!"));
+            SeeText("金币不足!");
             Assert.Equal(3000, Me(name).Coin);
         }
 
         // ---- J2 daily login reward ----
 
         [Fact]
-        public void DailyLoginRewardIsOfferedOnceADay()
+        public void J2_DailyLoginRewardIsOfferedOnceADay()
         {
             string name = Enter(guidesDone: true);
             Assert.True(Active("PageInfoPopup(Clone)"));
             Send("PopupPageInfo", "OnClick");
-            Assert.True(Shows("领取成功"));
+            SeeText("领取成功");
             Assert.Equal(22, Me(name).Cash);
             Assert.True(RunUntil(() => Active("NoticePopup(Clone)"), 5));
             Send("PopupWindowSysNotice", "OnCloseBtnClick");
@@ -203,10 +198,10 @@ namespace Game.Tests
         // ---- J3 achievements and medals ----
 
         [Fact]
-        public void AchievementWindowShowsProgressAndMedal()
+        public void J3_AchievementWindowShowsProgressAndMedal()
         {
             Enter();
-            FinishRace(12000);
+            FinishRace(0, 100, 12000);
             Send("NavigationPanel", "DisplayStorePage");
             Send("StoreHandler", "OnAchievementBtnClick");
             Assert.True(RunUntil(() => Active("MyAchievement(Clone)/LabelFinishedRate"), 5));
@@ -223,7 +218,7 @@ namespace Game.Tests
         {
             string name = Enter();
             // 40 points before (50000 coins earned: 30, a 9999 race: 10); any distance gives the 10 of 10000 in all.
-            Assert.True(Call(h => RemoteClient.Instance.FinishRaceNormal("CAR-1", 50000, 100, 9999, new Dictionary<string, object>(), h)).IsSuccess);
+            FinishRace(50000, 100, 9999);
             Assert.False(Active("MedalUpgradePanel(Clone)"));
             RaceTests.Race();
             RaceTests.DriveToTheEnd();
@@ -240,7 +235,7 @@ namespace Game.Tests
         // ---- J4 recharge gifts ----
 
         [Fact]
-        public void RechargeGiftGivesTheCarOnceItsChargeIsMet()
+        public void J4_RechargeGiftGivesTheCarOnceItsChargeIsMet()
         {
             string name = Enter();
             Charge("CASH-3");
@@ -250,7 +245,7 @@ namespace Game.Tests
             Assert.Equal("(距领取奖励还差70元)", Text("PaymentGiftPanel(Clone)/Item3/LabelRequired"));
 
             Click("PaymentGiftPanel(Clone)/Item2", "OnClick");
-            Assert.True(Shows("领取成功"));
+            SeeText("领取成功");
             Assert.Equal("(已领取)", Text("PaymentGiftPanel(Clone)/Item2/LabelRequired"));
             Assert.True(Me(name).Cars.ContainsKey("CAR-6"));
         }
@@ -265,14 +260,14 @@ namespace Game.Tests
             Assert.Equal("(当前最高充值为0元)", Text("PaymentGiftPanel(Clone)/Item2/LabelRequired"));
             Assert.False(GameObject.Find("PaymentGiftPanel(Clone)/Item1").GetComponent<PaymentGiftItem>().BtnFetch.isEnabled);
             Click("PaymentGiftPanel(Clone)/Item1", "OnClick");
-            Assert.True(Shows("还没有达到领取条件"));
+            SeeText("还没有达到领取条件");
             Assert.False(Me(name).Items.ContainsKey("ITEM-1"));
         }
 
         // ---- L1, L2 notices ----
 
         [Fact]
-        public void LatestNoticeShowsOnceOnThisDevice()
+        public void L1_LatestNoticeShowsOnceOnThisDevice()
         {
             Enter(guidesDone: true);
             Send("PopupPageInfo", "OnClick");
@@ -288,7 +283,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void NoticeListOpensANoticesDetail()
+        public void L2_NoticeListOpensANoticesDetail()
         {
             Enter(guidesDone: true);
             Send("PopupPageInfo", "OnClick");
@@ -307,13 +302,13 @@ namespace Game.Tests
         // ---- L3 badges ----
 
         [Fact]
-        public void FriendRequestShowsOnTheFriendsButtonBadge()
+        public void L3_FriendRequestShowsOnTheFriendsButtonBadge()
         {
             string name = NewAccount();
             string id = Me(name).Id;
             NewAccount();
             Assert.True(Call(h => RemoteClient.Instance.AddFriend(id, h)).IsSuccess);
-            Assert.True(Call(h => RemoteClient.Instance.Login(name, "secret1", h)).IsSuccess);
+            Login(name);
             Assert.True(RunUntil(() => GlobalData.FriendInfo.PendingFriendList.Count == 1, 5));
             Load("Navigation");
             Assert.Equal("1", Text("friendBtn/Tips/MsgLabel"));
@@ -323,7 +318,7 @@ namespace Game.Tests
         // ---- M1 settings, M3 rename ----
 
         [Fact]
-        public void SettingSwitchesAreKeptAcrossARestart()
+        public void M1_SettingSwitchesAreKeptAcrossARestart()
         {
             string name = Enter();
             Send("MainPageHandler", "OnSettingClick");
@@ -345,14 +340,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FirstRenameIsFree()
+        public void M3_FirstRenameIsFree()
         {
             string name = Enter();
             Send("NavigationPanel", "DisplayUserInfoPage");
             Send("UserInfoPage", "OnChangeNameBtnClick");
             Set("ChangeNamePanel.InputName", "Racer");
             Send("ChangeNamePanel", "OnConfirmBtnClick");
-            Assert.True(Shows("修改成功"));
+            SeeText("修改成功");
             Assert.Equal("玩家昵称: Racer", Text("UserInfoPanel(Clone)/LabelPlayerName"));
             Assert.Equal("Racer", Me(name).Name);
             Assert.Equal(20, Me(name).Cash);
@@ -369,18 +364,18 @@ namespace Game.Tests
                 Send("UserInfoPage", "OnChangeNameBtnClick");
                 Set("ChangeNamePanel.InputName", c.Item1);
                 Send("ChangeNamePanel", "OnConfirmBtnClick");
-                Assert.True(Shows(c.Item2));
+                SeeText(c.Item2);
             }
             Send("UserInfoPage", "OnChangeNameBtnClick");
             Set("ChangeNamePanel.InputName", "Racer");
             Send("ChangeNamePanel", "OnConfirmBtnClick");
-            Assert.True(Shows("修改成功"));
+            SeeText("修改成功");
 
             Send("UserInfoPage", "OnChangeNameBtnClick");
             Assert.Equal("修改昵称将消耗您30奖杯", Text("ChangePanel/LabelDesc"));
             Set("ChangeNamePanel.InputName", "Racer2");
             Send("ChangeNamePanel", "OnConfirmBtnClick");
-            Assert.True(Shows("奖杯不足"));
+            SeeText("奖杯不足");
             Assert.Equal("Racer", Me(name).Name);
 
             Charge("CASH-1");
@@ -394,7 +389,7 @@ namespace Game.Tests
         // ---- N race activity ----
 
         [Fact]
-        public void RaceActivityOpensOnTheBetWindow()
+        public void N1_RaceActivityOpensOnTheBetWindow()
         {
             ServerClockAt(300);
             Enter();
@@ -408,7 +403,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BetOnATrack()
+        public void N2_BetOnATrack()
         {
             ServerClockAt(300);
             string name = Enter();
@@ -433,7 +428,7 @@ namespace Game.Tests
                 Click("TrackPanelInfo/Track1/BetScript/ValueComp", "OnRightClick");
             }
             Click("TrackPanelInfo/Track1", "OnBetBtnClick");
-            Assert.True(Shows("金币不足"));
+            SeeText("金币不足");
             Assert.False(Active("ConfirmDialog(Clone)"));
             CloseActivity();
 
@@ -446,7 +441,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RaceForYourTrackStartsTheCooldown()
+        public void N3_RaceForYourTrackStartsTheCooldown()
         {
             ServerClockAt(300);
             Enter();
@@ -461,7 +456,7 @@ namespace Game.Tests
             Assert.True(GlobalData.IsOnRaceActivity);
             Assert.True(RunUntil(() => Application.loadedLevelName == "GamePage", 5));
             // The race's end as the game reports it for the race activity.
-            Assert.True(Call(h => RemoteClient.Instance.FinishRaceForRaceActivity("CAR-1", 10, 800, 3000, new Dictionary<string, object>(), h)).IsSuccess);
+            FinishActivityRace(10, 800);
             Load("Navigation");
 
             OpenActivity();
@@ -480,7 +475,7 @@ namespace Game.Tests
             OpenActivity();
             Bet(0);
             Send("RaceInfoComp", "OnRaceBtnClick");
-            Assert.True(Shows("请耐心等候"));
+            SeeText("请耐心等候");
             Assert.False(GlobalData.IsOnRaceActivity);
             Send("ConfirmDialog", "onOkBtnClicked");
             CloseActivity();
@@ -492,20 +487,14 @@ namespace Game.Tests
             }
             OpenActivity();
             Send("RaceInfoComp", "OnRaceBtnClick");
-            Assert.True(Shows("您的轮胎数不足"));
+            SeeText("您的轮胎数不足");
             Assert.False(GlobalData.IsOnRaceActivity);
         }
 
         [Fact]
-        public void CooldownIsSkippedWithCups()
+        public void N4_CooldownIsSkippedWithCups()
         {
-            ServerClockAt(300);
-            string name = Enter();
-            OpenActivity();
-            Bet(1);
-            CloseActivity();
-            ServerClockAt(1500);
-            Assert.True(Call(h => RemoteClient.Instance.FinishRaceForRaceActivity("CAR-1", 0, 500, 3000, new Dictionary<string, object>(), h)).IsSuccess);
+            string name = RacedOn(1, 500);
 
             OpenActivity();
             Send("RaceInfoComp", "OnClearCDBtnClick");
@@ -519,13 +508,7 @@ namespace Game.Tests
         [Fact]
         public void CooldownSkipShortOfCupsOffersTheCupStore()
         {
-            ServerClockAt(300);
-            string name = Enter();
-            OpenActivity();
-            Bet(1);
-            CloseActivity();
-            ServerClockAt(1500);
-            Assert.True(Call(h => RemoteClient.Instance.FinishRaceForRaceActivity("CAR-1", 0, 500, 3000, new Dictionary<string, object>(), h)).IsSuccess);
+            string name = RacedOn(1, 500);
             Assert.True(Call(h => RemoteClient.Instance.BuyItem("TYRE-3", 1, h)).IsSuccess);
 
             OpenActivity();
@@ -539,15 +522,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WinnersFetchTheirShareOfThePool()
+        public void N5_WinnersFetchTheirShareOfThePool()
         {
-            ServerClockAt(300);
-            string name = Enter();
-            OpenActivity();
-            Bet(5);
-            CloseActivity();
-            ServerClockAt(1500);
-            Assert.True(Call(h => RemoteClient.Instance.FinishRaceForRaceActivity("CAR-1", 0, 100000000, 3000, new Dictionary<string, object>(), h)).IsSuccess);
+            string name = RacedOn(5, 100000000);
             int coin = Me(name).Coin;
 
             ServerClockAt(3100);
@@ -569,12 +546,12 @@ namespace Game.Tests
             Enter();
             OpenActivity();
             Send("RaceActivityMainPage", "OnRuleBtnClick");
-            Assert.True(Shows("RuleContent: 每小时举行一期赛事"));
+            SeeText("RuleContent: 每小时举行一期赛事");
             Click("TrackPanelInfo/Track0", "OnWaitingRewardBtnClick");
             DateTime reward = GlobalData.RaceActivity.RaceDict[GlobalData.RaceActivity.CurrRaceNum].RewardDt;
-            Assert.True(Shows("开奖时间为:" + reward.ToString("yyyy-MM-dd HH:mm")));
+            SeeText("开奖时间为:" + reward.ToString("yyyy-MM-dd HH:mm"));
             Click("TrackPanelInfo/Track0/RaceInfoScript", "OnBetExpiredClick");
-            Assert.True(Shows("报名时间已经结束"));
+            SeeText("报名时间已经结束");
         }
 
         // ---- O guide, dialogs ----
