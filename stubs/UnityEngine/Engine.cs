@@ -28,8 +28,9 @@ namespace UnityEngine
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
         internal static int frame;
         const int MaxPlaceholderDepth = 3;
+        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        // One frame: messages from plug-ins, Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, then Destroy.
+        // One frame: messages from plug-ins, Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, triggers, then Destroy.
         public static void Step()
         {
             WWW.WaitForPending(FrameTime);
@@ -71,12 +72,44 @@ namespace UnityEngine
                 if (c.done) coroutines.Remove(c);
             }
             Phase("LateUpdate");
+            Triggers();
             foreach (var d in destroyQueue.ToArray())
             {
                 if (d.due > Time.now + 1e-6) continue;
                 destroyQueue.Remove(d);
                 Object.DestroyNow(d.obj);
             }
+        }
+
+        // Trigger contacts: two enabled box colliders of active objects that start to overlap (axis-aligned boxes from the
+        // position, lossy scale and size) send OnTriggerEnter(the other's collider) to both objects. Only pairs where one
+        // object has a script defining OnTriggerEnter are tested.
+        static void Triggers()
+        {
+            var boxes = new List<(BoxCollider box, bool listens)>();
+            foreach (GameObject go in objects)
+                if (go.activeInHierarchy && go.Own(typeof(BoxCollider)) is BoxCollider c && c.enabled)
+                    boxes.Add((c, go.components.Any(x => x is MonoBehaviour && Methods(x.GetType(), "OnTriggerEnter").Length > 0)));
+            var now = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < boxes.Count; i++)
+                for (int j = i + 1; j < boxes.Count; j++)
+                {
+                    BoxCollider a = boxes[i].box, b = boxes[j].box;
+                    if (!boxes[i].listens && !boxes[j].listens || !Overlap(a, b)) continue;
+                    now.Add((a, b));
+                    if (touching.Contains((a, b))) continue;
+                    Send(new[] { a.gameObject }, "OnTriggerEnter", true, b, SendMessageOptions.DontRequireReceiver);
+                    Send(new[] { b.gameObject }, "OnTriggerEnter", true, a, SendMessageOptions.DontRequireReceiver);
+                }
+            touching = now;
+        }
+
+        static bool Overlap(BoxCollider a, BoxCollider b)
+        {
+            Vector3 d = a.transform.position - b.transform.position;
+            Vector3 ea = Vector3.Scale(a.transform.lossyScale, a.size), eb = Vector3.Scale(b.transform.lossyScale, b.size);
+            return Math.Abs(d.x) * 2 < Math.Abs(ea.x) + Math.Abs(eb.x) && Math.Abs(d.y) * 2 < Math.Abs(ea.y) + Math.Abs(eb.y)
+                && Math.Abs(d.z) * 2 < Math.Abs(ea.z) + Math.Abs(eb.z);
         }
 
         // Steps frames until that much unscaled time has passed.
@@ -106,6 +139,7 @@ namespace UnityEngine
             coroutines.Clear();
             invokes.Clear();
             destroyQueue.Clear();
+            touching.Clear();
             keysDown.Clear();
             keysPressed.Clear();
             lock (messages) messages.Clear();

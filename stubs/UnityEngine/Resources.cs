@@ -7,6 +7,7 @@
 //     of the path, e.g. Texture/, Audios/, Sound/) says so, else a prefab without scripts; a warning is logged once.
 // A .prefab file is plain text, one entry a line, '#' starts a comment:
 //   TypeName                       a script on the root (simple or full type name; the game's types first)
+//   Tag <tag>                      the root's tag, e.g. "Tag UserCar"
 //   Child <path>: TypeA, TypeB     a child that the code finds by name, with its scripts (none: "Child <path>");
 //                                  <path> may hold '/', e.g. "Child offset/BuyBtn: UIButton", making the parents too
 //   Set <path>.<field>: <target>   a script's field on the object at <path> points at the object at <target> (or the
@@ -75,6 +76,7 @@ namespace UnityEngine
                 string line = raw.Split('#')[0].Trim();
                 if (line.Length == 0) continue;
                 if (line.StartsWith("Set ")) { links.Add(line.Substring(4)); continue; }
+                if (line.StartsWith("Tag ")) { root.tag = line.Substring(4).Trim(); continue; }
                 if (!line.StartsWith("Child ")) { scripts.Add(line); continue; }
                 int colon = line.IndexOf(':');
                 Transform t = root.transform;

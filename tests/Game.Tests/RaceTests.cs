@@ -214,14 +214,45 @@ namespace Game.Tests
             Assert.True(RunUntil(() => Car.velocity > 12, 5));
         }
 
+        /// <summary>Holds left or right while the nearest coin ahead is in another lane, as a player going for the coins.</summary>
+        static Action TowardsTheCoins()
+        {
+            int held = 0;
+            return () =>
+            {
+                if (Car == null)
+                {
+                    return;
+                }
+                GameObject coin = Engine.AllGameObjects().Where(go => go.name == "Gold(Clone)" && go.transform.position.z > Car.position.z)
+                    .OrderBy(go => go.transform.position.z).FirstOrDefault();
+                int side = coin == null ? 0 : Math.Sign(Lane(coin.transform.position.x) - Car.GetLane());
+                if (side == held)
+                {
+                    return;
+                }
+                if (held != 0)
+                {
+                    Send("GamePagePanel", held < 0 ? "OnLeftBtnRelease" : "OnRightBtnRelease");
+                }
+                if (side != 0)
+                {
+                    Send("GamePagePanel", side < 0 ? "OnLeftBtnPress" : "OnRightBtnPress");
+                }
+                held = side;
+            };
+        }
+
         [Fact]
         public void E4_TheRaceEndsWithoutOilAndTheResultShowsWhatWasCredited()
         {
             string name = StartRace();
             int coin = Server.FindPlayer(name).Coin;
-            DriveToTheEnd();
+            DriveToTheEnd(TowardsTheCoins());
             DataObj.RoundData round = GlobalData.getRoundData();
 
+            Assert.True(round.gold > 0);
+            Assert.Equal(round.gold.ToString(), Find<GamePagePanel>().CoinNum.text);
             Assert.True(round.runLength > 0);
             Assert.True(RunUntil(() => Int(name, "todayDist") == round.runLength, 5));
             Assert.Equal(round.score, Int(name, "lastScore"));
@@ -233,6 +264,7 @@ namespace Game.Tests
             RoundResultWindow result = Find<RoundResultWindow>();
             Assert.Equal(round.runLength.ToString(), result.DistanceLabel.text);
             Assert.Equal(round.score.ToString(), result.RuntimeScoreLabel.text);
+            Assert.Equal(round.gold.ToString(), result.CoinLabel.text);
             Assert.Equal((round.TotalCha * 1000 + round.score).ToString(), result.TotalLabel.text);
         }
 
