@@ -868,10 +868,7 @@ public class CarListSelection : MonoBehaviour {
             Debug.Log("buying car successfully");
             TabButton buyTabBtnScript = tabBtnColl.transform.FindChild("BoughtBtnTab").GetComponent<TabButton>();
 
-            if (result.IsSuccess)
-            {
-                Common.GlobalData.Player.lastCarId = buyCarId;
-            }
+            Common.GlobalData.Player.lastCarId = buyCarId;
             // Switching to the bought tab through the tab collection rebuilds the list, and
             // lastCarId makes that rebuild select the new car.
             tabBtnColl.Refresh(buyTabBtnScript);

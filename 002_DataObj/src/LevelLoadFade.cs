@@ -9,11 +9,6 @@ public class LevelLoadFade : MonoBehaviour
 {
     private const float DefaultFadeLength = 0.3f;
 
-    /// <summary>
-    /// Opacity of the fade over the screen: 0 clear, 1 covered.
-    /// </summary>
-    public float alpha;
-
     public static void FadeAndLoadLevel(string level)
     {
         FadeAndLoadLevel(level, DefaultFadeLength);
@@ -37,6 +32,8 @@ public class LevelLoadFade : MonoBehaviour
 
     private IEnumerator DoFade(string level, bool fadeIn, bool fadeOut, float fadeLength)
     {
+        // Opacity of the fade over the screen: 0 clear, 1 covered.
+        float alpha = 0f;
         float start = Time.realtimeSinceStartup;
         while (fadeOut && alpha < 1f)
         {

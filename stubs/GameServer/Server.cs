@@ -38,7 +38,7 @@ namespace GameServer
         public IReadOnlyDictionary<string, int> Items => Data["package"].AsObject().ToDictionary(kv => kv.Key, kv => (int)kv.Value["num"]);
     }
 
-    public sealed class Server : IDisposable
+    public sealed class Server
     {
         sealed class Session
         {
@@ -56,10 +56,9 @@ namespace GameServer
         int port;
 
         /// <param name="port">0 = a free port.</param>
-        /// <param name="resourcesDir">The folder holding Config/config and Version/AppVer; null = UNITY_RESOURCES, else the Resources folder beside Game.csproj.</param>
-        public Server(int port = 0, string resourcesDir = null)
+        public Server(int port = 0)
         {
-            string dir = resourcesDir ?? FindResources();
+            string dir = FindResources();
             configText = File.ReadAllText(Path.Combine(dir, "Config", "config"));
             var versions = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "Version", "AppVer"))).AsObject();
             appVer = (string)(versions["p360"] ?? versions.First().Value)["AppVer"];
@@ -74,7 +73,7 @@ namespace GameServer
         public bool Unreachable { get; set; }
 
         /// <summary>The key the client signs with (RemoteClient's SecureKey).</summary>
-        public string SecureKey { get; set; } = "SECURE_KEY_PLACEHOLDER";
+        public string SecureKey { get; } = "SECURE_KEY_PLACEHOLDER";
 
         /// <summary>Moves the server clock (tyre regeneration, days, race schedule) for tests.</summary>
         public TimeSpan ClockShift { get; set; }
@@ -100,12 +99,6 @@ namespace GameServer
             {
                 listener.Stop();
             }
-        }
-
-        public void Dispose()
-        {
-            Stop();
-            listener.Close();
         }
 
         /// <summary>Every session dies, as after a server restart.</summary>

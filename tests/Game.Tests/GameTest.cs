@@ -30,12 +30,18 @@ namespace Game.Tests
 
         protected GameTest()
         {
-            Engine.Reset();
             string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("UNITY_DATA_PATH", data);
-            SetStatic(typeof(LocalConfigUtil), "_instance", null);
             Server.Unreachable = false;
             Server.ClockShift = TimeSpan.Zero;
+            Restart();
+        }
+
+        /// <summary>A start of the game on this device: a new engine, the same data folder.</summary>
+        protected static void Restart()
+        {
+            Engine.Reset();
+            SetStatic(typeof(LocalConfigUtil), "_instance", null);
             Host.SceneTable.Install();
             ResetGameStatics();
         }
@@ -54,6 +60,10 @@ namespace Game.Tests
             GlobalData.Achievement = new DataObj.AchievementObj();
             RemoteClient.LoginServiceName = "User.login_";
             RemoteClient.CheckOrderServiceName = "Payment.chkOrder";
+            com.eldavio.payment.unityalipayplugin.Alipay.PayNext = null;
+            com.eldavio.qihoo.Qihoo360Api.PayNext = null;
+            Sns91.Sns91API.PayNext = null;
+            BillingSdk.Channel.AppStore.PayNext = BillingSdk.Channel.ChinaMobile.PayNext = BillingSdk.Channel.Mm.PayNext = BillingSdk.Channel.Tongbu.PayNext = null;
             SetStatic(typeof(GlobalData), "roundData", null);
             SetStatic(typeof(DailyTask), "isPlaying", false);
             typeof(QuitConfirm).GetField("dialog", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(QuitConfirm.Instance, null);
@@ -142,6 +152,28 @@ namespace Game.Tests
         protected static void SeeText(string text)
         {
             Assert.True(RunUntil(() => Screen().Contains(text)), "not shown: " + text + "\n" + Screen());
+        }
+
+        /// <summary>A click or other UI message to that object, then a frame.</summary>
+        protected static void Click(Component c, string method)
+        {
+            UICamera.currentCamera = UICamera.mainCamera;
+            c.SendMessage(method);
+            Engine.Step();
+        }
+
+        /// <summary>The same to the object at that path (a button of one row among several).</summary>
+        protected static void Click(string path, string method)
+        {
+            GameObject go = GameObject.Find(path);
+            Assert.NotNull(go);
+            Click(go.transform, method);
+        }
+
+        /// <summary>OK on the newest confirm dialog (an older one may still be closing).</summary>
+        protected static void Ok()
+        {
+            Click(Engine.AllGameObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<ConfirmDialog>()).Last(), "onOkBtnClicked");
         }
 
         /// <summary>Loads a scene as the game does and lets its first frames run.</summary>

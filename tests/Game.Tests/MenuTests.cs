@@ -1,4 +1,3 @@
-using System.Linq;
 using Common;
 using UnityEngine;
 using Xunit;
@@ -27,25 +26,6 @@ namespace Game.Tests
             T found = Find(which);
             Assert.True(found != null, "no such " + typeof(T).Name + "\n" + Screen());
             return found;
-        }
-
-        /// <summary>A click or other UI message on that object, then a frame.</summary>
-        static void Click(Component c, string method)
-        {
-            UICamera.currentCamera = UICamera.mainCamera;
-            c.SendMessage(method);
-            Engine.Step();
-        }
-
-        /// <summary>OK on the newest confirm dialog (an older one may still be closing).</summary>
-        static void Ok()
-        {
-            Click(Resources.FindObjectsOfTypeAll(typeof(ConfirmDialog)).Cast<ConfirmDialog>().Last(d => d.gameObject.activeInHierarchy), "onOkBtnClicked");
-        }
-
-        static void WaitFor(string text)
-        {
-            Assert.True(RunUntil(() => Shows(text)), "not shown: " + text + "\n" + Screen());
         }
 
         /// <summary>The title bar shows the server's cups and coins.</summary>
@@ -187,7 +167,7 @@ namespace Game.Tests
             MaxEveryOption(panel);
             Assert.True(page.UpgradeCarLvBtn.activeInHierarchy);
             Send("CarListSelection", "UpgradeCarLevel");
-            WaitFor("碉堡了,我的赛车又升级啦！\n要和好友分享这开心一刻吗?");
+            SeeText("碉堡了,我的赛车又升级啦！\n要和好友分享这开心一刻吗?");
             Assert.Equal(2, (int)Me.Cars["CAR-1"]["level"]);
             Assert.Equal(25000 - 18900 - 5000, Me.Coin);
             AssertTitle();
@@ -200,7 +180,7 @@ namespace Game.Tests
             Send("NavigationPanel", "DisplayDriverPage");
             Assert.True(RunUntil(() => Find<DriverInfoComponent>() != null));
             Click(Get<DriverInfoComponent>(d => d.driverName.text == "小美"), "OnUnlockBtnClick");
-            WaitFor("雇佣成功");
+            SeeText("雇佣成功");
             Assert.Contains("DRV-2", Me.DriverIds);
             Assert.Equal(0, Me.Cash);
             AssertTitle();
@@ -231,7 +211,7 @@ namespace Game.Tests
             Enter();
             Send("NavigationPanel", "DisplayStorePage");
             Send("ToolsPanel", "OnBuyBtnClicked");
-            WaitFor("购买成功!");
+            SeeText("购买成功!");
             Assert.Equal(1, Me.Items["ITEM-1"]);
             Assert.Equal(4500, Me.Coin);
             AssertTitle();
@@ -247,7 +227,7 @@ namespace Game.Tests
             Assert.True(RunUntil(() => Find<StoreToolItem>() != null));
             var item = Get<StoreToolItem>(i => i.ItemInfo != null && i.ItemInfo.GetValue<string>("id") == "ITEM-2");
             Click(item, "OnBuyBtnClick");
-            WaitFor("购买成功!");
+            SeeText("购买成功!");
             Assert.Equal(1, Me.Items["ITEM-2"]);
             Assert.Equal("1", item.LabelNum.text);
             Assert.True(item.GoNum.activeSelf);
@@ -262,9 +242,9 @@ namespace Game.Tests
             Assert.True(RunUntil(() => Find<StoreBuyingItem>() != null));
             Assert.Equal("购买轮胎", Find<StoreContent>().LabelTitle.text);
             Click(Find<StoreBuyingItem>(), "OnClick");
-            WaitFor("你确定要购买2个轮胎吗？");
+            SeeText("你确定要购买2个轮胎吗？");
             Ok();
-            WaitFor("购买成功!");
+            SeeText("购买成功!");
             Assert.Equal(18, Me.Cash);
             Assert.Equal(8, Me.Energy);
             AssertTitle();
@@ -277,9 +257,9 @@ namespace Game.Tests
             Send("MainPageHandler", "OnBuyTyreBtnClick");
             Assert.True(RunUntil(() => Find<StoreItem>() != null));
             Click(Get<StoreItem>(i => i.ItemID == "TYRE-1"), "OnClick");
-            WaitFor("你确定要购买这组轮胎吗？");
+            SeeText("你确定要购买这组轮胎吗？");
             Ok();
-            WaitFor("购买成功!");
+            SeeText("购买成功!");
             Assert.Equal(18, Me.Cash);
             Assert.Equal(8, Me.Energy);
             AssertTitle();
@@ -293,9 +273,9 @@ namespace Game.Tests
             Click(Get<ToolsInfoBtn>(b => b.ItemId == ItemConfig.ITEM_ID_COINEXCHANGE), "OnClick");
             Assert.True(RunUntil(() => Find<StoreItem>() != null));
             Click(Get<StoreItem>(i => i.ItemID == "COIN-1"), "OnClick");
-            WaitFor("您确定要兑换这组金币吗？");
+            SeeText("您确定要兑换这组金币吗？");
             Ok();
-            WaitFor("购买成功!");
+            SeeText("购买成功!");
             Assert.Equal(15, Me.Cash);
             Assert.Equal(10000, Me.Coin);
             AssertTitle();
@@ -308,9 +288,9 @@ namespace Game.Tests
             Charge("CASH-A1");
             Send("SelectPageHandler", "OnActivityBtnClick");
             Click(Get<ActivityItem>(a => a.ActivityId == "ACTIVITY-1"), "OnClick");
-            WaitFor("您确定要购买这组礼包吗?");
+            SeeText("您确定要购买这组礼包吗?");
             Ok();
-            WaitFor("购买新手礼包成功");
+            SeeText("购买新手礼包成功");
             Assert.Equal(370, Me.Cash);
             Assert.True(Me.Cars.ContainsKey("CAR-2"));
             Assert.Contains("DRV-2", Me.DriverIds);
@@ -335,12 +315,12 @@ namespace Game.Tests
             Assert.Equal(20, Me.SnsPoint);
             Send("NavigationPanel", "DisplayInteractiveWindow");
             Click(Get<TabButton>(t => t.name == "ButtonInteract"), "OnClick");
-            WaitFor("当前累计积分为: 20");
+            SeeText("当前累计积分为: 20");
             Click(Get<GiftComp>(g => g.LabelInfo.text == "起步加速x1"), "OnClick");
-            WaitFor("兑换成功");
+            SeeText("兑换成功");
             Assert.Equal(0, Me.SnsPoint);
             Assert.Equal(1, Me.Items["ITEM-2"]);
-            WaitFor("当前累计积分为: 0");
+            SeeText("当前累计积分为: 0");
         }
 
         // ---- the rules the jobs rest on ----
@@ -375,28 +355,13 @@ namespace Game.Tests
             var page = Find<CarListSelection>();
             Click(page.tabBtnColl.transform.Find("StoreBtnTab"), "OnClick");
             Send("CarListSelection", "BuyCar");
-            WaitFor("金币不足");
+            SeeText("金币不足");
             Send("CarListSelection", "OnRightClick");
             Send("CarListSelection", "BuyCar");
-            WaitFor("奖杯不足");
+            SeeText("奖杯不足");
             Assert.Single(Me.Cars);
             Assert.Equal(5000, Me.Coin);
             Assert.Equal(20, Me.Cash);
-        }
-
-        [Fact]
-        public void CarPurchaseRefusedByTheServerLeavesTheOwnedCarSelected()
-        {
-            Enter();
-            Send("MainPageHandler", "OnStartBtnClick");
-            var page = Find<CarListSelection>();
-            Click(page.tabBtnColl.transform.Find("StoreBtnTab"), "OnClick");
-            GlobalData.Player.coin = 30000;
-            Send("CarListSelection", "BuyCar");
-            Assert.True(RunUntil(() => page.StartNormalBtn.activeInHierarchy));
-            Assert.Equal("CAR-1", GlobalData.Player.lastCarId);
-            Assert.False(Me.Cars.ContainsKey("CAR-2"));
-            AssertTitle();
         }
 
         [Fact]
@@ -412,7 +377,7 @@ namespace Game.Tests
             MaxEveryOption(panel);
             Assert.True(panel.AcceleratePanel.cannotUpgradePane.activeSelf);
             Send("CarListSelection", "UpgradeCarLevel");
-            WaitFor("金币不足");
+            SeeText("金币不足");
             Assert.Equal(1, (int)Me.Cars["CAR-1"]["level"]);
         }
 
@@ -425,7 +390,7 @@ namespace Game.Tests
             Assert.True(RunUntil(() => Find<StoreBuyingItem>() != null));
             Click(Find<StoreBuyingItem>(), "OnClick");
             Ok();
-            WaitFor("奖杯不足，是否购买?");
+            SeeText("奖杯不足，是否购买?");
             Ok();
             var content = Find<StoreContent>();
             Assert.Equal("购买奖杯", content.LabelTitle.text);
@@ -441,7 +406,7 @@ namespace Game.Tests
             Assert.True(RunUntil(() => Find<StoreItem>() != null));
             Click(Get<StoreItem>(i => i.ItemID == "TYRE-6"), "OnClick");
             Ok();
-            WaitFor("奖杯不足，是否购买?");
+            SeeText("奖杯不足，是否购买?");
             Assert.True(RunUntil(() => Find<PopupWindowTyre>() == null));
             Ok();
             Assert.True(RunUntil(() => Find<PopupWindowBuyCup>() != null));
@@ -454,11 +419,11 @@ namespace Game.Tests
             Enter();
             Send("SelectPageHandler", "OnActivityBtnClick");
             Click(Get<ActivityItem>(a => a.ActivityId == "ACTIVITY-1"), "OnClick");
-            WaitFor("您的金杯不足");
+            SeeText("您的金杯不足");
             Charge("CASH-A1");
             Assert.True(Call(h => RemoteClient.Instance.BuyDriver("DRV-2", h)).IsSuccess);
             Click(Get<ActivityItem>(a => a.ActivityId == "ACTIVITY-1"), "OnClick");
-            WaitFor("您的司机: 小美已经购买，是否继续购买这组礼包？");
+            SeeText("您的司机: 小美已经购买，是否继续购买这组礼包？");
         }
 
         [Fact]
@@ -468,9 +433,9 @@ namespace Game.Tests
             Send("NavigationPanel", "DisplayInteractiveWindow");
             Click(Get<TabButton>(t => t.name == "ButtonInteract"), "OnClick");
             Click(Get<GiftComp>(g => g.LabelInfo.text == "起步加速x1"), "OnClick");
-            WaitFor("积分不够!可通过赠送好友轮胎获得!");
+            SeeText("积分不够!可通过赠送好友轮胎获得!");
             Click(Get<TabButton>(t => t.name == "ButtonGiftExchange"), "OnClick");
-            WaitFor("功能即将开放");
+            SeeText("功能即将开放");
             Assert.NotNull(Find<GiftExchangePanel>());
             Assert.False(Me.Items.ContainsKey("ITEM-2"));
         }

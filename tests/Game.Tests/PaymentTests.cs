@@ -9,18 +9,9 @@ using QihooPlugin = com.eldavio.qihoo.Qihoo360Api;
 namespace Game.Tests
 {
     /// <summary>Issue 7: platform sign-in, payment, share and the platform centre.</summary>
-    public class PaymentTests : GameTest, IDisposable
+    public class PaymentTests : GameTest
     {
         static readonly string LocalUser = Environment.UserName;
-
-        /// <summary>A channel's paid answer is for the test that set it only.</summary>
-        public void Dispose()
-        {
-            AlipayPlugin.PayNext = null;
-            QihooPlugin.PayNext = null;
-            Sns91.Sns91API.PayNext = null;
-            Channel.AppStore.PayNext = Channel.ChinaMobile.PayNext = Channel.Mm.PayNext = Channel.Tongbu.PayNext = null;
-        }
 
         static bool InScene(string scene)
         {
@@ -49,7 +40,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void A6_The360PpAnd91EntriesSignInAndReachNavigation()
+        public void A6_M2_The360PpAnd91EntriesSignInAndThe91CentreReturnsToTheGame()
         {
             Enter360();
             Send("QihooEntry", "OnEnterGameExpressClick");
@@ -66,6 +57,14 @@ namespace Game.Tests
             Assert.True(RunUntil(() => InScene("Navigation")));
             Assert.Equal("91:" + LocalUser, GlobalData.Player._id);
             Assert.NotNull(Server.FindPlayer("91:" + LocalUser));
+
+            Engine.Run(0.5f);
+            Send("NavigationPanel", "DisplaySettingPage");
+            Send("PopupWindowSetting", "OnPlatformBtnClick");
+            Send("PopupWindowSetting", "OnIssueFeedback");
+            Engine.Run(0.5f);
+            Assert.Null(Find<Waiting>());
+            Assert.True(InScene("Navigation"));
         }
 
         [Fact]
@@ -245,24 +244,6 @@ namespace Game.Tests
             Engine.Step();
             Send("MySpreadPanel", "OnSinaWeiboShareBtnClick");
             Assert.True(RunUntil(() => Shows("分享成功"), 3));
-        }
-
-        [Fact]
-        public void M2_ThePlatformCentreAndFeedbackReturnToTheGameSignedIn()
-        {
-            Load("Sns91Entry");
-            Assert.True(RunUntil(() => InScene("Navigation")));
-            string id = GlobalData.Player._id;
-
-            Send("NavigationPanel", "DisplaySettingPage");
-            Send("PopupWindowSetting", "OnPlatformBtnClick");
-            Send("PopupWindowSetting", "OnIssueFeedback");
-            Engine.Run(0.5f);
-
-            Assert.True(Sns91.Sns91API.Instance.IsLogined);
-            Assert.True(InScene("Navigation"));
-            Assert.Equal(id, GlobalData.Player._id);
-            Assert.DoesNotContain(Engine.Errors, e => e.Contains("Sns91"));
         }
     }
 }

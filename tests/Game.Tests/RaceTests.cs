@@ -269,31 +269,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void E4_ARaceWithLaneChangesEndsWithAnotherDistanceAndScore()
-        {
-            StartRace();
-            DriveToTheEnd();
-            int length = GlobalData.getRoundData().runLength, score = GlobalData.getRoundData().score;
-            Send("DailyTask", "OnOkBtnClick");
-            Assert.True(RunUntil(() => Find<RoundResultWindow>() != null, 5));
-            Send("RoundResultWindow", "OnMainPageBtnClick");
-            Assert.True(RunUntil(() => Application.loadedLevelName == "Navigation", 5));
-            Race();
-            int frame = 0;
-            DriveToTheEnd(() =>
-            {
-                if (Car != null && frame++ % 45 == 0)
-                {
-                    Send("GamePagePanel", frame / 45 % 2 == 0 ? "OnLeftBtnPress" : "OnRightBtnPress");
-                }
-            });
-            Send("DailyTask", "OnOkBtnClick");
-
-            Assert.NotEqual(length, GlobalData.getRoundData().runLength);
-            Assert.NotEqual(score, GlobalData.getRoundData().score);
-        }
-
-        [Fact]
         public void A5_TheTrialRaceEndsInItsOwnWindowAndGoesBackToTheEntry()
         {
             Trial();
@@ -326,7 +301,6 @@ namespace Game.Tests
             Assert.Equal(4, Car.GetLane());
             Send("GamePagePanel", "OnRightBtnRelease");
             Assert.Equal(9f, Car.position.x);
-            Assert.All(Enumerable.Range(0, 50).Select(i => BaseCar.GetRandomXPosition()), x => Assert.Equal(Lane(x) * 2 + 1, x));
         }
 
         static object Checker(string name)

@@ -58,20 +58,6 @@ namespace Game.Tests
             return Find(match);
         }
 
-        /// <summary>A UI message to one component (the Host's send picks the first of a type), then a frame.</summary>
-        static void Click(Component c, string method)
-        {
-            c.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, null);
-            Engine.Step();
-        }
-
-        /// <summary>OK on the newest confirm dialog (a closed one lingers while it shrinks away).</summary>
-        static void Ok()
-        {
-            var dialogs = Engine.AllGameObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<ConfirmDialog>());
-            Click(dialogs.Last(), "onOkBtnClicked");
-        }
-
         static void OpenNavigation(string name)
         {
             Login(name);

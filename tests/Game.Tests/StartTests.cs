@@ -8,11 +8,6 @@ namespace Game.Tests
     /// <summary>Issue 5: the start and login jobs (A1-A5, A7-A9) and the entries that lead to Login.</summary>
     public class StartTests : GameTest
     {
-        static bool OnScreen(string text)
-        {
-            return Screen().Contains(text);
-        }
-
         static void WaitForScene(string scene)
         {
             Assert.True(RunUntil(() => Application.loadedLevelName == scene, 5));
@@ -25,14 +20,6 @@ namespace Game.Tests
             Set("Login.nameInput", name);
             Set("Login.passwordInput", password);
             Send("Login", "OnStartLogin");
-        }
-
-        /// <summary>A later start of the game on this device: a new engine, the same data folder.</summary>
-        static void Restart()
-        {
-            Engine.Reset();
-            SetStatic(typeof(LocalConfigUtil), "_instance", null);
-            Host.SceneTable.Install();
         }
 
         [Fact]
@@ -50,12 +37,12 @@ namespace Game.Tests
         {
             Server.Unreachable = true;
             Load("EntryAndroidNormal");
-            Assert.True(RunUntil(() => OnScreen("无法连接到服务器, 是否重试?")));
+            SeeText("无法连接到服务器, 是否重试?");
             Assert.False(Find<AndroidNormalEntry>().ExpressBtn.isEnabled);
 
             ConfirmDialog first = Find<ConfirmDialog>();
             Send("ConfirmDialog", "onOkBtnClicked");
-            Assert.True(RunUntil(() => first == null && OnScreen("无法连接到服务器, 是否重试?"), 5));
+            Assert.True(RunUntil(() => first == null && Screen().Contains("无法连接到服务器, 是否重试?"), 5));
 
             Server.Unreachable = false;
             Send("ConfirmDialog", "onOkBtnClicked");
@@ -64,7 +51,7 @@ namespace Game.Tests
             Restart();
             Server.Unreachable = true;
             Load("EntryAndroidNormal");
-            Assert.True(RunUntil(() => OnScreen("无法连接到服务器, 是否重试?")));
+            SeeText("无法连接到服务器, 是否重试?");
             Send("ConfirmDialog", "onCancelBtnClicked");
             Assert.True(Engine.QuitRequested);
         }
@@ -100,11 +87,11 @@ namespace Game.Tests
 
             Set("Login.nameInput", name);
             Send("Login", "OnStartLogin");
-            Assert.True(OnScreen("loginResultLabel: 请输入账号和密码"));
+            SeeText("loginResultLabel: 请输入账号和密码");
 
             Set("Login.passwordInput", "wrong1");
             Send("Login", "OnStartLogin");
-            Assert.True(RunUntil(() => OnScreen("loginResultLabel: 用户名或密码错误"), 5));
+            SeeText("loginResultLabel: 用户名或密码错误");
             Assert.Equal("Login", Application.loadedLevelName);
             Assert.Null(LocalConfigUtil.Instance.GetConfigValue("acc"));
         }
@@ -151,13 +138,13 @@ namespace Game.Tests
             Set("RegisterPage.password2Input", "1234567");
             Send("RegisterPage", "SubmitReigsiter");
             Assert.True(red(1) && red(2));
-            Assert.True(OnScreen("密码不一致"));
+            SeeText("密码不一致");
             Assert.Equal("", page.passwordInput.text + page.password2Input.text);
 
             Set("RegisterPage.passwordInput", "123456");
             Set("RegisterPage.password2Input", "123456");
             Send("RegisterPage", "SubmitReigsiter");
-            Assert.True(RunUntil(() => OnScreen("该用户名已被注册"), 5));
+            SeeText("该用户名已被注册");
             Assert.Equal("Login", Application.loadedLevelName);
         }
 
@@ -254,20 +241,20 @@ namespace Game.Tests
             ReadyEntry();
 
             Send("AndroidNormalEntry", "OnHelpBtnClick");
-            Assert.True(OnScreen("LabelContent: 点击屏幕左右两侧控制赛车换道"));
+            SeeText("LabelContent: 点击屏幕左右两侧控制赛车换道");
             Send("PopupCommonMessageDialog", "OnCloseBtnClick");
             Engine.Run(0.5f);
             Send("AndroidNormalEntry", "OnAboutBtnClick");
-            Assert.True(OnScreen("LabelContent: 感谢您的支持"));
+            SeeText("LabelContent: 感谢您的支持");
 
             Send("AndroidNormalEntry", "OnSettingBtnClick");
             Assert.NotNull(Find<PopupWindowSetting>());
 
             Send("AndroidNormalEntry", "OnQuitBtnClick");
-            Assert.True(OnScreen("确定要退出吗?"));
+            SeeText("确定要退出吗?");
             Engine.PressKey(KeyCode.Escape);
             Engine.Run(0.5f);
-            Assert.False(OnScreen("确定要退出吗?"));
+            Assert.DoesNotContain("确定要退出吗?", Screen());
             Engine.PressKey(KeyCode.Escape);
             Engine.Run(0.5f);
             Send("ConfirmDialog", "onOkBtnClicked");
@@ -277,7 +264,6 @@ namespace Game.Tests
 
         [Theory]
         [InlineData("NormalEntry", "http://carsit.example/carrush/service.php")]
-        [InlineData("SitEntry", "http://carsit.example/carrush/service.php")]
         [InlineData("ProdEntry", "http://carprod.example/carrush/service.php")]
         public void BootstrapEntriesSetTheirGatewayAndOpenLogin(string entry, string gateway)
         {

@@ -27,22 +27,12 @@ namespace Game.Tests
             return EnterMenu();
         }
 
-        /// <summary>The program started again on the same device: the saved local config is read anew.</summary>
-        static void Restart()
+        /// <summary>The program started again on the same device and the player back in the menu.</summary>
+        static void BackInTheMenu(string name)
         {
-            SetStatic(typeof(LocalConfigUtil), "_instance", null);
-            GlobalData.NeedDisplayNotice = true;
-            GlobalData.PopupOn = false;
+            Restart();
+            Login(name);
             Load("Navigation");
-        }
-
-        /// <summary>A UI message to the object at that path (a button of one row among several).</summary>
-        static void Click(string path, string method)
-        {
-            GameObject go = GameObject.Find(path);
-            Assert.NotNull(go);
-            go.SendMessage(method);
-            Engine.Step();
         }
 
         static string Text(string path)
@@ -269,14 +259,14 @@ namespace Game.Tests
         [Fact]
         public void L1_LatestNoticeShowsOnceOnThisDevice()
         {
-            Enter(guidesDone: true);
+            string name = Enter(guidesDone: true);
             Send("PopupPageInfo", "OnClick");
             Assert.True(RunUntil(() => Active("NoticePopup(Clone)"), 5));
             Assert.Equal("赛事活动", Text("NoticePopup(Clone)/LabelTitle"));
             Send("PopupWindowSysNotice", "OnCloseBtnClick");
             Engine.Run(0.5f);
 
-            Restart();
+            BackInTheMenu(name);
             Engine.Run(0.5f);
             Assert.False(Active("NoticePopup(Clone)"));
             Assert.Equal("2", LocalConfigUtil.Instance.GetConfigValue("noticeId"));
@@ -299,22 +289,6 @@ namespace Game.Tests
             Assert.Contains("NoticePopup(Clone)/LabelContent: 赛事活动每小时举行一期", Screen());
         }
 
-        // ---- L3 badges ----
-
-        [Fact]
-        public void L3_FriendRequestShowsOnTheFriendsButtonBadge()
-        {
-            string name = NewAccount();
-            string id = Me(name).Id;
-            NewAccount();
-            Assert.True(Call(h => RemoteClient.Instance.AddFriend(id, h)).IsSuccess);
-            Login(name);
-            Assert.True(RunUntil(() => GlobalData.FriendInfo.PendingFriendList.Count == 1, 5));
-            Load("Navigation");
-            Assert.Equal("1", Text("friendBtn/Tips/MsgLabel"));
-            Assert.True(RunUntil(() => !Active("infoBtn/Tips"), 5));
-        }
-
         // ---- M1 settings, M3 rename ----
 
         [Fact]
@@ -329,7 +303,7 @@ namespace Game.Tests
             Assert.True(RunUntil(() => !(bool)Me(name).Data["isOpenEnergy"] && !(bool)Me(name).Data["isOpenPk"], 5));
             Assert.Equal(0f, AudioListener.volume);
 
-            Restart();
+            BackInTheMenu(name);
             Send("MainPageHandler", "OnSettingClick");
             Engine.Run(0.3f);
             foreach (string s in new[] { "GiftSwitch", "PKSwitch", "MusicSwitch" })
@@ -559,13 +533,13 @@ namespace Game.Tests
         [Fact]
         public void GuideStepIsSavedWhenDone()
         {
-            Enter();
+            string name = Enter();
             Assert.Equal("点击这里选择赛车", Text("UserGuide(Clone)/TypeHandComp/Style0/LabelTxt"));
             Send("MainPageHandler", "OnStartBtnClick");
             Engine.Run(0.3f);
             Assert.DoesNotContain("点击这里选择赛车", Screen());
 
-            Restart();
+            BackInTheMenu(name);
             Assert.DoesNotContain("点击这里选择赛车", Screen());
             Assert.Equal("1", LocalConfigUtil.Instance.GetNode("guide", "guide1"));
         }

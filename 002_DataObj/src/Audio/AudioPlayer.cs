@@ -110,15 +110,4 @@ namespace Audio
             }
         }
     }
-
-    public class AudioNameConst
-    {
-        /// <summary>
-        /// The sound of the comboCount-th near miss in a row.
-        /// </summary>
-        public static string ChaX(int comboCount)
-        {
-            return "Cha" + comboCount;
-        }
-    }
 }

@@ -36,7 +36,6 @@ namespace CarControl
 
         public virtual void Speak(string name)
         {
-            Audio.AudioPlayer.PlayAudio(name);
         }
 
         public virtual void OnWake()

@@ -7,6 +7,5 @@ namespace RemoteService
     {
         OK = 0,
         NO_LOGIN = 1,
-        BAD_SIGN = 2,
     }
 }

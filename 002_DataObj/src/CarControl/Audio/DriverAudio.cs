@@ -4,13 +4,20 @@ using UnityEngine;
 namespace CarControl.Audio
 {
     // The race code inside namespace CarControl names Audio.AudioPlayer, which binds to this
-    // namespace; these give it the global Audio classes under that name.
+    // namespace; this gives it the global Audio class under that name.
     public class AudioPlayer : global::Audio.AudioPlayer
     {
     }
 
-    public class AudioNameConst : global::Audio.AudioNameConst
+    public class AudioNameConst
     {
+        /// <summary>
+        /// The sound of the comboCount-th near miss in a row.
+        /// </summary>
+        public static string ChaX(int comboCount)
+        {
+            return "Cha" + comboCount;
+        }
     }
 
     /// <summary>
