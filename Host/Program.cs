@@ -83,28 +83,34 @@ namespace Host
             return 0;
         }
 
-        /// <summary>The first active component of a type, by the type's name.</summary>
-        public static Component Find(string typeName)
+        /// <summary>
+        /// The first active component of a type, by the type's name; or, for a name with a `/`, the first
+        /// component that has the member on the active object at that path as `screen` prints it.
+        /// </summary>
+        public static Component Find(string name, string member)
         {
-            Type type = SceneTable.FindType(typeName);
-            if (type == null)
+            const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+            bool byPath = name.Contains('/');
+            Type type = byPath ? null : SceneTable.FindType(name);
+            if (type == null && !byPath)
             {
-                throw new ArgumentException("no type " + typeName);
+                throw new ArgumentException("no type " + name);
             }
-            Component c = Engine.AllGameObjects().Where(go => go.activeInHierarchy)
-                .SelectMany(go => go.GetComponents<Component>()).FirstOrDefault(x => type.IsInstanceOfType(x));
+            Component c = Engine.AllGameObjects().Where(go => go.activeInHierarchy && (!byPath || PathOf(go.transform) == name))
+                .SelectMany(go => go.GetComponents<Component>())
+                .FirstOrDefault(x => byPath ? x.GetType().GetMember(member, all).Length > 0 : type.IsInstanceOfType(x));
             if (c == null)
             {
-                throw new ArgumentException("no active " + typeName);
+                throw new ArgumentException("no active " + name);
             }
             return c;
         }
 
-        /// <summary>`send Component Method [arg]`: a click or other UI message to that component.</summary>
+        /// <summary>`send Component|path Method [arg]`: a click or other UI message to that component.</summary>
         public static void Send(string typeName, string rest)
         {
             string[] parts = rest.Split(new[] { ' ' }, 2);
-            Component c = Find(typeName);
+            Component c = Find(typeName, parts[0]);
             UICamera.currentCamera = UICamera.mainCamera;
             MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
                 .First(x => x.Name == parts[0] && x.GetParameters().Length == (parts.Length > 1 ? 1 : 0));
@@ -114,11 +120,11 @@ namespace Host
             m.Invoke(c, args);
         }
 
-        /// <summary>`set Component.field text`: types into the UIInput or label held in that field.</summary>
+        /// <summary>`set Component|path.field text`: types into the UIInput or label held in that field.</summary>
         public static void Set(string path, string text)
         {
             int dot = path.LastIndexOf('.');
-            Component c = Find(path.Substring(0, dot));
+            Component c = Find(path.Substring(0, dot), path.Substring(dot + 1));
             FieldInfo f = c.GetType().GetField(path.Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
             object target = f.GetValue(c);
             if (target is UIInput)
@@ -154,9 +160,15 @@ namespace Host
             return sb.ToString();
         }
 
+        /// <summary>The object's path; a later child of the same name under one parent gets `#2`, `#3`, ...</summary>
         static string PathOf(Transform t)
         {
-            return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+            if (t.parent == null)
+            {
+                return t.name;
+            }
+            int n = Enumerable.Range(0, t.parent.childCount).Select(t.parent.GetChild).TakeWhile(x => x != t).Count(x => x.name == t.name);
+            return PathOf(t.parent) + "/" + t.name + (n > 0 ? "#" + (n + 1) : "");
         }
     }
 }

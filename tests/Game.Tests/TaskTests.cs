@@ -292,7 +292,7 @@ namespace Game.Tests
             Engine.Run(0.5f);
 
             Send("NavigationPanel", "DisplayInformationPage");
-            Assert.True(RunUntil(() => Screen().Contains("SystemNoticeComponent(Clone)/LabelTitle: 欢迎"), 5));
+            Assert.True(RunUntil(() => Screen().Contains("SystemNoticeComponent(Clone)#2/LabelTitle: 欢迎"), 5));
             Assert.Contains("SystemNoticeComponent(Clone)/LabelTitle: 赛事活动", Screen());
             Send("SystemNoticeComponent", "OnViewDetailBtnClick");
             Assert.True(Active("NoticePopup(Clone)"));
@@ -409,7 +409,7 @@ namespace Game.Tests
             string name = Enter();
             OpenActivity();
             Click("TrackPanelInfo/Track2/BetScript/ValueComp", "OnRightClick");
-            Click("TrackPanelInfo/Track2", "OnBetBtnClick");
+            Send("Stretch/RaceActivity(Clone)/TrackPanelInfo/Track2", "OnBetBtnClick");
             Assert.Equal("您确定要在第3赛道上押注2000吗？", Text("ConfirmDialog(Clone)/MsgLabel"));
             Send("ConfirmDialog", "onOkBtnClicked");
             Assert.True(RunUntil(() => Active("TrackPanelInfo/Track2/RaceInfoScript/BtnJoinRace"), 5));
