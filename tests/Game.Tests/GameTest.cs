@@ -108,6 +108,15 @@ namespace Game.Tests
             Assert.True(Call(h => RemoteClient.Instance.CheckOrder(num, h)).IsSuccess);
         }
 
+        /// <summary>Every step of the config's guide done, as the game stores a step once shown.</summary>
+        protected static void GuidesDone()
+        {
+            foreach (string step in UserGuide.GuideConfig.Keys)
+            {
+                LocalConfigUtil.Instance.SetNode<int>("guide", step, 1);
+            }
+        }
+
         /// <summary>A new player in the menu scene; returns the login name.</summary>
         protected static string EnterMenu()
         {

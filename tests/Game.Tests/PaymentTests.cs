@@ -187,6 +187,7 @@ namespace Game.Tests
             string name = NewAccount();
             Assert.True(Call(h => RemoteClient.Instance.BuyDriver("DRV-2", h)).IsSuccess);
             Assert.Equal(0, Server.FindPlayer(name).Cash);
+            GuidesDone();
             Load("Navigation");
             Send("NavigationPanel", "DisplayLoadingGamePage");
             Assert.True(RunUntil(() => InScene("GamePage") && CarControl.BaseCar.player != null, 10));

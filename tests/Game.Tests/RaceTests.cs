@@ -17,9 +17,10 @@ namespace Game.Tests
             get { return BaseCar.player; }
         }
 
-        /// <summary>A new user enters the game through the entry's quick enter and reaches the menu; returns the login name.</summary>
+        /// <summary>A new user, the guide done, enters through the entry's quick enter and reaches the menu; returns the login name.</summary>
         static string NewUserInMenu()
         {
+            GuidesDone();
             ReadyEntry();
             Send("AndroidNormalEntry", "OnEnterGameExpressClick");
             Assert.True(RunUntil(() => Application.loadedLevelName == "Navigation" && GlobalData.Player != null, 10));

@@ -402,6 +402,7 @@ namespace Game.Tests
         public void F5_ARankPlayerWithinReachIsChallengedInARaceAndBeaten()
         {
             string other = NewAccount();
+            GuidesDone();
             string me = EnterMenu();
             Send("MainPageHandler", "OnWorldRankBtnClick");
             RankItem above = WaitFor<RankItem>(r => r.CanPk && r.LabelName.text == other);

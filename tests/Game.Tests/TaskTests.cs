@@ -19,10 +19,7 @@ namespace Game.Tests
         {
             if (guidesDone)
             {
-                foreach (string step in new[] { "guide1", "guide2", "guide3" })
-                {
-                    LocalConfigUtil.Instance.SetNode<int>("guide", step, 1);
-                }
+                GuidesDone();
             }
             return EnterMenu();
         }
@@ -216,7 +213,7 @@ namespace Game.Tests
         [Fact]
         public void MedalUpPanelOpensAfterARaceThatEarnsOne()
         {
-            string name = Enter();
+            string name = Enter(guidesDone: true);
             // 40 points before (50000 coins earned: 30, a 9999 race: 10); any distance gives the 10 of 10000 in all.
             FinishRace(50000, 100, 9999);
             Assert.False(Active("MedalUpgradePanel(Clone)"));
@@ -564,6 +561,15 @@ namespace Game.Tests
             Send("MainPageHandler", "OnStartBtnClick");
             Engine.Run(0.3f);
             Assert.DoesNotContain("点击这里选择赛车", Screen());
+            // The hand on the first tool, then on Start once bought; in the race a step's page pauses it until clicked.
+            Send("CarListSelection", "OnStartBtnClick");
+            SeeText("点击这里购买比赛道具");
+            Send("StoreToolItem", "OnBuyBtnClick");
+            SeeText("道具已备好，点击开始比赛");
+            Send("CarListSelection", "OnStartBtnClick");
+            Assert.True(RunUntil(() => Time.timeScale == 0, 30));
+            Send("UserGuide", "OnClick");
+            Assert.Equal(1f, Time.timeScale);
 
             Restart();
             Assert.DoesNotContain("点击这里选择赛车", Screen());
