@@ -13,6 +13,7 @@ namespace Host
     /// "a/b=Type" a script on the root's child a/b, made before the root's scripts so that their
     /// fields are wired to it; "field=Type" a script on the object a root script's field holds;
     /// "field=@Root" the field holds an earlier root; "#Tag" the root has that tag and starts inactive.
+    /// A root kept from an earlier load (DontDestroyOnLoad) is not made again.
     /// </summary>
     public static class SceneTable
     {
@@ -59,6 +60,10 @@ namespace Host
             foreach (string root in roots)
             {
                 string[] parts = root.Split(' ');
+                if (Engine.AllGameObjects().Any(g => g.name == parts[0] && g.transform.parent == null))
+                {
+                    continue;
+                }
                 GameObject go = Engine.CreatePlaceholder(parts[0]);
                 go.SetActive(false);
                 made[parts[0]] = go;

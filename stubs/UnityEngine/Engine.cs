@@ -45,7 +45,7 @@ namespace UnityEngine
             lock (messages) { queued = messages.ToArray(); messages.Clear(); }
             foreach (var m in queued)
             {
-                GameObject go = GameObject.Find(m.obj);
+                GameObject go = m.obj == null ? null : GameObject.Find(m.obj);
                 if (go == null) Debug.LogError("UnitySendMessage: object " + m.obj + " not found!");
                 else go.SendMessage(m.method, m.arg);
             }

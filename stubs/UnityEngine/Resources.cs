@@ -11,7 +11,8 @@
 //   Child <path>: TypeA, TypeB     a child that the code finds by name, with its scripts (none: "Child <path>");
 //                                  <path> may hold '/', e.g. "Child offset/BuyBtn: UIButton", making the parents too
 //   Set <path>.<field>: <target>   a script's field on the object at <path> points at the object at <target> (or the
-//                                  target's component of the field's type), as a wired reference outside the children;
+//                                  target's component of the field's type), as a wired reference outside the children
+//                                  (the placeholder the field filling made for that field is dropped);
 //                                  "." is the root, e.g. "Set tabs.managedPanel: ."; "null" leaves the field unwired;
 //                                  a string or number field takes the text itself, e.g. "Set Item1.ActivityId: ACTIVITY-1"
 using System;
@@ -106,6 +107,8 @@ namespace UnityEngine
                     return;
                 }
                 if (f == null || target is null && parts[1].Trim() != "null") continue;
+                GameObject made = f.GetValue(c) is Component held ? held.gameObject : f.GetValue(c) as GameObject;
+                if (made is not null && made.placeholderDepth > 0 && made.name == field) Object.DestroyNow(made);
                 f.SetValue(c, target is null ? null : f.FieldType == typeof(GameObject) ? target.gameObject : target.gameObject.GetComponent(f.FieldType));
                 return;
             }

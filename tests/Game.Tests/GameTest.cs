@@ -13,8 +13,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Each test starts from a fresh engine, a fresh data folder and the Host's scene table, on the
-    /// one game server stand-in that the tests share.
+    /// Each test starts from a fresh engine, a fresh data folder, a fresh share plug-in and the Host's
+    /// scene table, on the one game server stand-in that the tests share.
     /// </summary>
     public abstract class GameTest
     {
@@ -37,6 +37,7 @@ namespace Game.Tests
             Server.Unreachable = false;
             Server.ClockShift = TimeSpan.Zero;
             Host.SceneTable.Install();
+            AndroidJavaClass.Register("com.eldavio.hero.api.UMShareApi", new com.eldavio.hero.api.UMShareApi());
             ResetGameStatics();
         }
 

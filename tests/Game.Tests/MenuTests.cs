@@ -113,7 +113,8 @@ namespace Game.Tests
             Assert.Equal("1", nav.friendBtn.transform.Find("Tips").GetComponent<TipMsgComponent>().MsgLabel.text);
             Assert.True(nav.friendBtn.transform.Find("Tips").gameObject.activeSelf);
             AssertTitle();
-            Assert.Equal("X6", Find<TimeDown>().GetComponent<UILabel>().text);
+            Load("Navigation");
+            Assert.Equal("X6", ((TimeDown)Assert.Single(Resources.FindObjectsOfTypeAll(typeof(TimeDown)))).GetComponent<UILabel>().text);
         }
 
         [Fact]
@@ -138,6 +139,7 @@ namespace Game.Tests
             var page = Find<CarListSelection>();
             Assert.True(page.StartNormalBtn.activeInHierarchy);
             Click(page.tabBtnColl.transform.Find("StoreBtnTab"), "OnClick");
+            Assert.False(page.StartNormalBtn.activeInHierarchy || page.openUpgradeCarPanelBtn.gameObject.activeInHierarchy);
             Assert.Equal("20000", page.unLockCarBtn.GetComponent<UnlockCarBtn>().MoneyNum.text);
             Assert.True(page.unLockCarBtn.GetComponent<UnlockCarBtn>().CoinIcon.gameObject.activeSelf);
             Send("CarListSelection", "OnRightClick");
@@ -185,6 +187,7 @@ namespace Game.Tests
             Send("SelectionButton", "OnSelected");
             var panel = Find<UpgradePanel>();
             MaxEveryOption(panel);
+            Assert.DoesNotContain(": -1", Screen());
             Assert.True(page.UpgradeCarLvBtn.activeInHierarchy);
             Send("CarListSelection", "UpgradeCarLevel");
             WaitFor("碉堡了,我的赛车又升级啦！\n要和好友分享这开心一刻吗?");

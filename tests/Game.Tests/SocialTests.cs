@@ -133,6 +133,7 @@ namespace Game.Tests
             Assert.Contains("想和您成为好友", request.MsgLabel.text);
             Click(request, "OnAddBtnClick");
             SeeText("成功添加好友!");
+            Ok();
 
             Assert.Contains(FriendsOf(me), p => p._id == Id(other));
         }

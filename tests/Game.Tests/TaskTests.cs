@@ -464,7 +464,7 @@ namespace Game.Tests
             Assert.False(Active("TrackPanelInfo/Track4/RaceInfoScript/BtnJoinRace"));
             Assert.Contains("CurrScoreScript/LabelTotalScore: 总分:800", Screen());
             Engine.Run(1.2f);
-            Assert.StartsWith("14:5", Text("TrackPanelInfo/Track4/RaceInfoScript/LabelTimeDown"));
+            Assert.StartsWith("14:5", Text("TrackPanelInfo/Track4/RaceInfoScript/TimeDownGo/LabelTimeDown"));
         }
 
         [Fact]
@@ -502,6 +502,7 @@ namespace Game.Tests
             Send("ConfirmDialog", "onOkBtnClicked");
             Assert.True(RunUntil(() => Active("TrackPanelInfo/Track1/RaceInfoScript/BtnJoinRace"), 5));
             Assert.False(Active("TrackPanelInfo/Track1/RaceInfoScript/BtnClearCD"));
+            Assert.DoesNotContain("LabelTimeDown", Screen());
             Assert.Equal(5, Me(name).Cash);
         }
 
