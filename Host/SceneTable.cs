@@ -13,7 +13,6 @@ namespace Host
     /// "a/b=Type" a script on the root's child a/b, made before the root's scripts so that their
     /// fields are wired to it; "field=Type" a script on the object a root script's field holds;
     /// "field=@Root" the field holds an earlier root; "#Tag" the root has that tag and starts inactive.
-    /// A root kept from an earlier load (DontDestroyOnLoad) is not made again.
     /// </summary>
     public static class SceneTable
     {
@@ -28,7 +27,7 @@ namespace Host
             { "Login", new[] { "LoginAndRigsterContontroller LoginGo=Login RegisterGo/Account=ValidationComponent"
                 + " RegisterGo/Password=ValidationComponent RegisterGo/Password2=ValidationComponent RegisterGo=RegisterPage" } },
             { "Navigation", new[] { "NavigationPanel SelectPageHandler friendBtn/Tips=TipMsgComponent infoBtn/Tips=TipMsgComponent"
-                + " infoBtn/GiftTips=UISprite pkBtn/Tips=TipMsgComponent driverBtn=DriverBgHandler", "TimeDown" } },
+                + " infoBtn/GiftTips=UISprite pkBtn/Tips=TipMsgComponent driverBtn=DriverBgHandler titlePanel/TimeDown=TimeDown" } },
             { "GamePage", new[] { "RoadChangeControler", "MainCamera #Gaming roadCtrl=@RoadChangeControler",
                 "GamePagePanel #Gaming PlaySwitchBtn/Play=UIButton PlaySwitchBtn/Pause=UIButton ViewSwitchBtn/A=UIButton ViewSwitchBtn/B=UIButton",
                 "LoadMainHandler mainCam=@MainCamera gamePanel=@GamePagePanel" } },
@@ -60,10 +59,6 @@ namespace Host
             foreach (string root in roots)
             {
                 string[] parts = root.Split(' ');
-                if (Engine.AllGameObjects().Any(g => g.name == parts[0] && g.transform.parent == null))
-                {
-                    continue;
-                }
                 GameObject go = Engine.CreatePlaceholder(parts[0]);
                 go.SetActive(false);
                 made[parts[0]] = go;

@@ -29,11 +29,11 @@ namespace UnityEngine
         public static void DestroyObject(Object obj) => Destroy(obj, 0f);
         public static void DestroyImmediate(Object obj) => DestroyNow(obj);
 
+        // Keeps the object's hierarchy across loads; an object under a parent still goes with that parent.
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
             if (go is null) return;
-            while (go.transform.parent is not null) go = go.transform.parent.gameObject;
             go.dontDestroy = true;
         }
 
