@@ -172,14 +172,6 @@ namespace Game.Tests
             Engine.Step();
         }
 
-        /// <summary>The same to the object at that path (a button of one row among several).</summary>
-        protected static void Click(string path, string method)
-        {
-            GameObject go = GameObject.Find(path);
-            Assert.NotNull(go);
-            Click(go.transform, method);
-        }
-
         /// <summary>OK on the newest confirm dialog (an older one may still be closing).</summary>
         protected static void Ok()
         {
@@ -193,7 +185,7 @@ namespace Game.Tests
             Engine.Run(0.5f);
         }
 
-        /// <summary>The Host's `send`: a click or other UI message.</summary>
+        /// <summary>The Host's `send`: a click or other UI message to a component type or an object path.</summary>
         protected static void Send(string component, string method)
         {
             Host.Program.Send(component, method);

@@ -88,7 +88,7 @@ namespace Game.Tests
 
         static void Bet(int track)
         {
-            Click("TrackPanelInfo/Track" + track, "OnBetBtnClick");
+            Send("Stretch/RaceActivity(Clone)/TrackPanelInfo/Track" + track, "OnBetBtnClick");
             Send("ConfirmDialog", "onOkBtnClicked");
             Assert.True(RunUntil(() => Active("TrackPanelInfo/Track" + track + "/RaceInfoScript"), 5));
         }
@@ -231,7 +231,7 @@ namespace Game.Tests
             Assert.Equal("(已满足条件)", Text("PaymentGiftPanel(Clone)/Item2/LabelRequired"));
             Assert.Equal("(距领取奖励还差70元)", Text("PaymentGiftPanel(Clone)/Item3/LabelRequired"));
 
-            Click("PaymentGiftPanel(Clone)/Item2", "OnClick");
+            Send("Stretch/PaymentGiftPanel(Clone)/Item2", "OnClick");
             SeeText("领取成功");
             Assert.Equal("(已领取)", Text("PaymentGiftPanel(Clone)/Item2/LabelRequired"));
             Assert.True(Me(name).Cars.ContainsKey("CAR-6"));
@@ -246,7 +246,7 @@ namespace Game.Tests
             Assert.Equal("(充值任意金额即可领取)", Text("PaymentGiftPanel(Clone)/Item1/LabelRequired"));
             Assert.Equal("(当前最高充值为0元)", Text("PaymentGiftPanel(Clone)/Item2/LabelRequired"));
             Assert.False(GameObject.Find("PaymentGiftPanel(Clone)/Item1").GetComponent<PaymentGiftItem>().BtnFetch.isEnabled);
-            Click("PaymentGiftPanel(Clone)/Item1", "OnClick");
+            Send("Stretch/PaymentGiftPanel(Clone)/Item1", "OnClick");
             SeeText("还没有达到领取条件");
             Assert.False(Me(name).Items.ContainsKey("ITEM-1"));
         }
@@ -294,9 +294,9 @@ namespace Game.Tests
             string name = Enter();
             Send("MainPageHandler", "OnSettingClick");
             Engine.Run(0.3f);
-            Click("SettingPanel(Clone)/GiftSwitch", "OnClick");
-            Click("SettingPanel(Clone)/PKSwitch", "OnClick");
-            Click("SettingPanel(Clone)/MusicSwitch", "OnClick");
+            Send("NavigationPanel/ContentPanel/SettingPanel(Clone)/GiftSwitch", "OnClick");
+            Send("NavigationPanel/ContentPanel/SettingPanel(Clone)/PKSwitch", "OnClick");
+            Send("NavigationPanel/ContentPanel/SettingPanel(Clone)/MusicSwitch", "OnClick");
             Assert.True(RunUntil(() => !(bool)Me(name).Data["isOpenEnergy"] && !(bool)Me(name).Data["isOpenPk"], 5));
             Assert.Equal(0f, AudioListener.volume);
 
@@ -379,7 +379,7 @@ namespace Game.Tests
             ServerClockAt(300);
             string name = Enter();
             OpenActivity();
-            Click("TrackPanelInfo/Track2/BetScript/ValueComp", "OnRightClick");
+            Send("Stretch/RaceActivity(Clone)/TrackPanelInfo/Track2/BetScript/ValueComp", "OnRightClick");
             Send("Stretch/RaceActivity(Clone)/TrackPanelInfo/Track2", "OnBetBtnClick");
             Assert.Equal("您确定要在第3赛道上押注2000吗？", Text("ConfirmDialog(Clone)/MsgLabel"));
             Send("ConfirmDialog", "onOkBtnClicked");
@@ -396,9 +396,9 @@ namespace Game.Tests
             OpenActivity();
             for (int i = 0; i < 3; i++)
             {
-                Click("TrackPanelInfo/Track1/BetScript/ValueComp", "OnRightClick");
+                Send("Stretch/RaceActivity(Clone)/TrackPanelInfo/Track1/BetScript/ValueComp", "OnRightClick");
             }
-            Click("TrackPanelInfo/Track1", "OnBetBtnClick");
+            Send("Stretch/RaceActivity(Clone)/TrackPanelInfo/Track1", "OnBetBtnClick");
             SeeText("金币不足");
             Assert.False(Active("ConfirmDialog(Clone)"));
             CloseActivity();
@@ -406,7 +406,7 @@ namespace Game.Tests
             ServerClockAt(1500);
             OpenActivity();
             Assert.False(Active("TrackPanelInfo/Track1/BetScript/BtnBet"));
-            Click("TrackPanelInfo/Track1", "OnClick");
+            Send("Stretch/RaceActivity(Clone)/TrackPanelInfo/Track1", "OnClick");
             Assert.False(Active("TrackPanelInfo/Track1/ItemFlag"));
             Assert.Equal(5000, Me(name).Coin);
         }
@@ -503,7 +503,7 @@ namespace Game.Tests
             OpenActivity();
             Assert.Equal("比赛已经结束, 当前是领奖时间", Text("RaceActivity(Clone)/RaceTimeInfo"));
             Assert.True(Active("TrackPanelInfo/Track5/WinFetchRewardGo"));
-            Click("TrackPanelInfo/Track5", "OnFetchRewardBtnClick");
+            Send("Stretch/RaceActivity(Clone)/TrackPanelInfo/Track5", "OnFetchRewardBtnClick");
             Assert.True(RunUntil(() => Active("MessageDialog(Clone)"), 5));
             int reward = GlobalData.RaceActivity.RewardCoin;
             Assert.True(reward >= 500);
@@ -519,10 +519,10 @@ namespace Game.Tests
             OpenActivity();
             Send("RaceActivityMainPage", "OnRuleBtnClick");
             SeeText("RuleContent: 每小时举行一期赛事");
-            Click("TrackPanelInfo/Track0", "OnWaitingRewardBtnClick");
+            Send("Stretch/RaceActivity(Clone)/TrackPanelInfo/Track0", "OnWaitingRewardBtnClick");
             DateTime reward = GlobalData.RaceActivity.RaceDict[GlobalData.RaceActivity.CurrRaceNum].RewardDt;
             SeeText("开奖时间为:" + reward.ToString("yyyy-MM-dd HH:mm"));
-            Click("TrackPanelInfo/Track0/RaceInfoScript", "OnBetExpiredClick");
+            Send("Stretch/RaceActivity(Clone)/TrackPanelInfo/Track0/RaceInfoScript", "OnBetExpiredClick");
             SeeText("报名时间已经结束");
         }
 
