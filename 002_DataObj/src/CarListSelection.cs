@@ -49,6 +49,7 @@ public class CarListSelection : MonoBehaviour {
     private const string GreenPoint = "ScollBar/GreenPoint";
 
     private GameObject yellowGO;
+    private IList<GameObject> pointList = new List<GameObject>();
 
     /// <summary>
     /// greyDict maps a car's index among all configured cars to its scroll point position. indexMap
@@ -93,7 +94,7 @@ public class CarListSelection : MonoBehaviour {
 
     public static CarListSelection Instance = null;
 
-    void Destroy() 
+    void OnDestroy() 
     {
         CarListSelection.Instance = null;
     }
@@ -206,7 +207,9 @@ public class CarListSelection : MonoBehaviour {
         }
         else 
         {
-            goTransform.localPosition = originalPos;
+            Vector3 pos = originalPos;
+            pos.x = goTransform.localPosition.x - xOffset;
+            goTransform.localPosition = pos;
             carPlatform.localPosition = origentPlatformPos;
         }
     }
@@ -280,6 +283,7 @@ public class CarListSelection : MonoBehaviour {
         GlobalUtils.AddGameObjectChild(point, ScollPanel, pos);
 
         point.transform.localScale = Vector3.one;
+        pointList.Add(point);
         return point;
     }
 
@@ -432,6 +436,11 @@ public class CarListSelection : MonoBehaviour {
         }
 
         carGoMap.Clear();
+        foreach (GameObject point in pointList)
+        {
+            Destroy(point);
+        }
+        pointList.Clear();
         // The old car components are destroyed along with their objects, so handlers must not be
         // cleared on them later.
         curentCarShowComp.Clear ();

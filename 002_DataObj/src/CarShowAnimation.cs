@@ -132,6 +132,7 @@ public class CarShowAnimation : MonoBehaviour {
             }
             bool hasBought = GlobalUtils.HasCarBought(carObj.carId);
             BetterList<string> subCarIds = null;
+            isMultiShapes = false;
             // Several shapes are shown only for a car not yet bought that is flagged for a preview
             // and has sub ids configured.
             if (!hasBought && carObj.IsPreMultiShow) {
@@ -222,11 +223,16 @@ public class CarShowAnimation : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only the last created carGO is destroyed; in multi-shape mode the other sub-cars stay.
+    /// Destroys the shown car, and in multi-shape mode every sub-car.
     /// </summary>
     public void Clear() {
         if (carGO != null) {
             Destroy(carGO);
+        }
+        if (isMultiShapes) {
+            foreach (GameObject go in carList) {
+                Destroy(go);
+            }
         }
     }
 

@@ -19,6 +19,7 @@ public class FetchCurrentCar : MonoBehaviour {
         {
             CurrentCarId = "CAR-1";
         }
+        Show();
 	}
 	
 	// Update is called once per frame

@@ -9,8 +9,8 @@ using System.Collections.Generic;
 public class MessageBox : MonoBehaviour {
 
     /// <summary>
-    /// Static, so it holds every pop-up created across scenes; destroyed entries stay in the list
-    /// and are skipped by the null check.
+    /// Static, so it holds the newest pop-up across scenes; each new message sends it off and
+    /// drops it, and a destroyed entry is skipped by the null check.
     /// </summary>
     private static IList<GameObject> msgBoxList = new List<GameObject>();
 
@@ -44,6 +44,7 @@ public class MessageBox : MonoBehaviour {
                     mbc.Remove();
                 }
             }
+            msgBoxList.Clear();
         }
 
         GameObject o = GameObject.Instantiate(Resources.Load("MessageBox/MessagePopup")) as GameObject;

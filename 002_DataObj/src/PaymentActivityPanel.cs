@@ -94,8 +94,8 @@ public class PaymentActivityPanel : MonoBehaviour
                 break;
             default: break;
         }
-        // GlobalData.PopupOn is not cleared on this path, unlike OnCloseBtnClick.
         GlobalUtils.DestroyGameObject(this.gameObject, true);
+        GlobalData.PopupOn = false;
     }
 
     void PaymentResultHandler(PaymentResult result)
@@ -185,7 +185,7 @@ public class PaymentActivityPanel : MonoBehaviour
         pfchallengeNoticePanel.transform.localScale = Constants.ZERO_SCREEN_VECTOR3;
         GlobalUtils.DisplayGameObject(pfchallengeNoticePanel);
 
-        // Cleared again by OnCloseBtnClick.
+        // Cleared again by OnCloseBtnClick and OnPaymentBtnClick.
         GlobalData.PopupOn = true;
 
         GlobalUtils.PlaySound("Audios/CommonAudio/PromptSound");

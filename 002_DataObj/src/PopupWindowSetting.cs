@@ -154,14 +154,20 @@ public class PopupWindowSetting : MonoBehaviour {
 		
 		//传进来值1或0 设置后台 指定什么值意味着提供能量
 		RemoteClient.Instance.SetIsOpenEnergy(idx == 1, delegate(RemoteServiceResponseResult result) {
+			if(!result.IsSuccess) {
+				MessageBox.PopupMessage(result.ErrorMessage);
+			}
 		});
 	}
 	
 	//false 忽略PK， true 可以被PK
 	void OnPKSwitchChange(int idx) {
 		LocalConfigUtil.Instance.PKSetting = idx.ToString();
-		// Index 1 allows being challenged; the reply is ignored as with the gift switch.
+		// Index 1 allows being challenged; a failed reply is shown as with the gift switch.
 		RemoteClient.Instance.SetIsOpenPk(idx == 1, delegate(RemoteServiceResponseResult result) {
+			if(!result.IsSuccess) {
+				MessageBox.PopupMessage(result.ErrorMessage);
+			}
 		});
 	}
 	

@@ -118,13 +118,24 @@ namespace Game.Tests
             Send("MainPageHandler", "OnStartBtnClick");
             var page = Find<CarListSelection>();
             Assert.True(page.StartNormalBtn.activeInHierarchy);
+            int points = page.ScollPanel.transform.childCount;
             Click(page.tabBtnColl.transform.Find("StoreBtnTab"), "OnClick");
+            Assert.Equal(points, page.ScollPanel.transform.childCount);
             Assert.False(page.StartNormalBtn.activeInHierarchy || page.openUpgradeCarPanelBtn.gameObject.activeInHierarchy);
             Assert.Equal("20000", page.unLockCarBtn.GetComponent<UnlockCarBtn>().MoneyNum.text);
             Assert.True(page.unLockCarBtn.GetComponent<UnlockCarBtn>().CoinIcon.gameObject.activeSelf);
             Send("CarListSelection", "OnRightClick");
             Assert.Equal("60", page.unLockCarBtn.GetComponent<UnlockCarBtn>().MoneyNum.text);
             Assert.True(page.unLockCarBtn.GetComponent<UnlockCarBtn>().CashIcon.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void C1_AnObjectWithFetchCurrentCarShowsThePlayersCar()
+        {
+            Enter();
+            var anchor = new GameObject("CarAnchor").AddComponent<FetchCurrentCar>();
+            Engine.Step();
+            Assert.NotNull(anchor.transform.Find("CAR-1(Clone)"));
         }
 
         [Fact]

@@ -178,6 +178,7 @@ namespace Game.Tests
             Assert.Equal("true", LocalConfigUtil.Instance.GetConfigValue("alreadypay"));
 
             Assert.True(RunUntil(() => NGUITools.FindActive<PaymentActivityPanel>().Length == 0, 3));
+            Assert.False(GlobalData.PopupOn);
         }
 
         [Fact]
