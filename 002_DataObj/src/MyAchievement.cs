@@ -65,9 +65,11 @@ public class MyAchievement : MonoBehaviour
             go.SetActive(false);
             Destroy(go);
         }
+        _goItems.Clear();
         foreach (var name in Constants.AchievementNames)
         {
             var go = (GameObject)Instantiate(GoAchievementItem);
+            _goItems.Add(go);
             go.SetActive(true);
             go.transform.parent = GridItemContainer.gameObject.transform;
             go.transform.localScale = Vector3.one;

@@ -488,6 +488,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void F2_PkListIsOrderedByTheOpponentsBestScore()
+        {
+            string me = NewAccount();
+            string[] friends = new string[4];
+            for (int i = 0; i < friends.Length; i++)
+            {
+                friends[i] = NewAccount();
+                FinishRace(0, (i + 1) * 100, 100);
+                MakeFriends(friends[i], me);
+                Race(100, 50, pkUserId: Id(friends[i]));
+            }
+            Call(h => RemoteClient.Instance.QueryPkList(h));
+            Assert.Equal(friends.Select(Id), GlobalData.PkInfoList.Select(p => p.Receiver.UserId));
+        }
+
+        [Fact]
         public void AFriendWithPkOffOrAPendingChallengeCannotBeChallenged()
         {
             string closed = NewAccount();

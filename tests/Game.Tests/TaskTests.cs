@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Common;
 using UnityEngine;
 using Xunit;
@@ -197,7 +198,11 @@ namespace Game.Tests
             Assert.Equal("20", Text("MyAchievement(Clone)/LabelCurrAchievePoint"));
             Assert.Equal("无", Text("MyAchievement(Clone)/LabelCurrMedalName"));
             Assert.Contains("GoAchievementItem(Clone)/LabelLevel: 1/3", Screen());
+            Assert.Contains("GoAchievementItem(Clone)/LabelTitle: 里程达人(铜)", Screen());
             Assert.Contains("LabelTarget: 累计行驶100公里", Screen());
+
+            Send("MyAchievement", "UpdateUi");
+            Assert.Equal(18, Screen().Split('\n').Count(l => l.Contains("/LabelTitle: ")));
         }
 
         [Fact]

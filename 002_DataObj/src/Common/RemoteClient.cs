@@ -197,7 +197,7 @@ namespace Common
             if (handler.Target is MonoBehaviour)
             {
                 MonoBehaviour behaviour = (MonoBehaviour)handler.Target;
-                if (behaviour.gameObject == null || !behaviour.gameObject.activeInHierarchy)
+                if (behaviour == null || !behaviour.gameObject.activeInHierarchy)
                 {
                     return;
                 }
@@ -665,7 +665,8 @@ namespace Common
                             obj.InitData(item);
                             list.Add(obj);
                         }
-                        // Sort uses PkInfo's own ordering; Reverse turns it to descending.
+                        // PkInfo's own ordering puts the highest opponent MaxScore first; Reverse
+                        // turns it to lowest first.
                         list.Sort();
                         list.Reverse();
                     }
@@ -703,7 +704,7 @@ namespace Common
                     if (handler.Target is MonoBehaviour)
                     {
                         MonoBehaviour behaviour = (MonoBehaviour)handler.Target;
-                        if (behaviour.gameObject == null || !behaviour.gameObject.activeInHierarchy)
+                        if (behaviour == null || !behaviour.gameObject.activeInHierarchy)
                         {
                             return;
                         }
@@ -865,7 +866,7 @@ namespace Common
                     if (handler.Target is MonoBehaviour)
                     {
                         MonoBehaviour behaviour = (MonoBehaviour)handler.Target;
-                        if (behaviour.gameObject == null || !behaviour.gameObject.activeInHierarchy)
+                        if (behaviour == null || !behaviour.gameObject.activeInHierarchy)
                         {
                             return;
                         }
@@ -1149,9 +1150,8 @@ namespace Common
                     {
                         var itemPrice = new ItemPriceObj();
                         itemPrice.InitData((IDictionary)pair.Value);
-                        // Add throws if an item type is already in the map, so querying the same
-                        // type twice fails on the second reply.
-                        GlobalData.ItemPriceMap.Add((string)pair.Key, itemPrice);
+                        // A type already in the map gets the new price.
+                        GlobalData.ItemPriceMap[(string)pair.Key] = itemPrice;
                     }
                 }
                 ExecuteCallback(handler, result);

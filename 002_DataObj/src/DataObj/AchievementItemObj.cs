@@ -138,9 +138,8 @@ namespace DataObj
             get {
                 int level = Level - 1;
 
-                // Both level 0 and level 1 yield null, so the first level's title is never used
-                // and Name is shown instead.
-                if(level <= 0){
+                // Level 0 (no threshold reached) yields null, so Name is shown instead.
+                if(level < 0){
                     return null;
                 }
 

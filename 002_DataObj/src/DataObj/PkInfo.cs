@@ -128,14 +128,15 @@ namespace DataObj
         #region IComparable 成员
 
         /// <summary>
-        /// Sorts by the opponent's MaxScore, higher first. It returns only 1 or 0, never -1, so
-        /// equal and lower opponents both compare as 0.
+        /// Sorts by the opponent's MaxScore, higher first; equal opponents compare as 0.
         /// </summary>
         public int CompareTo(object obj)
         {
             PkInfo other = obj as PkInfo;
             if (other != null && other.OtherUser.MaxScore > OtherUser.MaxScore)
                 return 1;
+            if (other != null && other.OtherUser.MaxScore < OtherUser.MaxScore)
+                return -1;
             return 0;
         }
 

@@ -331,11 +331,12 @@ namespace DataObj
                 lastCarId = data.GetValue<string>("lastCarId");
             if (data.Contains("driverIds") && data["driverIds"] != null)
             {
-                // Appends without clearing or checking for duplicates, so a second call with
-                // "driverIds" repeats ids.
+                // Appends without clearing, as a partial update may name only new drivers; an id
+                // already held is not added again.
                 foreach (string id in data["driverIds"] as IList)
                 {
-                    driverIds.Add(id);
+                    if (!driverIds.Contains(id))
+                        driverIds.Add(id);
                 }
             }
             if (data.Contains("energy"))
