@@ -48,6 +48,7 @@ public class BetComp : MonoBehaviour {
 				// NotStart and NotAvailable look the same: visible, but with the value locked and
 				// the disabled button showing.
 				this.ValueComp.Available = false;
+				this.ValueComp.gameObject.SetActive(true);
 				this.BtnBet.gameObject.SetActive(false);
 				this.BtnBetDisabled.gameObject.SetActive(true);
 				this.LineType1.SetActive(true);
@@ -57,6 +58,7 @@ public class BetComp : MonoBehaviour {
 			case BetStatus.WaitBet: {
 				this.gameObject.SetActive(true);
 				this.ValueComp.Available = true;
+				this.ValueComp.gameObject.SetActive(true);
 				this.BtnBet.gameObject.SetActive(true);
 				this.BtnBetDisabled.gameObject.SetActive(false);
 				this.LineType1.SetActive(true);
@@ -70,6 +72,7 @@ public class BetComp : MonoBehaviour {
 			case BetStatus.NotAvailable: {
 				this.gameObject.SetActive(true);
 				this.ValueComp.Available = false;
+				this.ValueComp.gameObject.SetActive(true);
 				this.BtnBet.gameObject.SetActive(false);
 				this.BtnBetDisabled.gameObject.SetActive(true);
 				this.LineType1.SetActive(true);
@@ -87,8 +90,8 @@ public class BetComp : MonoBehaviour {
 			case BetStatus.OtherTrackOnRace: {
 				this.gameObject.SetActive(true);
 				this.ValueComp.Available = false;
-				// Only this case hides the value picker, and no other status shows it again, so
-				// once this state is used the picker stays hidden.
+				// Only this case hides the value picker; the statuses that show the control show
+				// it again.
 				this.ValueComp.gameObject.SetActive(false);
 				this.BtnBet.gameObject.SetActive(false);
 				this.BtnBetDisabled.gameObject.SetActive(true);

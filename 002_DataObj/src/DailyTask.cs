@@ -229,10 +229,10 @@ public class DailyTask : MonoBehaviour
             Debug.Log("result data is idictionary? " + (result.Data == null));
             if (result.IsSuccess)
             {
-                // A null Data passes this check, but then the loop reads a null dictionary.
+                // A null Data passes this check and counts as no reward.
                 if (result.Data == null || result.Data is IDictionary)
                 {
-                    IDictionary dict = result.Data as IDictionary;
+                    IDictionary dict = result.Data as IDictionary ?? new Hashtable();
                     string msg = "您获得了: ";
                     foreach (System.Collections.DictionaryEntry item in dict)
                     {
@@ -274,7 +274,7 @@ public class DailyTask : MonoBehaviour
             {
                 if (result.Data == null || result.Data is IDictionary)
                 {
-                    IDictionary dict = result.Data as IDictionary;
+                    IDictionary dict = result.Data as IDictionary ?? new Hashtable();
 
                     msg = "您获得了: ";
                     foreach (System.Collections.DictionaryEntry item in dict)

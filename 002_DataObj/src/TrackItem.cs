@@ -124,19 +124,17 @@ public class TrackItem : MonoBehaviour {
 					RaceInfoObj raceInfo = Common.GlobalData.RaceActivity.RaceDict[myRaceInfo.RaceNum];
 					int winTrack = raceInfo.RewardTrack;
 					if (myRaceInfo.Track == TrackId) {
+						CurrSelectedType = SelectType.Selected;
 						if (winTrack == myRaceInfo.Track) {
 							WinFetchRewardGo.SetActive(true);
 							FailFetchRewardGo.SetActive(false);
-							// Set after the winner flag so this background is not overwritten;
-							// setting CurrSelectedType later would reset it to Bg_Track_1.
+							// Set after CurrSelectedType, which would otherwise reset it to
+							// Bg_Track_1.
 							ItemBg.spriteName = "Bg_Track_3";
 						} else {
 							WinFetchRewardGo.SetActive(false);
 							FailFetchRewardGo.SetActive(true);
 						}
-						// Setting CurrSelectedType here replaces the Bg_Track_3 set above with the
-						// selected background.
-						CurrSelectedType = SelectType.Selected;
 					} else if (winTrack == TrackId) {
 						TrackWinGo.SetActive(true);
 						ItemBg.spriteName = "Bg_Track_3";

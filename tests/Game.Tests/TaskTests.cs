@@ -412,6 +412,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void N2_NextRoundOffersTheBetValuesAgain()
+        {
+            ServerClockAt(300);
+            Enter();
+            OpenActivity();
+            Bet(1);
+            CloseActivity();
+
+            // The page left open from the wait for the result to the reward, fetched in the next round's bet window.
+            ServerClockAt(2995);
+            OpenActivity();
+            Assert.False(Active("TrackPanelInfo/Track0/BetScript/ValueComp"));
+            Assert.True(RunUntil(() => Active("TrackPanelInfo/Track1/FailFetchRewardGo"), 10));
+            ServerClockAt(300);
+            Send("Stretch/RaceActivity(Clone)/TrackPanelInfo/Track1", "OnFetchRewardBtnClick");
+            Assert.True(RunUntil(() => Active("TrackPanelInfo/Track0/BetScript/BtnBet"), 5));
+            Assert.True(Active("TrackPanelInfo/Track0/BetScript/ValueComp/LabelValue"));
+        }
+
+        [Fact]
         public void N3_RaceForYourTrackStartsTheCooldown()
         {
             ServerClockAt(300);
