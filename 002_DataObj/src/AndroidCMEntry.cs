@@ -58,7 +58,7 @@ public class AndroidCMEntry : MonoBehaviour
         string loginName = LocalConfigUtil.Instance.GetConfigValue("acc");
         string loginPwd = LocalConfigUtil.Instance.GetConfigValue("pswd");
 
-        EnableEnterButton(true);
+        ExpressBtn.isEnabled = false;
         ExpressBtn.GetComponent<TweenScale>().enabled = false;
         Waiting.Display();
         if (!string.IsNullOrEmpty(loginName) && !string.IsNullOrEmpty(loginPwd))

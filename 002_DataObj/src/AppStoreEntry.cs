@@ -43,7 +43,7 @@ public class AppStoreEntry : MonoBehaviour
         string loginName = LocalConfigUtil.Instance.GetConfigValue("acc");
         string loginPwd = LocalConfigUtil.Instance.GetConfigValue("pswd");
 
-        ExpressBtn.isEnabled = true;
+        ExpressBtn.isEnabled = false;
         ExpressBtn.GetComponent<TweenScale>().enabled = false;
         Waiting.Display();
 

@@ -179,6 +179,24 @@ namespace Game.Tests
             WaitForScene("Login");
         }
 
+        [Theory]
+        [InlineData("EntryAndroidNormal", "AndroidNormalEntry")]
+        [InlineData("EntryAppStore", "AppStoreEntry")]
+        public void A4_QuickEnterIsOffWhileItsRequestIsPendingAndOnAgainAfterAFailure(string scene, string entry)
+        {
+            Load(scene);
+            Component c = Host.Program.Find(entry, "ExpressBtn");
+            UIButton express = (UIButton)c.GetType().GetField("ExpressBtn").GetValue(c);
+            Assert.True(RunUntil(() => express.isEnabled));
+            Server.Unreachable = true;
+
+            c.SendMessage("OnEnterGameExpressClick");
+
+            Assert.False(express.isEnabled);
+            SeeText("网络连接失败，请检查网络后再试");
+            Assert.True(express.isEnabled);
+        }
+
         [Fact]
         public void A5_TrialRaceStartsTheRaceSceneWithTheTrialCarAndNoAccount()
         {
