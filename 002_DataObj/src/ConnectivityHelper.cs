@@ -91,7 +91,7 @@ public class ConnectivityHelper : MonoBehaviour
                 yield return null; //wait for download
             }
 
-            yield return www;
+            if (!timedOut) yield return www;
             if (string.IsNullOrEmpty(www.error) && !timedOut)
             {
                 result = Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork

@@ -56,6 +56,27 @@ namespace Game.Tests
             Assert.True(Engine.QuitRequested);
         }
 
+        [Fact]
+        public void A1_AServerThatNeverAnswersTimesOutToTheRetryDialog()
+        {
+            var silent = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            silent.Start();
+            string server = Environment.GetEnvironmentVariable("GAME_SERVER");
+            Environment.SetEnvironmentVariable("GAME_SERVER", "http://" + silent.LocalEndpoint);
+            try
+            {
+                // Game time runs fast, so the 70 s limit passes in about a second of waiting.
+                Time.timeScale = 100f;
+                Load("EntryAndroidNormal");
+                Assert.True(RunUntil(() => Screen().Contains("无法连接到服务器, 是否重试?"), 5));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAME_SERVER", server);
+                silent.Stop();
+            }
+        }
+
         [Theory]
         [InlineData("1.2.0", "1.1.9", 1)]
         [InlineData("1.0.0", "1.0.0", 0)]
