@@ -98,7 +98,7 @@ public static class ClientVersion
             for (var i = 0; i < appVerList.Count; i++)
             {
                 var fv = Convert.ToInt32(appVerList[i]);
-                val += fv * (int)Mathf.Pow(1000, i + 1);
+                val += fv * (int)Mathf.Pow(1000, i);
             }
 
             return val;
