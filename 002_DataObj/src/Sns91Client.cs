@@ -149,6 +149,8 @@ public class Sns91Client : MonoBehaviour {
                 LevelLoadFade.FadeAndLoadLevel("Navigation", 0.3f);
             } else {
                 Debug.Log("error: " + result.ErrorMessage);
+                LoginUserInfo = null;
+                DisplayMsg(result.ErrorMessage);
             }
         });
     }
@@ -253,7 +255,7 @@ public class Sns91Client : MonoBehaviour {
         Debug.Log("Sns91APIOnLoginEvent: " + sns91LoginEventArgs.IsLogined);
         if (sns91LoginEventArgs.IsLogined) {
             // Friend fetching and the server login are redone only when the signed-in user
-            // changes, not on every repeated login event.
+            // changes or the last server login failed, not on every repeated login event.
             if (LoginUserInfo == null || LoginUserInfo.UserId != sns91LoginEventArgs.UserInfo.UserId) {
                 LoginUserInfo = sns91LoginEventArgs.UserInfo;
                 Sns91API.Instance.GetAppFriendId();

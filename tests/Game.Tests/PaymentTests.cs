@@ -85,6 +85,13 @@ namespace Game.Tests
             Send("SnsPPEntry", "OnClick");
             Assert.True(RunUntil(() => Screen().Contains("MessagePopup"), 10));
             Assert.True(InScene("EntryPP"));
+
+            // The 91 entry shows the refusal, and the SDK's next login of the same user tries again.
+            Load("Sns91Entry");
+            Assert.True(RunUntil(() => Shows("网络连接失败，请检查网络后再试"), 10));
+            Server.Unreachable = false;
+            Sns91.Sns91API.Instance.Login();
+            Assert.True(RunUntil(() => InScene("Navigation")));
         }
 
         [Theory]
