@@ -11,7 +11,7 @@ public class Qihoo360Api : MonoBehaviour
     /// <summary>
     /// If InstanceGameObject is assigned before first access, its name becomes the receiver name.
     /// Otherwise a hidden, persistent "_qihoo360" object is created. The receiver name is sent to
-    /// the native side only when the component is added here.
+    /// the native side whether the component is added here or found on that object.
     /// </summary>
     public static Qihoo360Api Instance
     {
@@ -34,8 +34,8 @@ public class Qihoo360Api : MonoBehaviour
                 if (_instance == null)
                 {
                     _instance = InstanceGameObject.AddComponent<Qihoo360Api>();
-                    CallApi("setReceiveGameobject", _receiverGameobject);
                 }
+                CallApi("setReceiveGameobject", _receiverGameobject);
             }
             return _instance;
         }
@@ -244,7 +244,7 @@ public class Qihoo360Api : MonoBehaviour
 
     void OnApplicationQuit()
     {
-        DestroySdk();
+        OnDestroy();
     }
 
     private static AndroidJavaClass _apiProxy;

@@ -117,7 +117,7 @@ public class UMShareApi : MonoBehaviour
     private static UMShareApi _instance;
 
     /// <summary>
-    /// The callback map and the Java class are set up only when this getter adds the component. An
+    /// The callback map and the Java class are set up whether the component is added or found. An
     /// existing receiver name on InstanceGameObject is adopted as the message target.
     /// </summary>
     public static UMShareApi Instance
@@ -141,9 +141,9 @@ public class UMShareApi : MonoBehaviour
                 if (_instance == null)
                 {
                     _instance = InstanceGameObject.AddComponent<UMShareApi>();
-                    _instance._callbacks = new Dictionary<string, OnShareComplete>();
-                    _instance._apiProxy = new AndroidJavaClass("com.eldavio.hero.api.UMShareApi");
                 }
+                _instance._callbacks = new Dictionary<string, OnShareComplete>();
+                _instance._apiProxy = new AndroidJavaClass("com.eldavio.hero.api.UMShareApi");
             }
             return _instance;
         }

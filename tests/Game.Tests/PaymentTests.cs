@@ -68,6 +68,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A6_A360ReceiverPlacedInTheSceneGetsTheSignIn()
+        {
+            // A scene's own 360 receiver, already holding the wrapper.
+            Qihoo360Api.InstanceGameObject = new GameObject("Qihoo360Receiver");
+            Qihoo360Api.InstanceGameObject.AddComponent<Qihoo360Api>();
+            UnityEngine.Object.DontDestroyOnLoad(Qihoo360Api.InstanceGameObject);
+            try
+            {
+                Enter360();
+                Send("QihooEntry", "OnEnterGameExpressClick");
+                Assert.True(RunUntil(() => InScene("Navigation")));
+            }
+            finally
+            {
+                SetStatic(typeof(Qihoo360Api), "_receiverGameobject", "_qihoo360");
+            }
+        }
+
+        [Fact]
         public void PlatformSignInFailuresShowTheirMessagesAndStayOnTheEntry()
         {
             Enter360();
@@ -241,9 +260,18 @@ namespace Game.Tests
             Assert.True(RunUntil(() => Server.FindPlayer(name).Cash == cash + 120));
         }
 
-        [Fact]
-        public void H6_SharingFromTheSpreadPanelReportsTheResult()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void H6_SharingFromTheSpreadPanelReportsTheResult(bool receiverPlaced)
         {
+            if (receiverPlaced)
+            {
+                // A scene's own share receiver, already holding the wrapper.
+                UMShareApi.InstanceGameObject = new GameObject("_umshare");
+                UMShareApi.InstanceGameObject.AddComponent<UMShareApi>();
+                UnityEngine.Object.DontDestroyOnLoad(UMShareApi.InstanceGameObject);
+            }
             ReadyEntry();
             Send("AndroidNormalEntry", "OnEnterGameExpressClick");
             Assert.True(RunUntil(() => InScene("Navigation")));
