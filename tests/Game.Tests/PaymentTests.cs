@@ -68,6 +68,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void A6_A360ReceiverPlacedInTheSceneGetsTheSignIn()
+        {
+            // A scene's own 360 receiver, already holding the wrapper.
+            Qihoo360Api.InstanceGameObject = new GameObject("Qihoo360Receiver");
+            Qihoo360Api.InstanceGameObject.AddComponent<Qihoo360Api>();
+            UnityEngine.Object.DontDestroyOnLoad(Qihoo360Api.InstanceGameObject);
+            try
+            {
+                Enter360();
+                Send("QihooEntry", "OnEnterGameExpressClick");
+                Assert.True(RunUntil(() => InScene("Navigation")));
+            }
+            finally
+            {
+                SetStatic(typeof(Qihoo360Api), "_receiverGameobject", "_qihoo360");
+            }
+        }
+
+        [Fact]
         public void PlatformSignInFailuresShowTheirMessagesAndStayOnTheEntry()
         {
             Enter360();
@@ -85,6 +104,13 @@ namespace Game.Tests
             Send("SnsPPEntry", "OnClick");
             Assert.True(RunUntil(() => Screen().Contains("MessagePopup"), 10));
             Assert.True(InScene("EntryPP"));
+
+            // The 91 entry shows the refusal, and the SDK's next login of the same user tries again.
+            Load("Sns91Entry");
+            Assert.True(RunUntil(() => Shows("网络连接失败，请检查网络后再试"), 10));
+            Server.Unreachable = false;
+            Sns91.Sns91API.Instance.Login();
+            Assert.True(RunUntil(() => InScene("Navigation")));
         }
 
         [Theory]
@@ -235,9 +261,18 @@ namespace Game.Tests
             Assert.True(RunUntil(() => Server.FindPlayer(name).Cash == cash + 120));
         }
 
-        [Fact]
-        public void H6_SharingFromTheSpreadPanelReportsTheResult()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void H6_SharingFromTheSpreadPanelReportsTheResult(bool receiverPlaced)
         {
+            if (receiverPlaced)
+            {
+                // A scene's own share receiver, already holding the wrapper.
+                UMShareApi.InstanceGameObject = new GameObject("_umshare");
+                UMShareApi.InstanceGameObject.AddComponent<UMShareApi>();
+                UnityEngine.Object.DontDestroyOnLoad(UMShareApi.InstanceGameObject);
+            }
             ReadyEntry();
             Send("AndroidNormalEntry", "OnEnterGameExpressClick");
             Assert.True(RunUntil(() => InScene("Navigation")));
