@@ -21,7 +21,7 @@ public class AndroidUtil : UnityEngine.MonoBehaviour
     /// <summary>
     /// If InstanceGameObject is assigned before first access, its name is adopted as the receiver.
     /// Otherwise a hidden, persistent "_androidutil_" object is created. The receiver name is sent
-    /// to the native side only when the component is added.
+    /// to the native side whether the component is added here or found on that object.
     /// </summary>
     public static AndroidUtil Instance
     {
@@ -44,8 +44,8 @@ public class AndroidUtil : UnityEngine.MonoBehaviour
                 if (_instance == null)
                 {
                     _instance = InstanceGameObject.AddComponent<AndroidUtil>();
-                    CallApi("setReceiveGameobject", _receiverGameobject);
                 }
+                CallApi("setReceiveGameobject", _receiverGameobject);
             }
             return _instance;
         }

@@ -93,6 +93,7 @@ public class QihooEntry : MonoBehaviour
 
     void OnEnterGameExpressClick()
     {
+        EnableEnterButton(false);
         Qihoo360Api.Instance.Login(true, OnLoginComplete);
     }
 
