@@ -304,6 +304,26 @@ namespace Game.Tests
             Assert.Equal(9f, Car.position.x);
         }
 
+        [Fact]
+        public void Speed_PastSixtyAndThenEightyPercentOfTopSpeedTheAccelerationDropsToItsSecondAndThirdStage()
+        {
+            StartRace();
+            FieldInfo acceleration = typeof(PlayerControler).GetField("acceleration", BindingFlags.NonPublic | BindingFlags.Instance);
+            Func<float, bool> past = share =>
+            {
+                // The traffic is kept off the road, so no crash slows the car down.
+                foreach (NpcCarControler npc in Find<MainCamera>().cars.Where(npc => npc != null))
+                {
+                    npc.transform.position = new Vector3(-10, 0, npc.transform.position.z);
+                }
+                return Car.velocity > Car.maxVelocity * share + 0.1f;
+            };
+            Assert.True(RunUntil(() => past(0.6f), 20));
+            Assert.Equal(1f, acceleration.GetValue(Car));
+            Assert.True(RunUntil(() => past(0.8f), 20));
+            Assert.Equal(0.5f, acceleration.GetValue(Car));
+        }
+
         static object Checker(string name)
         {
             return typeof(PlayerControler).Assembly.GetType("CarControl.DynamicHitChecker").GetField(name).GetValue(null);
@@ -347,6 +367,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Ghost_TheBodyRisesInTheLastSecondAndComesBackWhenTheTimeRunsOut()
+        {
+            StartRace();
+            object ghost = Checker("GhostChecker");
+            Transform body = Car.transform.FindChild("CarBody");
+            float y = body.localPosition.y;
+            ghost.GetType().GetMethod("AddTime").Invoke(ghost, new object[] { 2f });
+            Assert.Same(ghost, CurrentChecker());
+
+            Engine.Run(1.5f);
+            Assert.True(body.localPosition.y > y - Car.height - 3);
+            Engine.Run(0.6f);
+            Assert.Equal(y, body.localPosition.y);
+            Assert.Same(Checker("DefaultChecker"), CurrentChecker());
+        }
+
+        [Fact]
+        public void Ghost_TakenAgainUnderACrazyGasAfterItRanOutTheBodyStillComesBack()
+        {
+            StartRace();
+            object ghost = Checker("GhostChecker");
+            MethodInfo addTime = ghost.GetType().GetMethod("AddTime");
+            Transform body = Car.transform.FindChild("CarBody");
+            float y = body.localPosition.y;
+            addTime.Invoke(ghost, new object[] { 1f });
+            ghost.GetType().BaseType.GetMethod("GetNGas").Invoke(null, null);
+            Engine.Run(2f);
+            addTime.Invoke(ghost, new object[] { 1f });
+
+            Assert.True(RunUntil(() => CurrentChecker() != ghost && CurrentChecker().GetType().Name != "NGasHitChecker", 20));
+            Assert.Equal(y, body.localPosition.y);
+        }
+
+        [Fact]
         public void Scraping_ACarAlongsideGivesSparksTheScrapeSoundAndPushesItAway()
         {
             StartRace();
@@ -361,6 +415,8 @@ namespace Game.Tests
 
             Assert.Equal("MoCha", typeof(PlayerControler).GetField("AudioState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Car).ToString());
             Assert.True(Car.position.x < 5f);
+            Engine.Run(0.1f);
+            Assert.False(npc.IsFly);
             Assert.True(RunUntil(() => npc == null || npc.IsFly, 2));
         }
     }

@@ -346,6 +346,7 @@ namespace CarControl
                 {
                     OnHit(npcCar);
                 }
+                return;
             }
 
             if (dis_y < 0)

@@ -31,7 +31,10 @@ namespace CarControl
                 _endTime = time;
 
                 Transform body = Player.transform.FindChild("CarBody");
-                bodyPosition = body.localPosition;
+                if (particle == null)
+                {
+                    bodyPosition = body.localPosition;
+                }
                 var p = bodyPosition;
                 p.y -= (Player.height + 3);
                 body.localPosition = p;
@@ -90,7 +93,7 @@ namespace CarControl
             {
                 particle.position = pos;
             }
-            if (_endTime < Time.time - 1f)
+            if (_endTime < Time.time + 1f)
             {
                 Transform body = Player.transform.FindChild("CarBody");
                 if (_endTime < Time.time)
@@ -107,7 +110,7 @@ namespace CarControl
                 else
                 {
                     pos = bodyPosition;
-                    pos.y += Time.deltaTime * (3 + Player.height);
+                    pos.y -= (_endTime - Time.time) * (3 + Player.height);
                     body.localPosition = pos;
                 }
             }
@@ -183,7 +186,7 @@ namespace CarControl
                     pst.y = minY;
                     upSpeed = upSpeed2;
                     upDelegate = new UpdatePosition(step2);
-                    float rt = upSpeed * 2 / g;
+                    float rt = upSpeed * 2 / -g;
                     // Rotation speed chosen so the tilt returns to zero within the bounce's
                     // airtime.
                     roSpeed = -2 * angle / rt;

@@ -68,6 +68,7 @@ namespace CarControl
             set
             {
                 _additionSpeed = value;
+                OnUpdate -= updateSpeedChange;
                 OnUpdate += updateSpeedChange;
             }
             get
@@ -409,7 +410,9 @@ namespace CarControl
                         this.additionSpeed = 0;
                         otherCar.additionSpeed = 8.0f;
                     }
+                    OnUpdate -= this.updateSpeedChange;
                     OnUpdate += this.updateSpeedChange;
+                    otherCar.OnUpdate -= otherCar.updateSpeedChange;
                     otherCar.OnUpdate += otherCar.updateSpeedChange;
                 }
                 else
@@ -419,11 +422,13 @@ namespace CarControl
                     this.direct = distanceX > 0 ? 1 : -1;
                     this.CaleCurrentLane();
                     this.CaleNextLane();
+                    this.OnUpdate -= this.turnLane;
                     this.OnUpdate += this.turnLane;
 
                     otherCar.direct = -this.direct;
                     otherCar.CaleCurrentLane();
                     otherCar.CaleNextLane();
+                    otherCar.OnUpdate -= otherCar.turnLane;
                     otherCar.OnUpdate += otherCar.turnLane;
                     // direct is only needed while computing the next lane, so both are cleared
                     // afterwards.

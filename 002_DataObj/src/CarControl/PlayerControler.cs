@@ -347,7 +347,7 @@ namespace CarControl
         {
             float to = xMoveTarget - position.x;
             if (Mathf.Abs(to) < .1f)
-                to = UnityEngine.Random.Range(-1, 1);
+                to = UnityEngine.Random.Range(-1f, 1f);
             
             return (to > 0 ? 1 : -1);
         }        
@@ -517,7 +517,7 @@ namespace CarControl
             if (velocity < maxVelocity + additionVelocity)
             {
                 velocity += (acceleration + additionAcceleration) * Time.deltaTime;
-                if (velocity > velocityStep1 && acceleration > acceleration1)
+                if (velocity > velocityStep1 && acceleration > acceleration2)
                 {
                     if (velocity > velocityStep2 && acceleration > acceleration2)
                         acceleration = acceleration2;
