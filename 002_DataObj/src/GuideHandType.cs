@@ -118,8 +118,7 @@ public class GuideHandType : MonoBehaviour {
         }
         
         pos.x += this._guideInfo.GetValue<int>("x");
-        // The configured "y" offset goes into z, not y, so it changes depth rather than height.
-        pos.z += this._guideInfo.GetValue<int>("y");
+        pos.y += this._guideInfo.GetValue<int>("y");
 
         this.StyleArr[this.Style].transform.localPosition = pos;
 

@@ -61,7 +61,7 @@ public class LightController : MonoBehaviour
 
     private void display(int idx)
     {
-        oldIdx = currIdx;
+        oldIdx = idx;
         for (int i = 0; i < gos.Length; i++)
         {
             if (idx == i)

@@ -42,8 +42,8 @@ public class Projectile : MonoBehaviour {
 	        GameObject BOOM = Object.Instantiate( boom ) as GameObject;
 			BOOM.transform.parent = transform.transform;
 
-			// The world position is written as a local position under this transform.
-			BOOM.transform.localPosition = transform.position;
+			// The burst starts where the shell is.
+			BOOM.transform.position = transform.position;
 			BOOM.transform.localScale = Vector3.one;
 			
 			// The burst inherits the shell's colour index, so it shows the same colour.

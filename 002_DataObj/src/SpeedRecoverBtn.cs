@@ -36,6 +36,7 @@ public class SpeedRecoverBtn : MonoBehaviour
         else
         {
             NGUITools.SetActive(gameObject, true);
+            transform.localScale = Vector3.one;
             NumLabel.text = "X"+speedRecoverNum;
         }
     }
@@ -75,11 +76,16 @@ public class SpeedRecoverBtn : MonoBehaviour
     }
 
     private void DestoryBtn() {
-        TweenScale ts = gameObject.AddComponent<TweenScale>();
+        TweenScale ts = gameObject.GetComponent<TweenScale>();
+        if (ts == null)
+        {
+            ts = gameObject.AddComponent<TweenScale>();
+        }
         ts.method = UITweener.Method.BounceOut;  
         ts.from = new Vector3(1, 1, 1);
         ts.to = new Vector3(0.1f, 0.1f, 1);
         ts.duration = 0.2f;
+        ts.Reset();
         ts.enabled = true;
         ts.onFinished = delegate(UITweener tweener)
         {

@@ -552,6 +552,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GuideBubbleTakesTheStepsVerticalOffset()
+        {
+            System.Collections.IDictionary step = UserGuide.GuideConfig.GetValue<System.Collections.IDictionary>("guide1");
+            Enter();
+            Vector3 plain = GameObject.Find("UserGuide(Clone)/TypeHandComp/Style0").transform.localPosition;
+            step["y"] = 40L;
+            try
+            {
+                Enter();
+                Vector3 moved = GameObject.Find("UserGuide(Clone)/TypeHandComp/Style0").transform.localPosition;
+                Assert.Equal(plain.y + 40, moved.y);
+                Assert.Equal(plain.z, moved.z);
+            }
+            finally
+            {
+                step["y"] = 0L;
+            }
+        }
+
+        [Fact]
         public void WaitingCoversTheScreenUntilTheReply()
         {
             Enter();
