@@ -35,6 +35,10 @@ public class TimedDelete : MonoBehaviour {
 			originalG = light.color.g;
 			originalB = light.color.b;
 		}
+		if(this.renderer != null)
+		{
+			originalAlpha = this.renderer.material.color.a;
+		}
     }
 
     // Update is called once per frame
@@ -47,8 +51,6 @@ public class TimedDelete : MonoBehaviour {
 			if(this.renderer != null)
 			{
 				Color finalColor = this.renderer.material.color;
-				// originalAlpha is never set here, so it stays 0 and the computed alpha is
-				// negative from the first frame.
 				finalColor.a = (originalAlpha - timer)/fadeSeconds;
 				this.renderer.material.color = finalColor;
 			}

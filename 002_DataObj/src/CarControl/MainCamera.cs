@@ -313,6 +313,7 @@ namespace CarControl
                 currentPostion = positionB;
                 transform.rotation = Quaternion.AngleAxis(rotatinB, Vector3.right);
             } else {
+                ViewTypeA = true;
                 currentPostion = positionA;
                 transform.rotation = Quaternion.AngleAxis(rotatinA, Vector3.right);
             }

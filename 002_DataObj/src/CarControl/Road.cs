@@ -145,6 +145,9 @@ namespace CarControl
             _isActive = false;
             transform.gameObject.SetActive(false);
             transformNext.gameObject.SetActive(false);
+            // The copy made in moveTransform goes; the scene's road object stays for the next initRoad.
+            GameObject copy = transform.gameObject == RoadChangeControler.Instance().roads[name] ? transformNext.gameObject : transform.gameObject;
+            UnityEngine.Object.Destroy(copy);
             transform = null;
             transformNext = null;
         }
