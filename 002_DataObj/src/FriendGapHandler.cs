@@ -56,7 +56,7 @@ public class FriendGapHandler : MonoBehaviour
 				
 				this.GapLabel.text = currMaxScore.ToString();
 				this.GapName.text = this.scoreList[currIdx].name;
-				this.GapSprite.spriteName = this.scoreList[currIdx].currDriverId;
+				this.GapSprite.spriteName = GlobalUtils.GetDriverSpriteName(this.scoreList[currIdx].maxScoreDriverId, this.scoreList[currIdx].maxScoreCarId);
 			}
 		}
 	}

@@ -386,8 +386,8 @@ public class GamePagePanel : MonoBehaviour
 		itemGotIcon.transform.localScale = os;
 		itemGotIcon.gameObject.SetActive(true);
 		
-		// If this runs again before the previous icon expired, the handler is added a second time
-		// and the timer advances once per entry on each frame.
+		// Removed first, so a pickup before the previous icon expired keeps a single entry.
+		this.onUpdate -= this.updateItemGotIcon;
 		this.onUpdate += this.updateItemGotIcon;
 	}
 	
@@ -657,12 +657,12 @@ public class GamePagePanel : MonoBehaviour
 		{			
 			float speed=this._player.velocity + speedRecoverGap * Time.deltaTime/speedRecoverTime;
 			
-			// On reaching the maximum the method returns before assigning, so the clamped value is
-			// never written; the car keeps its last speed below the cap.
+			// On reaching the maximum the clamped value is written and the refill ends.
 			if(speed > this._player.maxVelocity)
 			{
 				deltaTime=0;
 				speed = this._player.maxVelocity;
+				this._player.velocity =  speed;
 				this._player.ChangeSpeed -= this.OnSpeedRecoverUsed;
 				return;
 			}

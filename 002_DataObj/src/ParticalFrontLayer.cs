@@ -16,6 +16,6 @@ public class ParticalFrontLayer : MonoBehaviour {
 		Vector3 offset = camera.transform.position - transform.position;
 		// Keeps the object at a fixed distance along the line towards the UI camera, so it draws
 		// in front of the layer it belongs to.
-		transform.localPosition = transform.InverseTransformDirection(offset.normalized * distance);
+		transform.localPosition = transform.parent.InverseTransformDirection(offset.normalized * distance);
 	}
 }

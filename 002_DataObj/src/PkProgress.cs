@@ -78,7 +78,7 @@ public class PkProgress : MonoBehaviour
                 // Example: pkScore 1000, myScore 500 gives 30 + 500 * 150 / 1000 = 105.
                 newPosition = startPoint + myScore * progressBarWidth / pkScore;
             }
-            if (newPosition > endPoint)
+            if (myScore > pkScore)
             {
                 newPosition = endPoint;
                 // The success effect fires once even though the score keeps updating after it is

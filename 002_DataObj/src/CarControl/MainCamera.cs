@@ -584,7 +584,7 @@ namespace CarControl
             }
         }
 
-        public void OnDestory() {
+        public void OnDestroy() {
             instance = null;
             Debug.Log("MainCamera destroy");
         }
