@@ -89,6 +89,13 @@ public class FriendScoreBehaviour : MonoBehaviour
 
         LabelInfo.gameObject.SetActive(false);
         NoticeComp.DisplayNotice(size<=3);
+        if (this.gameObjList != null)
+        {
+            foreach (GameObject gameObj in this.gameObjList)
+            {
+                NGUITools.Destroy(gameObj);
+            }
+        }
         this.gameObjList = new BetterList<GameObject>();
         for (int i = 0; i < (size>10? 10: size); i++)
         {

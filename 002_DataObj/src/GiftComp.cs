@@ -54,8 +54,7 @@ public class GiftComp : MonoBehaviour
                 if (result.IsSuccess)
                 {
                     MessageBox.PopupMessage("兑换成功");
-                    // The parent must handle RefreshBonus; InteractPanel does, GiftExchangePanel
-                    // does not, so there the message finds no receiver.
+                    // The parent (InteractPanel or GiftExchangePanel) shows the new balance.
                     base.gameObject.transform.parent.SendMessage("RefreshBonus");
                 }
                 else

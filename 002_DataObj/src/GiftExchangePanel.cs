@@ -48,4 +48,9 @@ public class GiftExchangePanel : MonoBehaviour
             gift.GiftInfo = (IDictionary)list[i];
         }
     }
+
+    private void RefreshBonus()
+    {
+        LabelCurrBonus.text = string.Format("当前积分为: {0}分", Common.GlobalData.Player.SnsPoint);
+    }
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Common;
 
 /// <summary>
-/// Same layout as GiftExchangePanel but reads BONUS-2 and starts at x -250; it also receives
+/// Same layout as GiftExchangePanel but reads BONUS-2 and starts at x -250; like it, it receives
 /// RefreshBonus from its GiftComp children.
 /// </summary>
 public class InteractPanel : MonoBehaviour

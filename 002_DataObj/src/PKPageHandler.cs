@@ -98,14 +98,12 @@ public class PKPageHandler : MonoBehaviour
         }
 
         LeftPlayer.Name = pkInfoObj.Sender.Name;
-        // DriverId is assigned directly here, while the ready page passes it through
-        // GetDriverSpriteName.
-        LeftPlayer.Driver = pkInfoObj.Sender.DriverId;
+        LeftPlayer.Driver = GlobalUtils.GetDriverSpriteName(pkInfoObj.Sender.DriverId, pkInfoObj.Sender.CarId);
         LeftPlayer.Score = pkInfoObj.Sender.Score;
         LeftPlayer.Coin = pkInfoObj.Sender.Coin;
 
         RightPlayer.Name = pkInfoObj.Receiver.Name;
-        RightPlayer.Driver = pkInfoObj.Receiver.DriverId;
+        RightPlayer.Driver = GlobalUtils.GetDriverSpriteName(pkInfoObj.Receiver.DriverId, pkInfoObj.Receiver.CarId);
         RightPlayer.Score = pkInfoObj.Receiver.Score;
         RightPlayer.Coin = pkInfoObj.Receiver.Coin;
         // The IsWinner flag is from this player's point of view, so the status that matches it
@@ -161,7 +159,7 @@ public class PKPageHandler : MonoBehaviour
         RightPlayer.PlayerInfoStatus = PKPlayerInfo.PKPlayerInfoStatus.NotRaceStatus;
 
         LeftPlayer.Name = GlobalData.Player.name;
-        LeftPlayer.Driver = GlobalData.Player.currDriverId;
+        LeftPlayer.Driver = GlobalUtils.GetDriverSpriteName(GlobalData.Player.currDriverId, GlobalData.Player.lastCarId);
         LeftPlayer.Score = GlobalData.getRoundData().score;
         LeftPlayer.Coin = GlobalData.getRoundData().gold;
         RightPlayer.Name = GlobalUtils.GetFriendNameById(GlobalData.PkFriendId);

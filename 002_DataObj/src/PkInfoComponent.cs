@@ -92,8 +92,7 @@ public class PkInfoComponent : MonoBehaviour
             {
                 Name = info.Receiver.Name;
                 PlayerImg = GlobalUtils.GetFriendImgUrlById(info.Receiver.UserId);
-                // Receiver's driver is paired with the sender's car id here.
-                PlayerDriverSprite.spriteName = GlobalUtils.GetDriverSpriteName(info.Receiver.DriverId, info.Sender.CarId);
+                PlayerDriverSprite.spriteName = GlobalUtils.GetDriverSpriteName(info.Receiver.DriverId, info.Receiver.CarId);
             }
             else
             {
@@ -119,10 +118,9 @@ public class PkInfoComponent : MonoBehaviour
                 }
                 else if (CompPkStatus == PkInfoComponent.PkStatus.Complete)
                 {
+                    // The panel removes the row before the result page replaces the list.
+                    transform.parent.SendMessage("ItemHandlerDone", PkId);
                     NavigationPanel.Instance.DisplayPkInfoPage(info);
-                    // SendMessage targets this row's own object; ItemHandlerDone on the panel only
-                    // gets the message if Unity's SendMessage reaches that component.
-                    transform.gameObject.SendMessage("ItemHandlerDone", PkId);
                 }
             });
         }

@@ -43,6 +43,7 @@ public class PkInformationPanel : MonoBehaviour
             }
         }
         itemList.Clear();
+        compList.Clear();
     }
 
     void DisplayWaiting()
@@ -102,8 +103,6 @@ public class PkInformationPanel : MonoBehaviour
         {
             return;
         }
-        // Clear destroys the items in itemList, but compList is never emptied, so old entries stay
-        // in it.
         Clear();
         DisplayWaiting();
         RemoteClient.Instance.QueryPkList((result) =>

@@ -138,7 +138,7 @@ public class SysInformationPanel : MonoBehaviour
             {
                 if (result.IsSuccess)
                 {
-                    NGUITools.Destroy(confirmGiveList[currHandleIdx]);
+                    NGUITools.Destroy(confirmGiveList[currHandleIdx].gameObject);
                     confirmGiveList.RemoveAt(currHandleIdx);
                 }
                 else

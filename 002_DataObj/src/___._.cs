@@ -120,9 +120,9 @@ public class FriendListPanel : UnityEngine.MonoBehaviour
 	private void OnDragUp()
 	{
 		this.ResetCurrentList();
-		// A list shorter than pageSize means the last page was partial, so no further page is
-		// asked for.
-		if (this.CurrentList == null || this.CurrentList.Count < this.pageSize)
+		// The list holds every page loaded so far; fewer than that many full pages means the last
+		// page was partial or empty, so no further page is asked for.
+		if (this.CurrentList == null || this.CurrentList.Count < (this.currentPage + 1) * this.pageSize)
 		{
 			return;
 		}
@@ -150,9 +150,10 @@ public class FriendListPanel : UnityEngine.MonoBehaviour
 			this.CurrentList.Clear();
 			this.ClearGameObject();
 		}
-		// When appending, the first new row lands on the last existing row, since i starts at 0.
-		// From the origin the rows sit at y 80, -25, -130.
+		// When appending, the first new row goes one slot below the last existing row. From the
+		// origin the rows sit at y 80, -25, -130.
 		global::UnityEngine.Vector3 lastPos = this.GetLastPos();
+		int firstSlot = (this.CurrentGameObjectCompList.Count > 0) ? 1 : 0;
 		for (int i = 0; i < list.Count; i++)
 		{
 			this.CurrentList.Add(list[i]);
@@ -161,7 +162,7 @@ public class FriendListPanel : UnityEngine.MonoBehaviour
 			global::UnityEngine.GameObject gameObject = global::UnityEngine.Object.Instantiate(global::UnityEngine.Resources.Load("Friends/FriendComponentNew")) as global::UnityEngine.GameObject;
 			gameObject.transform.parent = this.gameObject.transform;
 			gameObject.transform.localScale = global::UnityEngine.Vector3.one;
-			gameObject.transform.localPosition = new global::UnityEngine.Vector3(this.origentPos.x, lastPos.y - (float)i * this.offsetY, 0f);
+			gameObject.transform.localPosition = new global::UnityEngine.Vector3(this.origentPos.x, lastPos.y - (float)(i + firstSlot) * this.offsetY, 0f);
 			global::NewFriendComponent component = gameObject.GetComponent<global::NewFriendComponent>();
 			this.CurrentGameObjectCompList.Add(component);
 			if (this.Status == global::FriendListPanel.ListStatus.Recommond)

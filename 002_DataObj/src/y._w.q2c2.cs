@@ -99,6 +99,7 @@ public class FriendNewPanel : global::UnityEngine.MonoBehaviour
 				this.BackupList(this.FriendListPanel.RecommandList);
 				this.RequestBtn.gameObject.transform.localPosition = this.upPos;
 				this.RequestBtn.Direct = global::FriendRequestBtn.DirectStatus.Up;
+				global::UnityEngine.Object.Destroy(tween);
 				this.FriendListPanel.ShowWaiting();
 				global::Common.RemoteClient.Instance.QueryFriendInfo(delegate(global::RemoteService.RemoteServiceResponseResult result)
 				{
@@ -123,6 +124,7 @@ public class FriendNewPanel : global::UnityEngine.MonoBehaviour
 				this.RequestBtn.Enabled = true;
 				this.RequestBtn.gameObject.transform.localPosition = this.downPos;
 				this.RequestBtn.Direct = global::FriendRequestBtn.DirectStatus.Down;
+				global::UnityEngine.Object.Destroy(tween);
 				// Redisplays the saved copy, because the backed-up RecommandList was cleared while
 				// the pending list was shown.
 				this.FriendListPanel.DisplayList(this.TmpList, false);
@@ -153,11 +155,13 @@ public class FriendNewPanel : global::UnityEngine.MonoBehaviour
 			{
 				this.RequestBtn.gameObject.transform.localPosition = this.downPos;
 				this.RequestBtn.Direct = global::FriendRequestBtn.DirectStatus.Down;
+				global::UnityEngine.Object.Destroy(tween);
 			};
 			tweenPosition.enabled = true;
 		}
 		this.FriendListPanel.Status = global::FriendListPanel.ListStatus.Query;
 		this.FriendListPanel.SearchList.Clear();
+		this.FriendListPanel.currentPage = 0;
 		this.FriendListPanel.ClearGameObject();
 		// Paging starts at 0, and OnDragUp advances currentPage from there.
 		this.SearchNextPageFriend(0);

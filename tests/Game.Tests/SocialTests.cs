@@ -11,12 +11,12 @@ namespace Game.Tests
     public class SocialTests : GameTest
     {
         /// <summary>A finished PK race through the game's RemoteClient, as test setup (the race itself is issue 6's).</summary>
-        static void Race(int score, int coin, string pkUserId = null, int pkId = 0)
+        static void Race(int score, int coin, string pkUserId = null, int pkId = 0, string car = "CAR-1")
         {
             var param = new System.Collections.Generic.Dictionary<string, object>();
             Assert.True(Call(h =>
             {
-                if (pkUserId != null) RemoteClient.Instance.FinishRaceAndSendPkMessage("CAR-1", coin, score, 1000, pkUserId, param, h);
+                if (pkUserId != null) RemoteClient.Instance.FinishRaceAndSendPkMessage(car, coin, score, 1000, pkUserId, param, h);
                 else RemoteClient.Instance.FinishRaceAndFinishPkMessage("CAR-1", coin, score, 1000, pkId, param, h);
             }).IsSuccess);
         }
@@ -99,6 +99,7 @@ namespace Game.Tests
             list.CurrentGameObjectCompList[8].SendMessage("OnDrag", new Vector2(0, 10));
             Assert.True(RunUntil(() => list.CurrentGameObjectCompList.Count == 18));
             Assert.Equal(1, list.currentPage);
+            Assert.Equal(list.CurrentGameObjectCompList[8].transform.localPosition.y - 105f, list.CurrentGameObjectCompList[9].transform.localPosition.y);
         }
 
         [Fact]
@@ -178,6 +179,10 @@ namespace Game.Tests
             Assert.Equal("CupIcon2", second.RankSprite.spriteName);
             Assert.Equal(PKBtnGroup.PKStatus.FriendOn, Group<PKBtnGroup>(first.PkGameObject).Status);
             Assert.Equal(PKBtnGroup.PKStatus.SelfOn, Group<PKBtnGroup>(second.PkGameObject).Status);
+
+            Find<FriendScoreBehaviour>().DisplayFriendScore(FriendsInfo.GetFriendRaceScore());
+            Engine.Step();
+            Assert.Equal(2, NGUITools.FindActive<RaceScoreComponent>().Length);
         }
 
         // ---- H. gifts ----
@@ -343,11 +348,11 @@ namespace Game.Tests
 
         // ---- F. PK ----
 
-        /// <summary>sender challenges receiver (score 100, 50 coins), receiver answers (score, 100 coins); receiver stays logged in.</summary>
+        /// <summary>sender challenges receiver in the special car (score 100, 50 coins), receiver answers (score, 100 coins); receiver stays logged in.</summary>
         static int FinishedPk(string sender, string receiver, int receiverScore)
         {
             MakeFriends(receiver, sender);
-            Race(100, 50, pkUserId: Id(receiver));
+            Race(100, 50, pkUserId: Id(receiver), car: "CAR-6");
             Login(receiver);
             Call(h => RemoteClient.Instance.QueryPkList(h));
             int pkId = GlobalData.PkInfoList.Single(p => p.Sender.UserId == Id(sender)).Id;
@@ -355,13 +360,17 @@ namespace Game.Tests
             return pkId;
         }
 
-        static void ViewPk(int pkId)
+        /// <summary>Opens a completed PK from the list and taps through; returns the sender's figure on the result page.</summary>
+        static string ViewPk(int pkId)
         {
             Send("NavigationPanel", "DisplayPk1v1Page");
             PkInfoComponent row = WaitFor<PkInfoComponent>(r => r.PkId == pkId);
             Assert.Equal(PkInfoComponent.PkStatus.Complete, row.CompPkStatus);
             Click(row.BtnGroup, "OnClick");
+            Assert.DoesNotContain(Engine.Errors, e => e.Contains("ItemHandlerDone"));
+            string figure = WaitFor<PKPageHandler>(x => true).LeftPlayer.PlayerImg.spriteName;
             Click(WaitFor<PressAnyKey>(k => true), "OnClick");
+            return figure;
         }
 
         [Fact]
@@ -373,7 +382,7 @@ namespace Game.Tests
             int coin = Server.FindPlayer(receiver).Coin;
             Load("Navigation");
 
-            ViewPk(pkId);
+            Assert.Equal("CAR-6", ViewPk(pkId));
             SeeText("共计20枚金币");
             Assert.True(RunUntil(() => Server.FindPlayer(receiver).Coin == coin + 20));
 
@@ -383,6 +392,27 @@ namespace Game.Tests
             Login(sender);
             Call(h => RemoteClient.Instance.QueryPkList(h));
             Assert.DoesNotContain(GlobalData.PkInfoList, p => p.Id == pkId);
+        }
+
+        [Fact]
+        public void F3_AHandledPkLeavesTheListAfterThePkTabIsShownAgain()
+        {
+            string receiver = NewAccount();
+            FinishedPk(NewAccount(), receiver, 200);
+            FinishedPk(NewAccount(), receiver, 200);
+            Load("Navigation");
+            Send("NavigationPanel", "DisplayInformationPage");
+            Send("InformationPage", "TabSelected ButtonPkInfo");
+            WaitFor<PkInfoComponent>(r => r.transform.localPosition.y < 118);
+            Send("InformationPage", "TabSelected ButtonSysInfo");
+            Send("InformationPage", "TabSelected ButtonPkInfo");
+            PkInfoComponent lower = WaitFor<PkInfoComponent>(r => r.transform.localPosition.y < 118);
+            PkInfoComponent upper = Find<PkInfoComponent>(r => r.transform.localPosition.y == 118);
+
+            Send("PkInformationPanel", "ItemHandlerDone " + lower.PkId);
+
+            Assert.Null(Find<PkInfoComponent>(r => r.PkId == lower.PkId));
+            Assert.Equal(118, upper.transform.localPosition.y);
         }
 
         [Fact]
@@ -429,6 +459,10 @@ namespace Game.Tests
             string friend = NewAccount();
             string me = NewAccount();
             MakeFriends(friend, me);
+            Charge("CASH-3");
+            Assert.True(Call(h => RemoteClient.Instance.FetchPaymentGiftReward("PAYMENTGIFT-2", h)).IsSuccess);
+            Assert.True(Call(h => RemoteClient.Instance.StartRace("CAR-6", h)).IsSuccess);
+            Login(me);
             Load("Navigation");
 
             PKBtnGroup pk = Group<PKBtnGroup>(RowOf(friend).PkGameObject);
@@ -448,7 +482,8 @@ namespace Game.Tests
             Assert.Equal(me, ready.LeftPlayer.PlayerNameLabel.text);
 
             EndRaceAndOk();
-            WaitFor<PKPageHandler>(x => x.NavigationBtnGroup.activeSelf && x.RightPlayer.PlayerNameLabel.text == friend);
+            PKPageHandler pending = WaitFor<PKPageHandler>(x => x.NavigationBtnGroup.activeSelf && x.RightPlayer.PlayerNameLabel.text == friend);
+            Assert.Equal("CAR-6", pending.LeftPlayer.PlayerImg.spriteName);
             Login(friend);
             Call(h => RemoteClient.Instance.QueryPkList(h));
             Assert.Contains(GlobalData.PkInfoList, p => p.Sender.UserId == Id(me) && !p.IsComplete);
