@@ -36,7 +36,7 @@ public class GiftExchangePanel : MonoBehaviour
     {
         // The invite count is always shown as 0.
         LabelCurrInviteNum.text = string.Format("当前邀请成功人数: {0}位", 0);
-        LabelCurrBonus.text = string.Format("当前积分为: {0}分", Common.GlobalData.Player.SnsPoint);
+        RefreshBonus();
 
         for (int i = 0; i < list.Count; i++ )
         {
