@@ -128,9 +128,9 @@ namespace Game.Tests
         {
             string name = StartRace();
             Send("GamePagePanel", "OnLeftBtnPress");
-            Engine.Run(0.5f);
+            DriveAlone(0.5f);
             Send("GamePagePanel", "OnLeftBtnRelease");
-            Engine.Run(1f);
+            DriveAlone(1f);
             Assert.Equal(3f, Car.position.x);
 
             Send("GamePagePanel", "OnJumpBtnClick");
@@ -289,15 +289,15 @@ namespace Game.Tests
         {
             StartRace();
             Send("GamePagePanel", "OnLeftBtnPress");
-            Engine.Run(0.2f);
+            DriveAlone(0.2f);
             Send("GamePagePanel", "OnLeftBtnRelease");
-            Engine.Run(0.5f);
+            DriveAlone(0.5f);
             Assert.Equal(5f, Car.position.x);
 
             Send("GamePagePanel", "OnRightBtnPress");
-            Engine.Run(0.5f);
+            DriveAlone(0.5f);
             Assert.InRange(Car.position.x, 5 + Car.horizonVelocity * 0.5f - 0.2f, 5 + Car.horizonVelocity * 0.5f + 0.2f);
-            Engine.Run(3f);
+            DriveAlone(3f);
             Assert.Equal(9f, Car.position.x);
             Assert.Equal(4, Car.GetLane());
             Send("GamePagePanel", "OnRightBtnRelease");
@@ -312,16 +312,31 @@ namespace Game.Tests
             Func<float, bool> past = share =>
             {
                 // The traffic is kept off the road, so no crash slows the car down.
-                foreach (NpcCarControler npc in Find<MainCamera>().cars.Where(npc => npc != null))
-                {
-                    npc.transform.position = new Vector3(-10, 0, npc.transform.position.z);
-                }
+                TrafficOffTheRoad();
                 return Car.velocity > Car.maxVelocity * share + 0.1f;
             };
             Assert.True(RunUntil(() => past(0.6f), 20));
             Assert.Equal(1f, acceleration.GetValue(Car));
             Assert.True(RunUntil(() => past(0.8f), 20));
             Assert.Equal(0.5f, acceleration.GetValue(Car));
+        }
+
+        static void TrafficOffTheRoad()
+        {
+            foreach (NpcCarControler npc in Find<MainCamera>().cars.Where(npc => npc != null))
+            {
+                npc.transform.position = new Vector3(-10, 0, npc.transform.position.z);
+            }
+        }
+
+        /// <summary>Drives with the traffic kept off the road, so no car alongside pushes the player out of its lane.</summary>
+        static void DriveAlone(float seconds)
+        {
+            for (float time = 0; time < seconds; time += Engine.FrameTime)
+            {
+                TrafficOffTheRoad();
+                Engine.Run(Engine.FrameTime);
+            }
         }
 
         static object Checker(string name)
