@@ -88,8 +88,9 @@ namespace Game.Tests
             Login(user);
             Load("Navigation");
             var nav = NavigationPanel.Instance;
-            Assert.True(RunUntil(() => nav.infoBtn.transform.Find("Tips").gameObject.activeSelf));
-            Assert.Equal("1", nav.infoBtn.transform.Find("Tips").GetComponent<TipMsgComponent>().MsgLabel.text);
+            // The badge starts active, so the wait is for its count.
+            Assert.True(RunUntil(() => nav.infoBtn.transform.Find("Tips").GetComponent<TipMsgComponent>().MsgLabel.text == "1"));
+            Assert.True(nav.infoBtn.transform.Find("Tips").gameObject.activeSelf);
             Assert.Equal("1", nav.friendBtn.transform.Find("Tips").GetComponent<TipMsgComponent>().MsgLabel.text);
             Assert.True(nav.friendBtn.transform.Find("Tips").gameObject.activeSelf);
             AssertTitle();

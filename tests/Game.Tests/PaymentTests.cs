@@ -240,6 +240,7 @@ namespace Game.Tests
         {
             Load("Sns91Entry");
             Assert.True(RunUntil(() => InScene("Navigation")));
+            Engine.Run(0.3f);
             string name = "91:" + LocalUser;
             int cash = Server.FindPlayer(name).Cash;
 

@@ -81,19 +81,21 @@ namespace Game.Tests
         [Fact]
         public void G2_SearchByNameLoadsTheNextPageOnDragAndAsksForAName()
         {
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < 20; i++)
             {
                 NewAccount();
             }
             EnterMenu();
             Send("NavigationPanel", "DisplayFriendsPage");
+            FriendListPanel list = Find<FriendListPanel>();
+            // The recommended players are waited for, so their reply does not land on the search's list.
+            Assert.True(RunUntil(() => list.CurrentGameObjectCompList.Count == 9));
 
             Send("FriendNewPanel", "SearchFriend");
             SeeText("请输入好友名称");
 
             Set("FriendNewPanel.SearchInput", "u");
             Send("FriendNewPanel", "SearchFriend");
-            FriendListPanel list = Find<FriendListPanel>();
             Assert.True(RunUntil(() => list.CurrentGameObjectCompList.Count == 9));
             Click(list.CurrentGameObjectCompList[8].gameObject.GetComponents<OnMoveUp>().First(), "OnPress");
             list.CurrentGameObjectCompList[8].SendMessage("OnDrag", new Vector2(0, 10));

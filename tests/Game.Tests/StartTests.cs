@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using Common;
 using UnityEngine;
 using Xunit;
@@ -243,7 +244,7 @@ namespace Game.Tests
             Send("PopupWindowSetting", "OnAccChangeClick");
 
             WaitForScene("Login");
-            Assert.Equal(name, Find<Login>().nameInput.text);
+            Assert.True(RunUntil(() => Find<Login>().nameInput.text == name, 5));
             Assert.False(Find<Login>().BtnAutoRegister.gameObject.activeSelf);
         }
 
@@ -265,6 +266,10 @@ namespace Game.Tests
             LoginAs(name, "secret1");
             WaitForScene("Navigation");
             Send("NavigationPanel", "DisplaySettingPage");
+            // The menu's start-up calls get their replies first, so the switch's call is the only one
+            // that meets the expired session.
+            FieldInfo pending = typeof(WWW).GetField("pending", BindingFlags.NonPublic | BindingFlags.Static);
+            Assert.True(RunUntil(() => (int)pending.GetValue(null) == 0, 5));
             Engine.Step();
             Assert.True((bool)Server.FindPlayer(name).Data["isOpenEnergy"]);
 
