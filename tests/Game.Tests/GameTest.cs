@@ -80,6 +80,13 @@ namespace Game.Tests
             return Engine.RunUntil(condition, seconds);
         }
 
+        /// <summary>Waits for the scene to load, then lets its objects start.</summary>
+        protected static void WaitForScene(string scene)
+        {
+            Assert.True(RunUntil(() => Application.loadedLevelName == scene, 5));
+            Engine.Run(0.3f);
+        }
+
         /// <summary>Runs a RemoteClient call to its reply.</summary>
         protected static RemoteServiceResponseResult Call(Action<ResultHandler> call)
         {

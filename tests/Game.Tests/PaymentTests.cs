@@ -239,8 +239,7 @@ namespace Game.Tests
         public void K5_The91OrderFlowTakesOneOrderAtATime()
         {
             Load("Sns91Entry");
-            Assert.True(RunUntil(() => InScene("Navigation")));
-            Engine.Run(0.3f);
+            WaitForScene("Navigation");
             string name = "91:" + LocalUser;
             int cash = Server.FindPlayer(name).Cash;
 

@@ -9,12 +9,6 @@ namespace Game.Tests
     /// <summary>Issue 5: the start and login jobs (A1-A5, A7-A9) and the entries that lead to Login.</summary>
     public class StartTests : GameTest
     {
-        static void WaitForScene(string scene)
-        {
-            Assert.True(RunUntil(() => Application.loadedLevelName == scene, 5));
-            Engine.Run(0.3f);
-        }
-
         static void LoginAs(string name, string password)
         {
             Load("Login");
