@@ -4,29 +4,29 @@ using UnityEngine;
 /// Progress bar between two checkpoints. The car moves over 150 units from x 30, and the sprites
 /// blink once the fuel marker is near.
 /// </summary>
-public class CarProgress : global::UnityEngine.MonoBehaviour
+public class CarProgress : MonoBehaviour
 {
     private const float startPoint = 30f;
 
     private const float progressBarWidth = 150f;
 
-    public global::UISprite CarProgressBG;
+    public UISprite CarProgressBG;
 
-    public global::UISprite CarSprite;
+    public UISprite CarSprite;
 
-    public global::UISprite OilSprite;
+    public UISprite OilSprite;
 
-    private global::UnityEngine.Transform carTransform;
+    private Transform carTransform;
 
-    private global::UnityEngine.Transform oilTransform;
+    private Transform oilTransform;
 
     private float WarningDistance = 47f;
 
     private bool isWarning;
 
-    private global::TweenAlpha carAlpha;
+    private TweenAlpha carAlpha;
 
-    private global::TweenAlpha oilAlpha;
+    private TweenAlpha oilAlpha;
 
     private float _Distance;
 
@@ -40,8 +40,8 @@ public class CarProgress : global::UnityEngine.MonoBehaviour
     {
         this.carTransform = this.CarSprite.gameObject.transform;
         this.oilTransform = this.OilSprite.gameObject.transform;
-        this.carAlpha = this.CarSprite.gameObject.GetComponent<global::TweenAlpha>();
-        this.oilAlpha = this.OilSprite.gameObject.GetComponent<global::TweenAlpha>();
+        this.carAlpha = this.CarSprite.gameObject.GetComponent<TweenAlpha>();
+        this.oilAlpha = this.OilSprite.gameObject.GetComponent<TweenAlpha>();
         this.carAlpha.enabled = false;
         this.oilAlpha.enabled = false;
     }
@@ -95,7 +95,7 @@ public class CarProgress : global::UnityEngine.MonoBehaviour
             // The car's position is scaled to the segment. At 1300 in the 1000 to 1600 segment,
             // num is 300 × 150 / 600 = 75, so x is 105. A segment length of zero divides by zero.
             float num = (this._currentDistance - this._lastCheckPosition) * 150f / this._Distance;
-            this.carTransform.localPosition = new global::UnityEngine.Vector3(30f + num, 0f, 0f);
+            this.carTransform.localPosition = new Vector3(30f + num, 0f, 0f);
         }
     }
 }

@@ -10,7 +10,7 @@ public class FetchCurrentCar : MonoBehaviour {
     // Use this for initialization
     void Start () {
         if(string.IsNullOrEmpty(CurrentCarId)){ // if null get data from global data, for testing purpose
-            CurrentCarId = global::Common.GlobalData.Player.lastCarId;
+            CurrentCarId = GlobalData.Player.lastCarId;
         }
 
         // Falls back to a fixed id when neither the inspector nor the player's saved last car

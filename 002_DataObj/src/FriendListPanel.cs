@@ -6,7 +6,7 @@ using UnityEngine;
 /// Shows one of three friend lists as a column of row prefabs spaced offsetY apart, and keeps the
 /// row components in display order.
 /// </summary>
-public class FriendListPanel : UnityEngine.MonoBehaviour
+public class FriendListPanel : MonoBehaviour
 {
 	public enum ListStatus
 	{
@@ -15,15 +15,15 @@ public class FriendListPanel : UnityEngine.MonoBehaviour
 		Requested
 	}
 
-	private global::FriendListPanel.ListStatus currentStatus;
+	private ListStatus currentStatus;
 	public int currentPage;
-	public global::System.Collections.Generic.IList<global::DataObj.PlayerObj> CurrentList;
+	public IList<PlayerObj> CurrentList;
 	public int pageSize = 9;
-	public global::System.Collections.Generic.IList<global::DataObj.PlayerObj> RecommandList = new global::System.Collections.Generic.List<global::DataObj.PlayerObj>();
-	public global::System.Collections.Generic.IList<global::DataObj.PlayerObj> RequestList = new global::System.Collections.Generic.List<global::DataObj.PlayerObj>();
-	public global::System.Collections.Generic.IList<global::DataObj.PlayerObj> SearchList = new global::System.Collections.Generic.List<global::DataObj.PlayerObj>();
-	public global::System.Collections.Generic.IList<global::NewFriendComponent> CurrentGameObjectCompList = new global::System.Collections.Generic.List<global::NewFriendComponent>();
-	private global::UnityEngine.Vector3 origentPos = new global::UnityEngine.Vector3(0f, 80f, 0f);
+	public IList<PlayerObj> RecommandList = new List<PlayerObj>();
+	public IList<PlayerObj> RequestList = new List<PlayerObj>();
+	public IList<PlayerObj> SearchList = new List<PlayerObj>();
+	public IList<NewFriendComponent> CurrentGameObjectCompList = new List<NewFriendComponent>();
+	private Vector3 origentPos = new Vector3(0f, 80f, 0f);
 	private float offsetY = 105f;
 
 	private void Start()
@@ -34,7 +34,7 @@ public class FriendListPanel : UnityEngine.MonoBehaviour
 	{
 	}
 
-	public global::FriendListPanel.ListStatus Status
+	public ListStatus Status
 	{
 		get
 		{
@@ -55,12 +55,12 @@ public class FriendListPanel : UnityEngine.MonoBehaviour
 
 	public void ShowWaiting()
 	{
-		global::Waiting.Display(this.gameObject, new global::UnityEngine.Vector3(540f, 550f, 0f));
+		Waiting.Display(this.gameObject, new Vector3(540f, 550f, 0f));
 	}
 
 	public void RemoveWaiting()
 	{
-		global::Waiting.Remove(this.gameObject);
+		Waiting.Remove(this.gameObject);
 	}
 
 	public void AddFriendOk(string playerId)
@@ -72,7 +72,7 @@ public class FriendListPanel : UnityEngine.MonoBehaviour
 
 	public void CancelFriendOk(string playerId)
 	{
-		if (this.Status == global::FriendListPanel.ListStatus.Requested)
+		if (this.Status == ListStatus.Requested)
 		{
 			this.RemoveItemAndRefreshList(playerId);
 		}
@@ -95,13 +95,13 @@ public class FriendListPanel : UnityEngine.MonoBehaviour
 			}
 			else if (flag)
 			{
-				global::NewFriendComponent newFriendComponent = this.CurrentGameObjectCompList[i];
-				global::UnityEngine.Vector3 localPosition = newFriendComponent.gameObject.transform.localPosition;
-				newFriendComponent.gameObject.transform.localPosition = new global::UnityEngine.Vector3(localPosition.x, localPosition.y + this.offsetY, localPosition.z);
+				NewFriendComponent newFriendComponent = this.CurrentGameObjectCompList[i];
+				Vector3 localPosition = newFriendComponent.gameObject.transform.localPosition;
+				newFriendComponent.gameObject.transform.localPosition = new Vector3(localPosition.x, localPosition.y + this.offsetY, localPosition.z);
 			}
 		}
 		// num stays -1 when no row has this id, and indexing with it throws.
-		global::NGUITools.SetActive(this.CurrentGameObjectCompList[num].gameObject, false);
+		NGUITools.SetActive(this.CurrentGameObjectCompList[num].gameObject, false);
 		this.CurrentGameObjectCompList.RemoveAt(num);
 	}
 
@@ -109,10 +109,10 @@ public class FriendListPanel : UnityEngine.MonoBehaviour
 	{
 		// Each row is hidden before it is destroyed, so it disappears in this frame even though
 		// destruction completes later.
-		foreach (global::NewFriendComponent current in this.CurrentGameObjectCompList)
+		foreach (NewFriendComponent current in this.CurrentGameObjectCompList)
 		{
 			current.gameObject.SetActive(false);
-			global::NGUITools.Destroy(current.gameObject);
+			NGUITools.Destroy(current.gameObject);
 		}
 		this.CurrentGameObjectCompList.Clear();
 	}
@@ -137,7 +137,7 @@ public class FriendListPanel : UnityEngine.MonoBehaviour
 		}
 	}
 
-	public void DisplayList(global::System.Collections.Generic.IList<global::DataObj.PlayerObj> list, bool needAppend = false)
+	public void DisplayList(IList<PlayerObj> list, bool needAppend = false)
 	{
 		// An empty or null result leaves the current rows in place, even when needAppend is false.
 		if (list == null || list.Count <= 0)
@@ -152,31 +152,31 @@ public class FriendListPanel : UnityEngine.MonoBehaviour
 		}
 		// When appending, the first new row goes one slot below the last existing row. From the
 		// origin the rows sit at y 80, -25, -130.
-		global::UnityEngine.Vector3 lastPos = this.GetLastPos();
+		Vector3 lastPos = this.GetLastPos();
 		int firstSlot = (this.CurrentGameObjectCompList.Count > 0) ? 1 : 0;
 		for (int i = 0; i < list.Count; i++)
 		{
 			this.CurrentList.Add(list[i]);
 			// The prefab is loaded and instantiated once per row, and the row's parent is set
 			// before its local position.
-			global::UnityEngine.GameObject gameObject = global::UnityEngine.Object.Instantiate(global::UnityEngine.Resources.Load("Friends/FriendComponentNew")) as global::UnityEngine.GameObject;
+			GameObject gameObject = Instantiate(Resources.Load("Friends/FriendComponentNew")) as GameObject;
 			gameObject.transform.parent = this.gameObject.transform;
-			gameObject.transform.localScale = global::UnityEngine.Vector3.one;
-			gameObject.transform.localPosition = new global::UnityEngine.Vector3(this.origentPos.x, lastPos.y - (float)(i + firstSlot) * this.offsetY, 0f);
-			global::NewFriendComponent component = gameObject.GetComponent<global::NewFriendComponent>();
+			gameObject.transform.localScale = Vector3.one;
+			gameObject.transform.localPosition = new Vector3(this.origentPos.x, lastPos.y - (float)(i + firstSlot) * this.offsetY, 0f);
+			NewFriendComponent component = gameObject.GetComponent<NewFriendComponent>();
 			this.CurrentGameObjectCompList.Add(component);
-			if (this.Status == global::FriendListPanel.ListStatus.Recommond)
+			if (this.Status == ListStatus.Recommond)
 			{
-				component.Type = global::NewFriendComponent.TypeStatus.Recommond;
+				component.Type = NewFriendComponent.TypeStatus.Recommond;
 			}
-			else if (this.Status == global::FriendListPanel.ListStatus.Requested)
+			else if (this.Status == ListStatus.Requested)
 			{
-				component.Type = global::NewFriendComponent.TypeStatus.Requested;
+				component.Type = NewFriendComponent.TypeStatus.Requested;
 			}
-			else if (this.currentStatus == global::FriendListPanel.ListStatus.Query)
+			else if (this.currentStatus == ListStatus.Query)
 			{
-				component.Type = global::NewFriendComponent.TypeStatus.Recommond;
-				gameObject.AddComponent<global::OnMoveUp>();
+				component.Type = NewFriendComponent.TypeStatus.Recommond;
+				gameObject.AddComponent<OnMoveUp>();
 			}
 			// PlayerInfo is set after Type because its setter reads Type to choose the button and
 			// the message.
@@ -184,7 +184,7 @@ public class FriendListPanel : UnityEngine.MonoBehaviour
 		}
 	}
 
-	private global::UnityEngine.Vector3 GetLastPos()
+	private Vector3 GetLastPos()
 	{
 		if (this.CurrentGameObjectCompList.Count > 0)
 		{
@@ -201,13 +201,13 @@ public class FriendListPanel : UnityEngine.MonoBehaviour
 	{
 		switch (this.currentStatus)
 		{
-		case global::FriendListPanel.ListStatus.Query:
+		case ListStatus.Query:
 			this.CurrentList = this.SearchList;
 			break;
-		case global::FriendListPanel.ListStatus.Recommond:
+		case ListStatus.Recommond:
 			this.CurrentList = this.RecommandList;
 			break;
-		case global::FriendListPanel.ListStatus.Requested:
+		case ListStatus.Requested:
 			this.CurrentList = this.RequestList;
 			break;
 		}
@@ -215,9 +215,9 @@ public class FriendListPanel : UnityEngine.MonoBehaviour
 
 	public void ResetPosition()
 	{
-		global::UIPanel component = this.gameObject.GetComponent<global::UIPanel>();
+		UIPanel component = this.gameObject.GetComponent<UIPanel>();
 		// Resets the panel's clip window and position so a new list starts scrolled to the top.
-		component.clipRange = new global::UnityEngine.Vector4(0f, -21f, 550f, 320f);
-		this.gameObject.transform.localPosition = new global::UnityEngine.Vector3(-200f, -50f, 0f);
+		component.clipRange = new Vector4(0f, -21f, 550f, 320f);
+		this.gameObject.transform.localPosition = new Vector3(-200f, -50f, 0f);
 	}
 }

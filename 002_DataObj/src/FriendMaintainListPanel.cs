@@ -5,10 +5,10 @@ using UnityEngine;
 /// <summary>
 /// Lists current friends for deletion, with rows spaced offsetY apart from origentPos.
 /// </summary>
-public class FriendMaintainListPanel : global::UnityEngine.MonoBehaviour
+public class FriendMaintainListPanel : MonoBehaviour
 {
-	public global::System.Collections.Generic.IList<global::MaintainFriendComponent> CurrentGameObjectCompList = new global::System.Collections.Generic.List<global::MaintainFriendComponent>();
-	private global::UnityEngine.Vector3 origentPos = new global::UnityEngine.Vector3(0f, 155f, 0f);
+	public IList<MaintainFriendComponent> CurrentGameObjectCompList = new List<MaintainFriendComponent>();
+	private Vector3 origentPos = new Vector3(0f, 155f, 0f);
 	private float offsetY = 105f;
 
 	private void Start()
@@ -17,12 +17,12 @@ public class FriendMaintainListPanel : global::UnityEngine.MonoBehaviour
 
 	public void ShowWaiting()
 	{
-		global::Waiting.Display(this.gameObject, new global::UnityEngine.Vector3(540f, 550f, 0f));
+		Waiting.Display(this.gameObject, new Vector3(540f, 550f, 0f));
 	}
 
 	public void RemoveWaiting()
 	{
-		global::Waiting.Remove(this.gameObject);
+		Waiting.Remove(this.gameObject);
 	}
 
 	/// <summary>
@@ -48,13 +48,13 @@ public class FriendMaintainListPanel : global::UnityEngine.MonoBehaviour
 			}
 			else if (flag)
 			{
-				global::MaintainFriendComponent maintainFriendComponent = this.CurrentGameObjectCompList[i];
-				global::UnityEngine.Vector3 localPosition = maintainFriendComponent.gameObject.transform.localPosition;
-				maintainFriendComponent.gameObject.transform.localPosition = new global::UnityEngine.Vector3(localPosition.x, localPosition.y + this.offsetY, localPosition.z);
+				MaintainFriendComponent maintainFriendComponent = this.CurrentGameObjectCompList[i];
+				Vector3 localPosition = maintainFriendComponent.gameObject.transform.localPosition;
+				maintainFriendComponent.gameObject.transform.localPosition = new Vector3(localPosition.x, localPosition.y + this.offsetY, localPosition.z);
 			}
 		}
 
-		global::NGUITools.Destroy(this.CurrentGameObjectCompList[num].gameObject);
+		NGUITools.Destroy(this.CurrentGameObjectCompList[num].gameObject);
 		this.CurrentGameObjectCompList.RemoveAt(num);
 	}
 
@@ -62,15 +62,15 @@ public class FriendMaintainListPanel : global::UnityEngine.MonoBehaviour
 	{
 		// Rows already in CurrentGameObjectCompList are not cleared first, so a second call adds
 		// the friends again below the existing rows.
-		global::System.Collections.Generic.IList<global::DataObj.PlayerObj> friendList = global::Common.GlobalData.FriendInfo.FriendList;
+		IList<PlayerObj> friendList = Common.GlobalData.FriendInfo.FriendList;
 		
 		for (int i = 0; i < friendList.Count; i++)
 		{
-			global::UnityEngine.GameObject gameObject = global::UnityEngine.Object.Instantiate(global::UnityEngine.Resources.Load("Friends/FriendComponentMaintain")) as global::UnityEngine.GameObject;
+			GameObject gameObject = Instantiate(Resources.Load("Friends/FriendComponentMaintain")) as GameObject;
 			gameObject.transform.parent = this.gameObject.transform;
-			gameObject.transform.localScale = global::UnityEngine.Vector3.one;
-			gameObject.transform.localPosition = new global::UnityEngine.Vector3(this.origentPos.x, this.origentPos.y - (float)i * this.offsetY, this.origentPos.z);
-			global::MaintainFriendComponent component = gameObject.GetComponent<global::MaintainFriendComponent>();
+			gameObject.transform.localScale = Vector3.one;
+			gameObject.transform.localPosition = new Vector3(this.origentPos.x, this.origentPos.y - (float)i * this.offsetY, this.origentPos.z);
+			MaintainFriendComponent component = gameObject.GetComponent<MaintainFriendComponent>();
 			component.PlayerInfo = friendList[i];
 			this.CurrentGameObjectCompList.Add(component);
 		}

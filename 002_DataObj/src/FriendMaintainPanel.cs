@@ -2,9 +2,9 @@ using UnityEngine;
 /// <summary>
 /// Entry point of the friend maintenance view.
 /// </summary>
-public class FriendMaintainPanel : global::UnityEngine.MonoBehaviour
+public class FriendMaintainPanel : MonoBehaviour
 {
-	public global::FriendMaintainListPanel FriendListPanel;
+	public FriendMaintainListPanel FriendListPanel;
 
 	private void Start()
 	{

@@ -4,16 +4,16 @@ using UnityEngine;
 /// Switches the shared FriendListPanel between recommended, pending request and search results, and
 /// animates the request button between two positions.
 /// </summary>
-public class FriendNewPanel : global::UnityEngine.MonoBehaviour
+public class FriendNewPanel : MonoBehaviour
 {
-	public global::UIInput SearchInput;
-	public global::UIButton RecommondBtn;
-	public global::FriendRequestBtn RequestBtn;
-	public global::FriendListPanel FriendListPanel;
-	private global::UnityEngine.Vector3 upPos;
-	private global::UnityEngine.Vector3 downPos;
+	public UIInput SearchInput;
+	public UIButton RecommondBtn;
+	public FriendRequestBtn RequestBtn;
+	public FriendListPanel FriendListPanel;
+	private Vector3 upPos;
+	private Vector3 downPos;
 	private string searchedName;
-	private global::System.Collections.Generic.IList<global::DataObj.PlayerObj> TmpList = new global::System.Collections.Generic.List<global::DataObj.PlayerObj>();
+	private IList<DataObj.PlayerObj> TmpList = new List<DataObj.PlayerObj>();
 
 	private void Awake()
 	{
@@ -38,17 +38,17 @@ public class FriendNewPanel : global::UnityEngine.MonoBehaviour
 		this.RecommondBtn.gameObject.SetActive(true);
 		this.RecommondBtn.gameObject.transform.localPosition = this.upPos;
 		this.RequestBtn.gameObject.transform.localPosition = this.downPos;
-		this.RequestBtn.Direct = global::FriendRequestBtn.DirectStatus.Down;
+		this.RequestBtn.Direct = FriendRequestBtn.DirectStatus.Down;
 	}
 
 	public void DisplayRecommondFriend()
 	{
 		this.FriendListPanel.ShowWaiting();
-		this.FriendListPanel.Status = global::FriendListPanel.ListStatus.Recommond;
+		this.FriendListPanel.Status = FriendListPanel.ListStatus.Recommond;
 		this.FriendListPanel.ClearGameObject();
 		// Asks for 9 recommended players to match pageSize. The callback is ignored if this panel
 		// was destroyed or hidden while waiting.
-		global::Common.RemoteClient.Instance.QueryRecommendPlayer(9, delegate(global::System.Collections.Generic.IList<global::DataObj.PlayerObj> list)
+		Common.RemoteClient.Instance.QueryRecommendPlayer(9, delegate(IList<DataObj.PlayerObj> list)
 		{
 			if (null == this.gameObject || !this.gameObject.activeInHierarchy)
 			{
@@ -61,17 +61,17 @@ public class FriendNewPanel : global::UnityEngine.MonoBehaviour
 
 	public void RefreshRequestNum()
 	{
-		this.RequestBtn.RequestNum = global::Common.GlobalData.FriendInfo.PendingFriendList.Count;
-		global::NavigationPanel.Instance.RefreshFriendRequest();
+		this.RequestBtn.RequestNum = Common.GlobalData.FriendInfo.PendingFriendList.Count;
+		NavigationPanel.Instance.RefreshFriendRequest();
 	}
 
-	private void BackupList(global::System.Collections.Generic.IList<global::DataObj.PlayerObj> list)
+	private void BackupList(IList<DataObj.PlayerObj> list)
 	{
 		// Keeps a copy of the recommended list so it can be shown again on return without another
 		// query. The copy is needed because DisplayList clears RecommandList when the status is
 		// Recommond.
 		this.TmpList.Clear();
-		foreach (global::DataObj.PlayerObj current in list)
+		foreach (DataObj.PlayerObj current in list)
 		{
 			this.TmpList.Add(current);
 		}
@@ -82,49 +82,49 @@ public class FriendNewPanel : global::UnityEngine.MonoBehaviour
 		// The button collider is off during the tween so a second tap cannot start another tween.
 		// Each callback turns it back on.
 		this.RequestBtn.Enabled = false;
-		if (this.RequestBtn.Direct == global::FriendRequestBtn.DirectStatus.Down)
+		if (this.RequestBtn.Direct == FriendRequestBtn.DirectStatus.Down)
 		{
 			// The status is set before the tween so the old rows are removed at once. The request
 			// query starts only after the tween finishes.
-			this.FriendListPanel.Status = global::FriendListPanel.ListStatus.Requested;
-			global::NGUITools.SetActive(this.RecommondBtn.gameObject, false);
-			global::TweenPosition tweenPosition = this.RequestBtn.gameObject.AddComponent<global::TweenPosition>();
+			this.FriendListPanel.Status = FriendListPanel.ListStatus.Requested;
+			NGUITools.SetActive(this.RecommondBtn.gameObject, false);
+			TweenPosition tweenPosition = this.RequestBtn.gameObject.AddComponent<TweenPosition>();
 			tweenPosition.from = this.downPos;
 			tweenPosition.to = this.upPos;
-			tweenPosition.method = global::UITweener.Method.BounceIn;
+			tweenPosition.method = UITweener.Method.BounceIn;
 			tweenPosition.duration = 0.2f;
-			tweenPosition.onFinished = delegate(global::UITweener tween)
+			tweenPosition.onFinished = delegate(UITweener tween)
 			{
 				this.RequestBtn.Enabled = true;
 				this.BackupList(this.FriendListPanel.RecommandList);
 				this.RequestBtn.gameObject.transform.localPosition = this.upPos;
-				this.RequestBtn.Direct = global::FriendRequestBtn.DirectStatus.Up;
-				global::UnityEngine.Object.Destroy(tween);
+				this.RequestBtn.Direct = FriendRequestBtn.DirectStatus.Up;
+				Destroy(tween);
 				this.FriendListPanel.ShowWaiting();
-				global::Common.RemoteClient.Instance.QueryFriendInfo(delegate(global::RemoteService.RemoteServiceResponseResult result)
+				Common.RemoteClient.Instance.QueryFriendInfo(delegate(RemoteService.RemoteServiceResponseResult result)
 				{
 					this.FriendListPanel.RemoveWaiting();
-					this.FriendListPanel.DisplayList(global::Common.GlobalData.FriendInfo.PendingFriendList, false);
+					this.FriendListPanel.DisplayList(Common.GlobalData.FriendInfo.PendingFriendList, false);
 					this.RefreshRequestNum();
 				});
 			};
 			tweenPosition.enabled = true;
 		}
-		else if (this.RequestBtn.Direct == global::FriendRequestBtn.DirectStatus.Up)
+		else if (this.RequestBtn.Direct == FriendRequestBtn.DirectStatus.Up)
 		{
-			this.FriendListPanel.Status = global::FriendListPanel.ListStatus.Recommond;
-			global::NGUITools.SetActive(this.RecommondBtn.gameObject, true);
-			global::TweenPosition tweenPosition2 = this.RequestBtn.gameObject.AddComponent<global::TweenPosition>();
+			this.FriendListPanel.Status = FriendListPanel.ListStatus.Recommond;
+			NGUITools.SetActive(this.RecommondBtn.gameObject, true);
+			TweenPosition tweenPosition2 = this.RequestBtn.gameObject.AddComponent<TweenPosition>();
 			tweenPosition2.from = this.upPos;
 			tweenPosition2.to = this.downPos;
-			tweenPosition2.method = global::UITweener.Method.BounceIn;
+			tweenPosition2.method = UITweener.Method.BounceIn;
 			tweenPosition2.duration = 0.2f;
-			tweenPosition2.onFinished = delegate(global::UITweener tween)
+			tweenPosition2.onFinished = delegate(UITweener tween)
 			{
 				this.RequestBtn.Enabled = true;
 				this.RequestBtn.gameObject.transform.localPosition = this.downPos;
-				this.RequestBtn.Direct = global::FriendRequestBtn.DirectStatus.Down;
-				global::UnityEngine.Object.Destroy(tween);
+				this.RequestBtn.Direct = FriendRequestBtn.DirectStatus.Down;
+				Destroy(tween);
 				// Redisplays the saved copy, because the backed-up RecommandList was cleared while
 				// the pending list was shown.
 				this.FriendListPanel.DisplayList(this.TmpList, false);
@@ -138,28 +138,28 @@ public class FriendNewPanel : global::UnityEngine.MonoBehaviour
 		this.searchedName = this.SearchInput.text;
 		if (string.IsNullOrEmpty(this.searchedName))
 		{
-			global::MessageBox.PopupMessage("请输入好友名称");
+			MessageBox.PopupMessage("请输入好友名称");
 			return;
 		}
 		// When the request button is up it slides back down. The search does not wait for this
 		// tween.
-		if (this.RequestBtn.Direct == global::FriendRequestBtn.DirectStatus.Up)
+		if (this.RequestBtn.Direct == FriendRequestBtn.DirectStatus.Up)
 		{
-			global::NGUITools.SetActive(this.RecommondBtn.gameObject, true);
-			global::TweenPosition tweenPosition = this.RequestBtn.gameObject.AddComponent<global::TweenPosition>();
+			NGUITools.SetActive(this.RecommondBtn.gameObject, true);
+			TweenPosition tweenPosition = this.RequestBtn.gameObject.AddComponent<TweenPosition>();
 			tweenPosition.from = this.upPos;
 			tweenPosition.to = this.downPos;
-			tweenPosition.method = global::UITweener.Method.BounceIn;
+			tweenPosition.method = UITweener.Method.BounceIn;
 			tweenPosition.duration = 0.3f;
-			tweenPosition.onFinished = delegate(global::UITweener tween)
+			tweenPosition.onFinished = delegate(UITweener tween)
 			{
 				this.RequestBtn.gameObject.transform.localPosition = this.downPos;
-				this.RequestBtn.Direct = global::FriendRequestBtn.DirectStatus.Down;
-				global::UnityEngine.Object.Destroy(tween);
+				this.RequestBtn.Direct = FriendRequestBtn.DirectStatus.Down;
+				Destroy(tween);
 			};
 			tweenPosition.enabled = true;
 		}
-		this.FriendListPanel.Status = global::FriendListPanel.ListStatus.Query;
+		this.FriendListPanel.Status = FriendListPanel.ListStatus.Query;
 		this.FriendListPanel.SearchList.Clear();
 		this.FriendListPanel.currentPage = 0;
 		this.FriendListPanel.ClearGameObject();
@@ -176,7 +176,7 @@ public class FriendNewPanel : global::UnityEngine.MonoBehaviour
 			return;
 		}
 		this.FriendListPanel.ShowWaiting();
-		global::Common.RemoteClient.Instance.SearchUserByName(this.searchedName, page, this.FriendListPanel.pageSize, delegate(global::System.Collections.Generic.IList<global::DataObj.PlayerObj> result)
+		Common.RemoteClient.Instance.SearchUserByName(this.searchedName, page, this.FriendListPanel.pageSize, delegate(IList<DataObj.PlayerObj> result)
 		{
 			this.FriendListPanel.RemoveWaiting();
 			this.FriendListPanel.DisplayList(result, true);

@@ -3,7 +3,7 @@ using UnityEngine;
 /// Toggle button for the pending request list, showing an arrow for its direction and a count
 /// badge.
 /// </summary>
-public class FriendRequestBtn : global::UnityEngine.MonoBehaviour
+public class FriendRequestBtn : MonoBehaviour
 {
 	public enum DirectStatus
 	{
@@ -11,18 +11,18 @@ public class FriendRequestBtn : global::UnityEngine.MonoBehaviour
 		Down
 	}
 
-	public global::UISprite ArrowDownSprite;
-	public global::UISprite ArrowUpSprite;
-	public global::TipMsgComponent tipMsg;
-	private global::UnityEngine.BoxCollider _collider;
-	private global::FriendRequestBtn.DirectStatus direct;
+	public UISprite ArrowDownSprite;
+	public UISprite ArrowUpSprite;
+	public TipMsgComponent tipMsg;
+	private BoxCollider _collider;
+	private DirectStatus direct;
 
 	private void Start()
 	{
-		this._collider = base.GetComponent<global::UnityEngine.BoxCollider>();
+		this._collider = GetComponent<BoxCollider>();
 		// Start runs after Awake, so this can overwrite a Direct value that was already set. The
 		// collider is fetched here, and setting Enabled before Start throws.
-		this.Direct = global::FriendRequestBtn.DirectStatus.Down;
+		this.Direct = DirectStatus.Down;
 	}
 
 	private void Update()
@@ -37,7 +37,7 @@ public class FriendRequestBtn : global::UnityEngine.MonoBehaviour
 		}
 	}
 
-	public global::FriendRequestBtn.DirectStatus Direct
+	public DirectStatus Direct
 	{
 		get
 		{
@@ -47,15 +47,15 @@ public class FriendRequestBtn : global::UnityEngine.MonoBehaviour
 		set
 		{
 			this.direct = value;
-			if (value == global::FriendRequestBtn.DirectStatus.Down)
+			if (value == DirectStatus.Down)
 			{
-				global::NGUITools.SetActive(this.ArrowDownSprite.gameObject, true);
-				global::NGUITools.SetActive(this.ArrowUpSprite.gameObject, false);
+				NGUITools.SetActive(this.ArrowDownSprite.gameObject, true);
+				NGUITools.SetActive(this.ArrowUpSprite.gameObject, false);
 			}
 			else
 			{
-				global::NGUITools.SetActive(this.ArrowDownSprite.gameObject, false);
-				global::NGUITools.SetActive(this.ArrowUpSprite.gameObject, true);
+				NGUITools.SetActive(this.ArrowDownSprite.gameObject, false);
+				NGUITools.SetActive(this.ArrowUpSprite.gameObject, true);
 			}
 		}
 	}

@@ -2,16 +2,16 @@ using UnityEngine;
 /// <summary>
 /// Root of the friends screen. It always opens on the new friend panel.
 /// </summary>
-public class FriendTotalMain : global::UnityEngine.MonoBehaviour
+public class FriendTotalMain : MonoBehaviour
 {
-	public global::FriendMaintainPanel MaintainPanel;
-	public global::FriendNewPanel NewPanel;
+	public FriendMaintainPanel MaintainPanel;
+	public FriendNewPanel NewPanel;
 
 	private void Start()
 	{
-		global::UserGuide.DoGuide("friendPage");
+		UserGuide.DoGuide("friendPage");
 		this.DisplayNewFriendPanel();
-		global::NavigationPanel.Instance.DisplayInteractiveWindow();
+		NavigationPanel.Instance.DisplayInteractiveWindow();
 	}
 
 	private void Update()
@@ -20,8 +20,8 @@ public class FriendTotalMain : global::UnityEngine.MonoBehaviour
 
 	private void DisplayNewFriendPanel()
 	{
-		global::NGUITools.SetActive(this.NewPanel.gameObject, true);
-		global::NGUITools.SetActive(this.MaintainPanel.gameObject, false);
+		NGUITools.SetActive(this.NewPanel.gameObject, true);
+		NGUITools.SetActive(this.MaintainPanel.gameObject, false);
 		this.NewPanel.StartInit();
 	}
 
@@ -31,8 +31,8 @@ public class FriendTotalMain : global::UnityEngine.MonoBehaviour
 	/// </summary>
 	private void DisplayMaintainFriendPanel()
 	{
-		global::NGUITools.SetActive(this.NewPanel.gameObject, false);
-		global::NGUITools.SetActive(this.MaintainPanel.gameObject, true);
+		NGUITools.SetActive(this.NewPanel.gameObject, false);
+		NGUITools.SetActive(this.MaintainPanel.gameObject, true);
 		this.MaintainPanel.StartInit();
 	}
 }

@@ -3,15 +3,15 @@ using UnityEngine;
 /// <summary>
 /// Row in the friend maintenance list with a delete button.
 /// </summary>
-public class MaintainFriendComponent : global::UnityEngine.MonoBehaviour
+public class MaintainFriendComponent : MonoBehaviour
 {
-	public global::UIButton DeleteBtn;
-	public global::UILabel NameLabel;
-	public global::UILabel ScoreLabel;
-	public global::UITexture PlayerImgTex;
-	public global::UISprite CarImg;
-	public global::UISprite CarEffect;
-	private global::DataObj.PlayerObj playerInfo;
+	public UIButton DeleteBtn;
+	public UILabel NameLabel;
+	public UILabel ScoreLabel;
+	public UITexture PlayerImgTex;
+	public UISprite CarImg;
+	public UISprite CarEffect;
+	private DataObj.PlayerObj playerInfo;
 
 	private void Start()
 	{
@@ -21,7 +21,7 @@ public class MaintainFriendComponent : global::UnityEngine.MonoBehaviour
 	{
 	}
 
-	public global::DataObj.PlayerObj PlayerInfo
+	public DataObj.PlayerObj PlayerInfo
 	{
 		get
 		{
@@ -43,8 +43,8 @@ public class MaintainFriendComponent : global::UnityEngine.MonoBehaviour
 			}
 			if (string.IsNullOrEmpty(text2))
 			{
-				global::NGUITools.SetActive(this.CarImg.gameObject, false);
-				global::NGUITools.SetActive(this.CarEffect.gameObject, false);
+				NGUITools.SetActive(this.CarImg.gameObject, false);
+				NGUITools.SetActive(this.CarEffect.gameObject, false);
 			}
 			else
 			{
@@ -67,18 +67,18 @@ public class MaintainFriendComponent : global::UnityEngine.MonoBehaviour
 	/// </summary>
 	private void OnDeleteBtnClick()
 	{
-		new global::ConfirmDialogPopup
+		new ConfirmDialogPopup
 		{
 			Msg = "您确定要删除好友:" + this.playerInfo.name + "吗?",
 			OnOkClick = delegate
 			{
 				this.gameObject.transform.parent.SendMessage("ShowWaiting");
-				global::Common.RemoteClient.Instance.DeleteFriend(this.PlayerId, delegate(global::RemoteService.RemoteServiceResponseResult result)
+				RemoteClient.Instance.DeleteFriend(this.PlayerId, delegate(RemoteService.RemoteServiceResponseResult result)
 				{
 					this.gameObject.transform.parent.SendMessage("RemoveWaiting");
 					if (result.IsSuccess)
 					{
-						global::MessageBox.PopupMessage("好友删除成功");
+						MessageBox.PopupMessage("好友删除成功");
 						this.gameObject.transform.parent.SendMessage("RemoveFriendOk", this.PlayerId);
 					}
 				});

@@ -4,7 +4,7 @@ using System.Linq;
 /// <summary>
 /// Row for a recommended, searched or pending player, with add and cancel buttons.
 /// </summary>
-public class NewFriendComponent : global::UnityEngine.MonoBehaviour
+public class NewFriendComponent : MonoBehaviour
 {
 	public enum TypeStatus
 	{
@@ -12,12 +12,12 @@ public class NewFriendComponent : global::UnityEngine.MonoBehaviour
 		Requested
 	}
 
-	public global::UIButton AddBtn;
-	public global::UIButton DeleteBtn;
-	public global::UILabel MsgLabel;
-	public global::UITexture PlayerImgTex;
-	private global::NewFriendComponent.TypeStatus type;
-	private global::DataObj.PlayerObj playerObj;
+	public UIButton AddBtn;
+	public UIButton DeleteBtn;
+	public UILabel MsgLabel;
+	public UITexture PlayerImgTex;
+	private TypeStatus type;
+	private DataObj.PlayerObj playerObj;
 
 	private void Start()
 	{
@@ -27,7 +27,7 @@ public class NewFriendComponent : global::UnityEngine.MonoBehaviour
 	{
 	}
 
-	public global::NewFriendComponent.TypeStatus Type
+	public TypeStatus Type
 	{
 		get
 		{
@@ -38,11 +38,11 @@ public class NewFriendComponent : global::UnityEngine.MonoBehaviour
             type = value;
             if (type == TypeStatus.Recommond)
             {
-                global::NGUITools.SetActive(DeleteBtn.gameObject, false);
+                NGUITools.SetActive(DeleteBtn.gameObject, false);
             }
-            else if (type == global::NewFriendComponent.TypeStatus.Requested)
+            else if (type == TypeStatus.Requested)
             {
-                global::NGUITools.SetActive(DeleteBtn.gameObject, true);
+                NGUITools.SetActive(DeleteBtn.gameObject, true);
             }
         }
 	}
@@ -51,7 +51,7 @@ public class NewFriendComponent : global::UnityEngine.MonoBehaviour
 	{
 		set
 		{
-			base.StartCoroutine(GlobalUtils.FillUrlImg(PlayerImgTex, value));
+			StartCoroutine(GlobalUtils.FillUrlImg(PlayerImgTex, value));
 		}
 	}
 
@@ -67,7 +67,7 @@ public class NewFriendComponent : global::UnityEngine.MonoBehaviour
 		}
 	}
 
-	public global::DataObj.PlayerObj PlayerInfo
+	public DataObj.PlayerObj PlayerInfo
 	{
 		get
 		{
@@ -79,16 +79,16 @@ public class NewFriendComponent : global::UnityEngine.MonoBehaviour
 			this.playerObj = value;
 			// A player who already has a pending request with us is turned into a Requested row,
 			// so Add then accepts the request.
-			if (this.Type == global::NewFriendComponent.TypeStatus.Recommond)
+			if (this.Type == TypeStatus.Recommond)
 			{
-				global::DataObj.PlayerObj playerObj = global::Common.GlobalData.FriendInfo.PendingFriendList.FirstOrDefault((global::DataObj.PlayerObj obj) => obj._id == this.playerObj._id);
+				DataObj.PlayerObj playerObj = Common.GlobalData.FriendInfo.PendingFriendList.FirstOrDefault((DataObj.PlayerObj obj) => obj._id == this.playerObj._id);
 				if (playerObj != null)
 				{
-					this.Type = global::NewFriendComponent.TypeStatus.Requested;
+					this.Type = TypeStatus.Requested;
 				}
 			}
 			this.PlayerImg = this.playerObj.ImgUrl;
-			if (this.Type == global::NewFriendComponent.TypeStatus.Requested)
+			if (this.Type == TypeStatus.Requested)
 			{
 				this.Msg = this.playerObj.name + "\n想和您成为好友";
 			}
@@ -109,38 +109,38 @@ public class NewFriendComponent : global::UnityEngine.MonoBehaviour
 
 	private void OnAddBtnClick()
 	{
-		UnityEngine.Debug.Log("OnAddBtnClick");
+		Debug.Log("OnAddBtnClick");
 		string msg = "您已经成功向好友发送请求!";
 		// The message is chosen before the call because Type decides whether Add sends a request
 		// or accepts one.
-		if (this.Type == global::NewFriendComponent.TypeStatus.Requested)
+		if (this.Type == TypeStatus.Requested)
 		{
 			msg = "成功添加好友!";
 		}
 		this.gameObject.transform.parent.SendMessage("ShowWaiting");
-		global::Common.RemoteClient.Instance.AddFriend(playerObj._id, delegate(global::RemoteService.RemoteServiceResponseResult result)
+		Common.RemoteClient.Instance.AddFriend(playerObj._id, delegate(RemoteService.RemoteServiceResponseResult result)
 		{
 			if (result.IsSuccess)
 			{
 				// On success the parent removes this row, and its AddFriendOk clears the waiting
 				// indicator.
 				this.gameObject.transform.parent.SendMessage("AddFriendOk", this.PlayerId);
-				global::MessageBox.PopupMessage(msg);
-				if (this.Type == global::NewFriendComponent.TypeStatus.Requested)
+				MessageBox.PopupMessage(msg);
+				if (this.Type == TypeStatus.Requested)
 				{
-					new global::ConfirmDialogPopup
+					new ConfirmDialogPopup
 					{
 						Msg = "漫漫赛道上,没有基友怎么行！\n快邀请更多的好友前来助阵吧",
 						OnOkClick = delegate
 						{
-							global::UMShareInfo uMShareInfo = new global::UMShareInfo(global::UMShareApi.SharePlatform.WxFriend, false, null);
+							UMShareInfo uMShareInfo = new UMShareInfo(UMShareApi.SharePlatform.WxFriend, false, null);
 							uMShareInfo.Content = "漫漫赛道上，没有基友怎么行！基友们还在等什么，快来加入《全民飞车》吧！";
 							uMShareInfo.ClickUrl = GlobalUtils.GetShareUrl();
-							global::UMShareApi.Instance.OpenShare(uMShareInfo, delegate(global::UMShareResult result2)
+							UMShareApi.Instance.OpenShare(uMShareInfo, delegate(UMShareResult result2)
 							{
 								// Game time is set back to normal speed after sharing, whatever
 								// the share result.
-								global::UnityEngine.Time.timeScale = 1f;
+								Time.timeScale = 1f;
 							});
 						}
 					}.Open();
@@ -148,7 +148,7 @@ public class NewFriendComponent : global::UnityEngine.MonoBehaviour
 			}
 			else
 			{
-				global::MessageBox.PopupMessage(result.ErrorMessage);
+				MessageBox.PopupMessage(result.ErrorMessage);
 				this.gameObject.transform.parent.SendMessage("RemoveWaiting");
 			}
 		});
@@ -157,25 +157,25 @@ public class NewFriendComponent : global::UnityEngine.MonoBehaviour
 	private void OnDeleteBtnClick()
 	{
 		string text = "您确定要取消:" + this.playerObj.name + "\n    的好友请求吗?";
-		new global::ConfirmDialogPopup
+		new ConfirmDialogPopup
 		{
 			Msg = text,
 			OnOkClick = delegate
 			{
 				this.gameObject.transform.parent.SendMessage("ShowWaiting");
-				global::Common.RemoteClient.Instance.DeleteFriend(this.PlayerId, delegate(global::RemoteService.RemoteServiceResponseResult result)
+				Common.RemoteClient.Instance.DeleteFriend(this.PlayerId, delegate(RemoteService.RemoteServiceResponseResult result)
 				{
 					if (result.IsSuccess)
 					{
 						// The delete button is hidden at once. In a Recommond list the row stays,
 						// so this also stops a second cancel.
-						global::NGUITools.SetActive(this.DeleteBtn.gameObject, false);
+						NGUITools.SetActive(this.DeleteBtn.gameObject, false);
 						this.gameObject.transform.parent.SendMessage("CancelFriendOk", this.PlayerId);
-						global::MessageBox.PopupMessage("您已经取消了" + this.playerObj.name + "的好友请求!");
+						MessageBox.PopupMessage("您已经取消了" + this.playerObj.name + "的好友请求!");
 					}
 					else
 					{
-						global::MessageBox.PopupMessage(result.ErrorMessage);
+						MessageBox.PopupMessage(result.ErrorMessage);
 						this.gameObject.transform.parent.SendMessage("RemoveWaiting");
 					}
 				});

@@ -2,7 +2,7 @@ using UnityEngine;
 /// <summary>
 /// Asks the parent list for the next page once per press, on the first drag event after it.
 /// </summary>
-public class OnMoveUp : global::UnityEngine.MonoBehaviour
+public class OnMoveUp : MonoBehaviour
 {
 	private bool isTouch;
 
@@ -14,11 +14,11 @@ public class OnMoveUp : global::UnityEngine.MonoBehaviour
 	{
 	}
 
-	private void OnDrag(global::UnityEngine.Vector2 delta)
+	private void OnDrag(Vector2 delta)
 	{
 		if (!this.isTouch)
 		{
-			UnityEngine.Debug.Log("delta y is: " + delta.y);
+			Debug.Log("delta y is: " + delta.y);
 			this.isTouch = true;
 			this.gameObject.transform.parent.gameObject.SendMessage("OnDragUp");
 		}

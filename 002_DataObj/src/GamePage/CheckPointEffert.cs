@@ -2,9 +2,9 @@ using UnityEngine;
 
 namespace GamePage
 {
-    class CheckPointEffert : global::UnityEngine.MonoBehaviour
+    class CheckPointEffert : MonoBehaviour
     {
-        public global::UILabel ScoreLabel;
+        public UILabel ScoreLabel;
         /// <summary>
         /// Shows the checkpoint score as plain digits.
         /// </summary>
