@@ -753,7 +753,7 @@ public class CarListSelection : MonoBehaviour {
         const int AccMax = 10;
 		// Normalized to fixed maximums: acceleration 10, speed 500, oil 30, weight 500. Example:
 		// MaxSpeed 250 gives a slider of 0.5.
-		SliderAcceleration.sliderValue = (float)(car.Acc / ((float)AccMax));
+		SliderAcceleration.sliderValue = (float)(car.Acc / AccMax);
 		SliderBoxMaxSpeed.sliderValue = (float)(car.MaxSpeed / 500f);
 		SliderBoxOilVolume.sliderValue = (float)(car.Oil / 30f);
 		SliderBoxWeight.sliderValue = car.Quality / 500f;
@@ -764,7 +764,7 @@ public class CarListSelection : MonoBehaviour {
 
         if (isUpgradePanelOpened)
         {
-            SetPreviewSliderValue(SliderAcceleration, (float)(car.NextAcc / ((float)AccMax)));
+            SetPreviewSliderValue(SliderAcceleration, (float)(car.NextAcc / AccMax));
             SetPreviewSliderValue(SliderBoxMaxSpeed, (float)(car.NextMaxSpeed / 500f));
             SetPreviewSliderValue(SliderBoxOilVolume, (float)(car.NextOil / 30f));
         }

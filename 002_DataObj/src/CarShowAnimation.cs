@@ -58,7 +58,7 @@ public class CarShowAnimation : MonoBehaviour {
         PlayAnimation();
         // One full turn every periodSeconds: with 5 seconds and a 0.02 s frame the step is 1.44
         // degrees.
-        float angle = 360 * Time.deltaTime / (float)periodSeconds;
+        float angle = 360 * Time.deltaTime / periodSeconds;
         transform.Rotate(Vector3.up * angle);
 
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Constants
 {
-    public static float WidthHeightRate = (float)Screen.width / (float)Screen.height;
+    public static float WidthHeightRate = Screen.width / (float)Screen.height;
 
     public const string GlobalGameObjectName = "__GLOBAL_GAMEOBJECT__";
 

@@ -128,7 +128,7 @@ public class FriendListPanel : MonoBehaviour
 		}
 		// Count is never negative and offsetY is positive, so this test always passes once the
 		// size check above does.
-		if ((float)this.CurrentList.Count + this.offsetY >= 0f)
+		if (this.CurrentList.Count + this.offsetY >= 0f)
 		{
 			this.currentPage++;
 			// The parent panel runs the search for this page and then calls DisplayList with
@@ -162,7 +162,7 @@ public class FriendListPanel : MonoBehaviour
 			GameObject gameObject = Instantiate(Resources.Load("Friends/FriendComponentNew")) as GameObject;
 			gameObject.transform.parent = this.gameObject.transform;
 			gameObject.transform.localScale = Vector3.one;
-			gameObject.transform.localPosition = new Vector3(this.origentPos.x, lastPos.y - (float)(i + firstSlot) * this.offsetY, 0f);
+			gameObject.transform.localPosition = new Vector3(this.origentPos.x, lastPos.y - (i + firstSlot) * this.offsetY, 0f);
 			NewFriendComponent component = gameObject.GetComponent<NewFriendComponent>();
 			this.CurrentGameObjectCompList.Add(component);
 			if (this.Status == ListStatus.Recommond)

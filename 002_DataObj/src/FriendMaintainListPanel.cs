@@ -69,7 +69,7 @@ public class FriendMaintainListPanel : MonoBehaviour
 			GameObject gameObject = Instantiate(Resources.Load("Friends/FriendComponentMaintain")) as GameObject;
 			gameObject.transform.parent = this.gameObject.transform;
 			gameObject.transform.localScale = Vector3.one;
-			gameObject.transform.localPosition = new Vector3(this.origentPos.x, this.origentPos.y - (float)i * this.offsetY, this.origentPos.z);
+			gameObject.transform.localPosition = new Vector3(this.origentPos.x, this.origentPos.y - i * this.offsetY, this.origentPos.z);
 			MaintainFriendComponent component = gameObject.GetComponent<MaintainFriendComponent>();
 			component.PlayerInfo = friendList[i];
 			this.CurrentGameObjectCompList.Add(component);

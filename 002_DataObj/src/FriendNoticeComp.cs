@@ -28,7 +28,7 @@ public class FriendNoticeComp : MonoBehaviour
     {
         gameObject.SetActive(false);
         
-        IDictionary noticeDic = IDictionaryExtention.GetValue<IDictionary>((IDictionary)ConfigUtil.Instance.Config, "NOTICE");
+        IDictionary noticeDic = IDictionaryExtention.GetValue<IDictionary>(ConfigUtil.Instance.Config, "NOTICE");
         
         friendsNoticeList = IDictionaryExtention.GetValue<IList>(noticeDic, "friends");
         normalNoticeList = IDictionaryExtention.GetValue<IList>(noticeDic, "normal");

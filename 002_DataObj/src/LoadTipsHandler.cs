@@ -9,7 +9,7 @@ public class LoadTipsHandler : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-        IDictionary dic = IDictionaryExtention.GetValue<IDictionary>((IDictionary)ConfigUtil.Instance.Config, "GameInfo");
+        IDictionary dic = IDictionaryExtention.GetValue<IDictionary>(ConfigUtil.Instance.Config, "GameInfo");
         IList tips = IDictionaryExtention.GetValue<IList>(dic, "loadTips");
 
         if(tips == null || tips.Count <= 0)

@@ -41,7 +41,7 @@ public class LocalConfigUtil
     /// </summary>
     public string GetConfigValue(string key)
     {
-        return ((IDictionary)_data).GetValue<string>(key);
+        return _data.GetValue<string>(key);
     }
 
     public void SetConfigValue(string key, string value)
@@ -55,12 +55,12 @@ public class LocalConfigUtil
     /// </summary>
     public string GetNode(string node, string key)
     {
-        return ((IDictionary)_data).GetValue<IDictionary>(node).GetValue<string>(key);
+        return _data.GetValue<IDictionary>(node).GetValue<string>(key);
     }
 
     public void SetNode<T>(string node, string key, T value)
     {
-        IDictionary nodeData = ((IDictionary)_data).GetValue<IDictionary>(node);
+        IDictionary nodeData = _data.GetValue<IDictionary>(node);
         if (nodeData == null)
         {
             nodeData = new Dictionary<string, object>();
@@ -99,7 +99,7 @@ public class LocalConfigUtil
 
     private string GetSwitch(string key)
     {
-        return ((IDictionary)_data).GetValueWithDefault<string>(key, Constants.SWITCH_ON);
+        return _data.GetValueWithDefault<string>(key, Constants.SWITCH_ON);
     }
 
     private void Save()

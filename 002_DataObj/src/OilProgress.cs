@@ -80,7 +80,7 @@ public class OilProgress : MonoBehaviour {
         if (GlobalData.Player.UsePackageItem(ItemConfig.ITEM_ID_REFINE_OIL))
         {
             GamePagePanel.Instance.RefineOilEnabled = true;
-            MaxOil += (float)(MaxOil*0.1f);
+            MaxOil += MaxOil*0.1f;
         }
         Debug.Log("maxOil=" + MaxOil);
         // Opening fill from empty to full; isUsingOil stays false, so no warnings play during it.

@@ -43,7 +43,7 @@ public class PaymentContent : MonoBehaviour
 				// stay the same length and index-aligned.
 				TabColl.tabBtnList = new TabButton[list.Count];
 				for (int i = 0; i < list.Count; i++) {
-						GameObject GoItem   = (GameObject)Instantiate(Item) as GameObject;
+						GameObject GoItem   = (GameObject)Instantiate(Item);
 						GoItem.transform.parent = this.transform;
 						GoItem.transform.localPosition = Vector3.zero;
 						GoItem.transform.localScale = Vector3.one;

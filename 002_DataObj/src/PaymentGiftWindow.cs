@@ -18,7 +18,7 @@ public class PaymentGiftWindow : MonoBehaviour
     /// <summary>
     /// Read once when the component is created, so config changes after that are not seen.
     /// </summary>
-    private IDictionary giftConfig = ((IDictionary)ConfigUtil.Instance.Config).GetValue<IDictionary>("paymentGift");
+    private IDictionary giftConfig = ConfigUtil.Instance.Config.GetValue<IDictionary>("paymentGift");
 
     void Start()
     {
@@ -149,7 +149,7 @@ public class PaymentGiftWindow : MonoBehaviour
                     if (!playerObj.driverIds.Contains(driverId))
                     {
                         playerObj.driverIds.Add(driverId);
-                        string name = ((IDictionary)ConfigUtil.Instance.Config).GetValue<IDictionary>(driverId).GetValue<string>("name");
+                        string name = ConfigUtil.Instance.Config.GetValue<IDictionary>(driverId).GetValue<string>("name");
                         MessageBox.PopupMessage(string.Format("已领取: {0}", name));
                     }
                     else

@@ -63,7 +63,7 @@ public class PopupCommonMessageDialog : MonoBehaviour
 		/// </summary>
 		public static void Display (string title, string content, UIWidget.Pivot pivot = UIWidget.Pivot.Center)
 		{
-				GameObject GoBidOut = (GameObject)Instantiate(Resources.Load("PopupWindow/CommonMessagePopup")) as GameObject;
+				GameObject GoBidOut = (GameObject)Instantiate(Resources.Load("PopupWindow/CommonMessagePopup"));
 		GoBidOut.transform.parent = GlobalUtils.GetStretchGameObject().transform;
 		GoBidOut.transform.localPosition = Constants.POPUP_WINDOW_CENTER3;
 		GoBidOut.transform.localScale = Vector3.one;

@@ -42,7 +42,7 @@ public class PopupPageInfo : MonoBehaviour
 		public static void Display (string imgContentName,OnOkBtnClick callBack)
 		{	
 				
-				GameObject GoBidOut = (GameObject)Instantiate(Resources.Load("PopupWindow/PageInfoPopup")) as GameObject;
+				GameObject GoBidOut = (GameObject)Instantiate(Resources.Load("PopupWindow/PageInfoPopup"));
 				GoBidOut.transform.parent = GlobalUtils.GetStretchGameObject().transform;
 				GoBidOut.transform.localPosition = Constants.POPUP_WINDOW_CENTER3;
 				// Starts at zero scale; DisplayGameObject is left to bring it into view.

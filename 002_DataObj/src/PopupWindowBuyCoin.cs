@@ -63,7 +63,7 @@ public class PopupWindowBuyCoin : PopupWindowConsume
 				ItemList = new BetterList<StoreItemObj> ();
 				for (int i=0; i<MaxIdx; i++) {
 						StoreItemObj item = new StoreItemObj ();
-					IDictionary coin_item = ((IDictionary)config).GetValue<IDictionary>("COIN-" + (i+1));
+					IDictionary coin_item = config.GetValue<IDictionary>("COIN-" + (i+1));
 						item.Num = coin_item.GetValue<string>("num");
 						// "cash" is read without conversion, so any value type prints after the X
 						// prefix.

@@ -15,7 +15,7 @@ public class PopupWindowBuyCup : PopupWindowConsume
 		/// Read when the component is created, so ConfigUtil must already hold a config containing
 		/// "StoreBuying".
 		/// </summary>
-		private readonly IDictionary config = ((IDictionary)ConfigUtil.Instance.Config).GetValue<IDictionary>("StoreBuying");
+		private readonly IDictionary config = ConfigUtil.Instance.Config.GetValue<IDictionary>("StoreBuying");
 		private string playerId = null;	
 		
 		/// <summary>

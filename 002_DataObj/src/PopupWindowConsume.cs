@@ -40,7 +40,7 @@ public class PopupWindowConsume : MonoBehaviour
 				TipSprite.spriteName = TipsName;
 				// Always six slots, so ItemList needs at least six entries or indexing throws.
 				for (int i=0; i<6; i++) {
-						GameObject GoBidOut = (GameObject)Instantiate(Resources.Load(StoreItemPrefab)) as GameObject;
+						GameObject GoBidOut = (GameObject)Instantiate(Resources.Load(StoreItemPrefab));
 						GoBidOut.transform.parent = Container.transform;
 						GoBidOut.transform.localScale = Vector3.one;
 						// Lays out 3 columns by 2 rows; slot 4 (i=4) lands at (-163+160, 100-165)

@@ -29,7 +29,7 @@ public class PopupWindowRaceActivityRule:MonoBehaviour
 		public static void Display ()
 		{	
 				
-				GameObject GoBidOut = (GameObject)Instantiate(Resources.Load("PopupWindow/RaceActivityRulePopup")) as GameObject;
+				GameObject GoBidOut = (GameObject)Instantiate(Resources.Load("PopupWindow/RaceActivityRulePopup"));
 				GoBidOut.transform.parent = GlobalUtils.GetStretchGameObject().transform;
 				GoBidOut.transform.localPosition = Constants.POPUP_WINDOW_CENTER3;
 				// Opens at zero scale and relies on DisplayGameObject to show it, as PopupPageInfo

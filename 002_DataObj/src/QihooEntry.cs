@@ -30,7 +30,7 @@ public class QihooEntry : MonoBehaviour
                 MobclickAgent.InitUMeng(UmengChanelId);
                 GlobalUtils.InitUMShare();
 
-                Qihoo360Api.Instance.InitSdk(true, "全民飞车", (System.Action)null);
+                Qihoo360Api.Instance.InitSdk(true, "全民飞车", null);
 
                 Qihoo360Api.Instance.ShowFloatBar();
             });

@@ -61,7 +61,7 @@ public class StoreToolContainer : MonoBehaviour
             go.transform.localScale = Vector3.one;
             go.SetActive(true);
             StoreToolItem toolItem = go.GetComponent<StoreToolItem>();
-            toolItem.ItemInfo = showItems[i] as IDictionary;
+            toolItem.ItemInfo = showItems[i];
         }
 
         this.GetComponent<UIGrid>().repositionNow = true;

@@ -125,7 +125,7 @@ public class UserGuide : MonoBehaviour {
             {
                 // Loaded once and cached for the process, so config changes after the first read
                 // are not seen.
-                _config = ((System.Collections.IDictionary)ConfigUtil.Instance.Config).GetValue<System.Collections.IDictionary>("guide");
+                _config = ConfigUtil.Instance.Config.GetValue<System.Collections.IDictionary>("guide");
             }
 
             return _config;

@@ -39,12 +39,12 @@ namespace Common
 		public BetterList<DataObj.CarObj> GetAllCars ()
 		{
 			BetterList<DataObj.CarObj> list = new BetterList<DataObj.CarObj> ();
-			IDictionary cars = ((IDictionary)jsData).GetValue<IDictionary> ("CARS");
+			IDictionary cars = jsData.GetValue<IDictionary> ("CARS");
 			foreach (DictionaryEntry de in cars) {
 				if (de.Value is IDictionary) {
 					IDictionary dict = (IDictionary)de.Value;
 					if (dict.Contains ("type")) {
-						string s = ((IDictionary)dict).GetValue<string> ("type");
+						string s = dict.GetValue<string> ("type");
 						if ("car".Equals (s)) {
 							DataObj.CarObj car = new DataObj.CarObj ();
 							car.InitData (dict);
@@ -61,7 +61,7 @@ namespace Common
 
 		public BetterList<string> GetCarSubIds (string carId)
 		{
-			IDictionary cars = ((IDictionary)jsData).GetValue<IDictionary> ("CARS");
+			IDictionary cars = jsData.GetValue<IDictionary> ("CARS");
 			if (cars.Contains (carId)) {
 				string carSubIds = cars.GetValue<IDictionary> (carId).GetValue<string> ("carSubIds");
 				if (!String.IsNullOrEmpty (carSubIds)) {
@@ -83,7 +83,7 @@ namespace Common
 		/// <returns>The random notification message.</returns>
 		public BetterList<string> GetRandomNotificationMsg ()
 		{
-			IList msgs = ((IDictionary)Config).GetValue<IList> ("NOTIFICATION");
+			IList msgs = Config.GetValue<IList> ("NOTIFICATION");
 			int randomInt = NGUITools.RandomRange (0, msgs.Count - 1);
 			IDictionary msg = msgs [randomInt] as IDictionary;
 			BetterList<string> list = new BetterList<string> ();
