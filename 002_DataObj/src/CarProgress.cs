@@ -93,9 +93,9 @@ public class CarProgress : MonoBehaviour
         {
             this._currentDistance = value;
             // The car's position is scaled to the segment. At 1300 in the 1000 to 1600 segment,
-            // num is 300 × 150 / 600 = 75, so x is 105. A segment length of zero divides by zero.
-            float num = (this._currentDistance - this._lastCheckPosition) * 150f / this._Distance;
-            this.carTransform.localPosition = new Vector3(30f + num, 0f, 0f);
+            // offset is 300 × 150 / 600 = 75, so x is 105. A segment length of zero divides by zero.
+            float offset = (this._currentDistance - this._lastCheckPosition) * 150f / this._Distance;
+            this.carTransform.localPosition = new Vector3(30f + offset, 0f, 0f);
         }
     }
 }

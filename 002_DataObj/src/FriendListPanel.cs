@@ -82,27 +82,27 @@ public class FriendListPanel : MonoBehaviour
 
 	private void RemoveItemAndRefreshList(string playerId)
 	{
-		bool flag = false;
-		int num = -1;
+		bool found = false;
+		int index = -1;
 		// Rows below the removed one each move up by offsetY to close the gap. With offsetY 105, a
 		// row at y -130 moves to -25.
 		for (int i = 0; i < this.CurrentGameObjectCompList.Count; i++)
 		{
 			if (playerId.Equals(this.CurrentGameObjectCompList[i].PlayerId))
 			{
-				flag = true;
-				num = i;
+				found = true;
+				index = i;
 			}
-			else if (flag)
+			else if (found)
 			{
 				NewFriendComponent newFriendComponent = this.CurrentGameObjectCompList[i];
 				Vector3 localPosition = newFriendComponent.gameObject.transform.localPosition;
 				newFriendComponent.gameObject.transform.localPosition = new Vector3(localPosition.x, localPosition.y + this.offsetY, localPosition.z);
 			}
 		}
-		// num stays -1 when no row has this id, and indexing with it throws.
-		NGUITools.SetActive(this.CurrentGameObjectCompList[num].gameObject, false);
-		this.CurrentGameObjectCompList.RemoveAt(num);
+		// index stays -1 when no row has this id, and indexing with it throws.
+		NGUITools.SetActive(this.CurrentGameObjectCompList[index].gameObject, false);
+		this.CurrentGameObjectCompList.RemoveAt(index);
 	}
 
 	public void ClearGameObject()

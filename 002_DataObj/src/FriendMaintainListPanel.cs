@@ -35,18 +35,18 @@ public class FriendMaintainListPanel : MonoBehaviour
 
 	private void RemoveItemAndRefreshList(string playerId)
 	{
-		bool flag = false;
-		int num = -1;
-		// Rows after the match move up by offsetY to close the gap. A missing id leaves num at -1,
+		bool found = false;
+		int index = -1;
+		// Rows after the match move up by offsetY to close the gap. A missing id leaves index at -1,
 		// and RemoveAt then throws.
 		for (int i = 0; i < this.CurrentGameObjectCompList.Count; i++)
 		{
 			if (playerId.Equals(this.CurrentGameObjectCompList[i].PlayerId))
 			{
-				flag = true;
-				num = i;
+				found = true;
+				index = i;
 			}
-			else if (flag)
+			else if (found)
 			{
 				MaintainFriendComponent maintainFriendComponent = this.CurrentGameObjectCompList[i];
 				Vector3 localPosition = maintainFriendComponent.gameObject.transform.localPosition;
@@ -54,8 +54,8 @@ public class FriendMaintainListPanel : MonoBehaviour
 			}
 		}
 
-		NGUITools.Destroy(this.CurrentGameObjectCompList[num].gameObject);
-		this.CurrentGameObjectCompList.RemoveAt(num);
+		NGUITools.Destroy(this.CurrentGameObjectCompList[index].gameObject);
+		this.CurrentGameObjectCompList.RemoveAt(index);
 	}
 
 	public void DisplayFriend()

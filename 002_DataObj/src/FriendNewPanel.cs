@@ -114,12 +114,12 @@ public class FriendNewPanel : MonoBehaviour
 		{
 			this.FriendListPanel.Status = FriendListPanel.ListStatus.Recommond;
 			NGUITools.SetActive(this.RecommondBtn.gameObject, true);
-			TweenPosition tweenPosition2 = this.RequestBtn.gameObject.AddComponent<TweenPosition>();
-			tweenPosition2.from = this.upPos;
-			tweenPosition2.to = this.downPos;
-			tweenPosition2.method = UITweener.Method.BounceIn;
-			tweenPosition2.duration = 0.2f;
-			tweenPosition2.onFinished = delegate(UITweener tween)
+			TweenPosition tweenPosition = this.RequestBtn.gameObject.AddComponent<TweenPosition>();
+			tweenPosition.from = this.upPos;
+			tweenPosition.to = this.downPos;
+			tweenPosition.method = UITweener.Method.BounceIn;
+			tweenPosition.duration = 0.2f;
+			tweenPosition.onFinished = delegate(UITweener tween)
 			{
 				this.RequestBtn.Enabled = true;
 				this.RequestBtn.gameObject.transform.localPosition = this.downPos;
@@ -129,7 +129,7 @@ public class FriendNewPanel : MonoBehaviour
 				// the pending list was shown.
 				this.FriendListPanel.DisplayList(this.TmpList, false);
 			};
-			tweenPosition2.enabled = true;
+			tweenPosition.enabled = true;
 		}
 	}
 

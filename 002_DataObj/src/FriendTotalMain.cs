@@ -26,8 +26,7 @@ public class FriendTotalMain : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Neither this method nor DisplayNewFriendPanel is called from code shown here, so they must
-	/// be reached by message or through the UI.
+	/// Reached by a message from the UI; no code calls it.
 	/// </summary>
 	private void DisplayMaintainFriendPanel()
 	{

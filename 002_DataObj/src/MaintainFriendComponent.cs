@@ -31,24 +31,23 @@ public class MaintainFriendComponent : MonoBehaviour
 		set
 		{
 			this.playerInfo = value;
-			string text = this.playerInfo.name;
-			this.NameLabel.text = text;
+			this.NameLabel.text = this.playerInfo.name;
 			this.ScoreLabel.text = this.playerInfo.maxScore.ToString();
 			// The car image falls back to lastCarId. When neither id is set, the car image and its
 			// effect are hidden.
-			string text2 = this.playerInfo.maxScoreCarId;
-			if (string.IsNullOrEmpty(text2))
+			string carId = this.playerInfo.maxScoreCarId;
+			if (string.IsNullOrEmpty(carId))
 			{
-				text2 = this.playerInfo.lastCarId;
+				carId = this.playerInfo.lastCarId;
 			}
-			if (string.IsNullOrEmpty(text2))
+			if (string.IsNullOrEmpty(carId))
 			{
 				NGUITools.SetActive(this.CarImg.gameObject, false);
 				NGUITools.SetActive(this.CarEffect.gameObject, false);
 			}
 			else
 			{
-				this.CarImg.spriteName = text2;
+				this.CarImg.spriteName = carId;
 			}
 		}
 	}

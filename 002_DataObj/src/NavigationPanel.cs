@@ -442,7 +442,7 @@ public class NavigationPanel : MonoBehaviour
 		GameObject worldRankPopup = Instantiate(Resources.Load("WorldRank/WorldRankPopup")) as GameObject;
 		worldRankPopup.transform.parent = GlobalUtils.GetStretchGameObject().transform;
 		worldRankPopup.transform.localPosition = Constants.POPUP_WINDOW_CENTER2;
-		// Starts at zero scale, presumably for DisplayGameObject to scale it in.
+		// Starts at zero scale, for DisplayGameObject to scale it in.
 		worldRankPopup.transform.localScale = Constants.ZERO_SCREEN_VECTOR3;
 		
 		PopupWindowWorldRank handler = worldRankPopup.GetComponent<PopupWindowWorldRank>();

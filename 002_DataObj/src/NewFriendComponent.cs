@@ -133,10 +133,10 @@ public class NewFriendComponent : MonoBehaviour
 						Msg = "漫漫赛道上,没有基友怎么行！\n快邀请更多的好友前来助阵吧",
 						OnOkClick = delegate
 						{
-							UMShareInfo uMShareInfo = new UMShareInfo(UMShareApi.SharePlatform.WxFriend, false, null);
-							uMShareInfo.Content = "漫漫赛道上，没有基友怎么行！基友们还在等什么，快来加入《全民飞车》吧！";
-							uMShareInfo.ClickUrl = GlobalUtils.GetShareUrl();
-							UMShareApi.Instance.OpenShare(uMShareInfo, delegate(UMShareResult result2)
+							UMShareInfo shareInfo = new UMShareInfo(UMShareApi.SharePlatform.WxFriend, false, null);
+							shareInfo.Content = "漫漫赛道上，没有基友怎么行！基友们还在等什么，快来加入《全民飞车》吧！";
+							shareInfo.ClickUrl = GlobalUtils.GetShareUrl();
+							UMShareApi.Instance.OpenShare(shareInfo, delegate(UMShareResult shareResult)
 							{
 								// Game time is set back to normal speed after sharing, whatever
 								// the share result.
@@ -156,10 +156,9 @@ public class NewFriendComponent : MonoBehaviour
 
 	private void OnDeleteBtnClick()
 	{
-		string text = "您确定要取消:" + this.playerObj.name + "\n    的好友请求吗?";
 		new ConfirmDialogPopup
 		{
-			Msg = text,
+			Msg = "您确定要取消:" + this.playerObj.name + "\n    的好友请求吗?",
 			OnOkClick = delegate
 			{
 				this.gameObject.transform.parent.SendMessage("ShowWaiting");
