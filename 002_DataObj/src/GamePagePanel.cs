@@ -330,10 +330,10 @@ public class GamePagePanel : MonoBehaviour
 	
 	public void ShowCharNum(int val)
 	{
-		var num0 = this.ShowLabel(val, new Color(0.2f,1f,0.7f), 50);
-		var gPst = num0.transform.localPosition;
+		var label = this.ShowLabel(val, new Color(0.2f,1f,0.7f), 50);
+		var gPst = label.transform.localPosition;
 		gPst.y -= 40;
-		num0.transform.localPosition = gPst;
+		label.transform.localPosition = gPst;
 	}
 	
 	/// <summary>

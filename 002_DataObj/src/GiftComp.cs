@@ -55,7 +55,7 @@ public class GiftComp : MonoBehaviour
                 {
                     MessageBox.PopupMessage("兑换成功");
                     // The parent (InteractPanel or GiftExchangePanel) shows the new balance.
-                    base.gameObject.transform.parent.SendMessage("RefreshBonus");
+                    gameObject.transform.parent.SendMessage("RefreshBonus");
                 }
                 else
                 {

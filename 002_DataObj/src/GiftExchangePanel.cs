@@ -41,7 +41,7 @@ public class GiftExchangePanel : MonoBehaviour
         for (int i = 0; i < list.Count; i++ )
         {
             GameObject giftitem = Instantiate(Resources.Load("Interaction/GiftComp")) as GameObject;
-            giftitem.transform.parent = base.transform;
+            giftitem.transform.parent = transform;
             giftitem.transform.localScale = Vector3.one;
             giftitem.transform.localPosition = new Vector3(origentPos.x + i * offX, origentPos.y, origentPos.z);
             GiftComp gift = giftitem.GetComponent<GiftComp>();

@@ -18,6 +18,6 @@ public class InteractiveMainPanel : MonoBehaviour {
     /// </summary>
     private void OnPopupWindowClose()
     {
-        GlobalUtils.DestroyGameObject(base.gameObject, true);
+        GlobalUtils.DestroyGameObject(gameObject, true);
     }
 }

@@ -82,17 +82,17 @@ public class SysInfoComponent : MonoBehaviour
                 {
                     // These SendMessage calls expect the parent to provide DisplayWaiting,
                     // RemoveWaiting and OperationSuccess, as SysInformationPanel does.
-                    base.gameObject.transform.parent.SendMessage("DisplayWaiting");
+                    gameObject.transform.parent.SendMessage("DisplayWaiting");
                     Common.RemoteClient.Instance.ConfirmGiveGift(giftInfo.id, delegate(RemoteService.RemoteServiceResponseResult result)
                     {
-                        base.gameObject.transform.parent.SendMessage("RemoveWaiting");
+                        gameObject.transform.parent.SendMessage("RemoveWaiting");
                         if (result.IsSuccess)
                         {
                             // The gift is dropped from the global list before RefreshNumTip so the
                             // badge count is recomputed without it.
                             GlobalUtils.RemoveGiftListById(GiftId);
                             base.SendMessageUpwards("RefreshNumTip");
-                            base.gameObject.transform.parent.SendMessage("OperationSuccess", giftInfo.id);
+                            gameObject.transform.parent.SendMessage("OperationSuccess", giftInfo.id);
                             MessageBox.PopupMessage("领取成功!");
                             NavigationPanel.Instance.RefreshAllInfoTips(false);
                         }
@@ -104,13 +104,13 @@ public class SysInfoComponent : MonoBehaviour
                 }
 				else if (gType == DataObj.GiftType.RequestGift) 
 				{
-                    base.gameObject.transform.parent.SendMessage("DisplayWaiting");
+                    gameObject.transform.parent.SendMessage("DisplayWaiting");
 					Common.RemoteClient.Instance.GiveCash(giftInfo.id, delegate(RemoteService.RemoteServiceResponseResult result) 
 					{
-                        base.gameObject.transform.parent.SendMessage("RemoveWaiting");
+                        gameObject.transform.parent.SendMessage("RemoveWaiting");
 						if (result.IsSuccess) 
 						{ 
-                            base.gameObject.transform.parent.SendMessage("OperationSuccess", giftInfo.id);
+                            gameObject.transform.parent.SendMessage("OperationSuccess", giftInfo.id);
                             MessageBox.PopupMessage("赠送成功!");
 
                             GlobalUtils.RemoveGiftListById(GiftId);

@@ -182,7 +182,7 @@ public class SysInformationPanel : MonoBehaviour
         {
             GameObject gameObj = Instantiate(Resources.Load("Information/SystemNoticeComponent")) as GameObject;
             itemList.Add(gameObj);
-            gameObj.transform.parent = base.gameObject.transform;
+            gameObj.transform.parent = gameObject.transform;
             gameObj.transform.localScale = Vector3.one;
             gameObj.transform.localPosition = new Vector3(origentPos.x, origentPos.y - tmpidx * offsetY);
             gameObj.GetComponent<SystemNoticeComponent>().MsgInfo = obj;
@@ -208,7 +208,7 @@ public class SysInformationPanel : MonoBehaviour
             {
                 DataObj.GiftObj giftInfo = giftObjList[i];
                 GameObject gameObj = Instantiate(Resources.Load("Information/SysInfoComponent")) as GameObject;
-                gameObj.transform.parent = base.gameObject.transform;
+                gameObj.transform.parent = gameObject.transform;
                 gameObj.transform.localScale = Vector3.one;
                 gameObj.transform.localPosition = new Vector3(origentPos.x, origentPos.y - (i + tmpidx) * offsetY);
                 SysInfoComponent sys = gameObj.GetComponent<SysInfoComponent>();

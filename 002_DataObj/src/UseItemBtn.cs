@@ -55,7 +55,7 @@ public class UseItemBtn : MonoBehaviour {
     {
         // Pulses alpha between 1.0 and 0.7 every 0.3s; after 1.8s more the button hides, so an
         // offer lasts about 3 + 1.8 = 4.8s unless clicked.
-        TweenAlpha ta = base.gameObject.AddComponent<TweenAlpha>();
+        TweenAlpha ta = gameObject.AddComponent<TweenAlpha>();
         ta.method = UITweener.Method.EaseOut;
         ta.style = UITweener.Style.PingPong;
         ta.from = 1.0f;
@@ -67,7 +67,7 @@ public class UseItemBtn : MonoBehaviour {
 
     private void destoryGameObject()
     {
-        base.gameObject.SetActive(false);
+        gameObject.SetActive(false);
     }
 
     private void OnClick()
@@ -109,7 +109,7 @@ public class UseItemBtn : MonoBehaviour {
                     if (!result1.IsSuccess)
                     {
                         MessageBox.PopupMessage(result1.ErrorMessage);
-                        base.gameObject.SetActive(false);
+                        gameObject.SetActive(false);
                         OnBuySuccess(false);
                     }
                 });
@@ -133,7 +133,7 @@ public class UseItemBtn : MonoBehaviour {
         {
             if (!result.IsSuccess)
             {
-                base.gameObject.SetActive(false);
+                gameObject.SetActive(false);
                 MessageBox.PopupMessage(result.ErrorMessage);
             }
         });
@@ -149,7 +149,7 @@ public class UseItemBtn : MonoBehaviour {
         {
             if (!result.IsSuccess)
             {
-                base.gameObject.SetActive(false);
+                gameObject.SetActive(false);
                 OnBuySuccess(false);
                 MessageBox.PopupMessage(result.ErrorMessage);
             }
