@@ -46,9 +46,9 @@ public class FriendNewPanel : MonoBehaviour
 		this.FriendListPanel.ShowWaiting();
 		this.FriendListPanel.Status = FriendListPanel.ListStatus.Recommond;
 		this.FriendListPanel.ClearGameObject();
-		// Asks for 9 recommended players to match pageSize. The callback is ignored if this panel
-		// was destroyed or hidden while waiting.
-		Common.RemoteClient.Instance.QueryRecommendPlayer(9, delegate(IList<DataObj.PlayerObj> list)
+		// Asks for one page of recommended players. The callback is ignored if this panel was
+		// destroyed or hidden while waiting.
+		Common.RemoteClient.Instance.QueryRecommendPlayer(this.FriendListPanel.pageSize, delegate(IList<DataObj.PlayerObj> list)
 		{
 			if (null == this.gameObject || !this.gameObject.activeInHierarchy)
 			{

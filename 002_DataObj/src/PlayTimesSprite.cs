@@ -30,9 +30,9 @@ public class PlayTimesSprite : MonoBehaviour
         {
             num = 0;
         }
-        if (num > 6)
+        if (num > Constants.ENERGY_MAX)
         {
-            num = 6;
+            num = Constants.ENERGY_MAX;
         }
         foreach (var item in sprites)
         {

@@ -161,7 +161,7 @@ public class RaceInfoComp : MonoBehaviour {
         DateTime t = GlobalUtils.ConvertServerTimestamp2DateTime(my.LastRunTime);
         // The race cooldown is 900 seconds (15 minutes) after the last run. The result is negative
         // once it has passed.
-        DateTime cd = t + TimeSpan.FromSeconds(900);
+        DateTime cd = t + TimeSpan.FromSeconds(Constants.RACE_ACTIVITY_CD_SECOND);
         TimeSpan span = cd - GlobalUtils.GetServerDateTime();
         return span;
     }

@@ -112,7 +112,7 @@ public class RoundResultWindow : MonoBehaviour
                 pkInfo.Receiver.Coin = data.gold;
                 pkInfo.Receiver.UserId = GlobalData.Player._id;
                 // The reward is 20% of the coins earned, rounded down: 57 coins give 11.
-                pkInfo.RewardCoin = (int)(data.gold * 0.2);
+                pkInfo.RewardCoin = (int)(data.gold * Constants.PK_REWARD_RATE);
                 pkInfo.Receiver.RaceDate = Time.time.ToString();
                 pkHandler.DisplayPkResultPage(pkInfo);
             } 

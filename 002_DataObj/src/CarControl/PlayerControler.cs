@@ -783,7 +783,7 @@ namespace CarControl
             Waiting.RemoveAll();
             DataObj.RoundData rountData = Common.GlobalData.getRoundData();
             // Each daily reset counts as 160000 of distance, which is removed from today's total.
-            int totalDist = Common.GlobalData.Player.TodayDist - 160000 * Common.GlobalData.Player.TodayResetNum;
+            int totalDist = Common.GlobalData.Player.TodayDist - Constants.DAILY_TASK_TOTAL_DISTANCE * Common.GlobalData.Player.TodayResetNum;
             int dist = totalDist - rountData.distance;
             GamePagePanel.Instance.SetPanelLayoutGoActive(false);
             DailyTask.Display(dist, totalDist, delegate()

@@ -428,10 +428,10 @@ namespace DataObj
         /// </summary>
         public int GetNextEnergySecond()
         {
-            if (this.energy >= 6)
+            if (this.energy >= Constants.ENERGY_MAX)
                 return 0;
             int time = RemoteService.RemoteServiceManager.Instance.GetCurrServerTimestamp() - lastEnergyUpdated;
-            return time > 0 ? (10 * 60 - time) : 600;
+            return time > 0 ? (Constants.RACE_TIMES_CD_SECOND - time) : Constants.RACE_TIMES_CD_SECOND;
         }
 
         /// <summary>
