@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using fastJSON;
-using System.IO;
-using System.Security.AccessControl;
 
 public class AndroidUtil : UnityEngine.MonoBehaviour
 {
@@ -137,8 +135,6 @@ public class AndroidUtil : UnityEngine.MonoBehaviour
 
     public void InstallApp(string apkFile)
     {
-        FileInfo fileInfo = new FileInfo(apkFile);
-        FileSecurity fs = new FileSecurity();
         CallApi("installApp", apkFile);
     }
 

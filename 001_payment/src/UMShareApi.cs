@@ -30,11 +30,9 @@ public class UMShareResult
         this.Uid = data.GetValue<string>("Uid");
         this.Result = data.GetValue<bool>("Result");
 
-        string s = data.GetValue<string>("TargetPlatform");
-
         // Only these four platform strings are recognised. Any other value, including a missing
         // one, maps to None.
-        switch (s)
+        switch (data.GetValue<string>("TargetPlatform"))
         {
             case "SINA_WEIBO":
                 this.TargetPlatform = UMShareApi.SharePlatform.SinaWeibo;
