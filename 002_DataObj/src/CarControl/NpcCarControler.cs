@@ -410,10 +410,6 @@ namespace CarControl
                         this.additionSpeed = 0;
                         otherCar.additionSpeed = 8.0f;
                     }
-                    OnUpdate -= this.updateSpeedChange;
-                    OnUpdate += this.updateSpeedChange;
-                    otherCar.OnUpdate -= otherCar.updateSpeedChange;
-                    otherCar.OnUpdate += otherCar.updateSpeedChange;
                 }
                 else
                 {
